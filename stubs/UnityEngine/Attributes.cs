@@ -1,0 +1,187 @@
+// Stands in for the Unity engine: script attributes, key codes, GUI and gizmo calls (no drawing), and small platform classes.
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+	public abstract class PropertyAttribute : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+	public sealed class RangeAttribute : PropertyAttribute
+	{
+		public readonly float min;
+		public readonly float max;
+
+		public RangeAttribute(float min, float max)
+		{
+			this.min = min;
+			this.max = max;
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+	public sealed class MultilineAttribute : PropertyAttribute
+	{
+		public MultilineAttribute()
+		{
+		}
+
+		public MultilineAttribute(int lines)
+		{
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
+	public sealed class TooltipAttribute : PropertyAttribute
+	{
+		public TooltipAttribute(string tooltip)
+		{
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
+	public sealed class HeaderAttribute : PropertyAttribute
+	{
+		public HeaderAttribute(string header)
+		{
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public AddComponentMenu(string menuName)
+		{
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ExecuteInEditMode : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0;
+
+		public RequireComponent(Type requiredComponent)
+		{
+			m_Type0 = requiredComponent;
+		}
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Backspace = 8,
+		Tab = 9,
+		Return = 13,
+		Escape = 27,
+		Space = 32,
+		Delete = 127,
+		UpArrow = 273,
+		DownArrow = 274,
+		RightArrow = 275,
+		LeftArrow = 276,
+		RightShift = 303,
+		LeftShift = 304,
+		Menu = 319
+	}
+
+	public enum TouchScreenKeyboardType
+	{
+		Default = 0,
+		ASCIICapable = 1,
+		NumbersAndPunctuation = 2,
+		URL = 3,
+		NumberPad = 4,
+		PhonePad = 5,
+		NamePhonePad = 6,
+		EmailAddress = 7
+	}
+
+	// No on-screen keyboard here: an opened keyboard keeps its text until the code closes it.
+	public sealed class TouchScreenKeyboard
+	{
+		public string text { get; set; }
+		public bool active { get; set; }
+		public bool done { get; private set; }
+		public bool wasCanceled { get; private set; }
+
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false)
+		{
+			return new TouchScreenKeyboard { text = text, active = true };
+		}
+	}
+
+	// No Java here: calls answer the default value of their type.
+	public class AndroidJavaObject : IDisposable
+	{
+		public AndroidJavaObject(string className, params object[] args)
+		{
+		}
+
+		public T Call<T>(string methodName, params object[] args) { return default(T); }
+		public void Call(string methodName, params object[] args) { }
+		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+		public void CallStatic(string methodName, params object[] args) { }
+		public T Get<T>(string fieldName) { return default(T); }
+		public T GetStatic<T>(string fieldName) { return default(T); }
+		public void Dispose() { }
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className)
+		{
+		}
+	}
+
+	public enum ScaleMode
+	{
+		StretchToFill = 0,
+		ScaleAndCrop = 1,
+		ScaleToFit = 2
+	}
+
+	public class GUIStyleState
+	{
+		public Texture2D background { get; set; }
+	}
+
+	[Serializable]
+	public sealed class GUIStyle
+	{
+		public GUIStyleState normal { get; set; } = new GUIStyleState();
+	}
+
+	public class GUI
+	{
+		public static int depth { get; set; }
+
+		public static void Label(Rect position, Texture image, GUIStyle style) { }
+		public static void Box(Rect position, string text) { }
+		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
+	}
+
+	public sealed class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+
+		public static void DrawLine(Vector3 from, Vector3 to) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+	}
+}
