@@ -9,7 +9,7 @@ namespace Quaravel
 /// Static front for a single TimerSurrogate MonoBehaviour, which runs the coroutines and forwards
 /// application lifecycle events.
 /// </summary>
-internal static class Timer
+public static class Timer
 {
 	#region Private members
 
@@ -55,6 +55,16 @@ internal static class Timer
 			GetSurrogate().StartCoroutine(DelayCoroutine(pAction, operation, pDelaySeconds));
 		};
 
+		return operation;
+	}
+
+	/// <summary>
+	/// Completes with the function's value once the delay has passed.
+	/// </summary>
+	public static Async<T> Delay<T>(float pDelaySeconds, Func<T> pFunction)
+	{
+		Async<T> operation = new Async<T>();
+		Delay(pDelaySeconds, delegate { operation.Complete(pFunction()); });
 		return operation;
 	}
 

@@ -5,6 +5,7 @@ using System.Text;
 using System;
 using System.Security.Cryptography;
 using EVDAFEN.JSON;
+using Quaravel;
 
 namespace EVDAFEN {
 	public static class StringExtensions
@@ -48,7 +49,7 @@ namespace EVDAFEN {
 			{
 				// Separator slots are counted from the right end of the buffer, so a separator
 				// takes up a position in the same count as the digits.
-				if ((buffer.Length - charIndex) % DigitGroupCount == 0)
+				if ((buffer.Length - charIndex) % (DigitGroupCount + 1) == 0)
 					buffer[charIndex] = DigitGroupSeparator;
 				else
 				{

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using EVDAFEN.JSON;
+using Quaravel;
 
 namespace EVDAFEN {
 
@@ -18,7 +19,7 @@ public static class Http
 	/// from both lists, so it is always encoded.
 	/// </summary>
 	private const string UrlEncodeReservedCharacters = "!*'();:@&=+$,/?#[]"; // as opposed to "!*'();:@&=+$,/?%#[]"
-	private const string UrlEncodeUnreservedCharacters = "abcdefghijklmnopqrstuvwxyzABCEFGHIJKLMNOPQRSTUVWXYZ0123456789-_.~";
+	private const string UrlEncodeUnreservedCharacters = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789-_.~";
 
 	public delegate void URLHandler(bool pSuccess,WWW pWWW);
 	

@@ -1,3 +1,4 @@
+using Quaravel;
 namespace EVDAFEN
 {
 	/// <summary>

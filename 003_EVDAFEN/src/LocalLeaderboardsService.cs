@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using EVDAFEN.JSON;
+using Quaravel;
 
 namespace EVDAFEN
 {

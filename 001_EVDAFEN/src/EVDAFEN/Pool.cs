@@ -12,6 +12,7 @@ namespace EVDAFEN
         Func<T> _creator;
         bool _allowTakingWhenEmpty;
         List<T> _storage = new List<T>();
+        int _balanceCounter;
 
         public Pool(Func<T> pCreator, int pInitialCount = 0, bool pAllowTakingWhenEmpty = true)
         {
@@ -28,6 +29,11 @@ namespace EVDAFEN
             {
                 _storage.Add(_creator());
             }
+        }
+
+        public int Balance
+        {
+            get { return _balanceCounter; }
         }
 
         public int Count
@@ -52,13 +58,17 @@ namespace EVDAFEN
             if (IsEmpty)
             {
                 if (_allowTakingWhenEmpty)
+                {
+                    _balanceCounter++;
                     return _creator();
+                }
 
                 return null;
             }
 
             var last = _storage[_storage.Count - 1];
             _storage.RemoveAt(_storage.Count - 1);
+            _balanceCounter++;
             return last;
         }
 
@@ -76,6 +86,7 @@ namespace EVDAFEN
             }
 
             _storage.Add(pObject);
+            _balanceCounter--;
         }
     }
 }

@@ -1,0 +1,10 @@
+namespace EVDAFEN
+{
+	public enum ServiceStatus
+	{
+		Pending,
+		Ready,
+		InitFailed,
+		Unavailable
+	}
+}
