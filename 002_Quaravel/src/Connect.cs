@@ -1,4 +1,5 @@
 using System;
+using EVDAFEN;
 
 using Quaravel.Marketing;
 
@@ -419,8 +420,8 @@ namespace Quaravel {
 			Backend.AccessToken = AccessToken.EmptyToken;
 
 			// Remove locally stored access token
-			_globalStore.Delete (AccessTokenStorageKey);
-			_globalStore.Delete (UserIdStorageKey);
+			_globalStore.Remove (AccessTokenStorageKey);
+			_globalStore.Remove (UserIdStorageKey);
 
 			// Destroy data about the local user
 			_userManager.ClearLocalUser();
@@ -534,7 +535,7 @@ namespace Quaravel {
 				// and the secret key and URL suffix are left unset.
 				_clientId = "TestClient";
 			} else {
-				JSON.JValue response = JSON.JValue.Parse (targetFile.text);
+				EVDAFEN.JSON.JValue response = EVDAFEN.JSON.JValue.Parse (targetFile.text);
 				if (response == null) {
 					UnityEngine.Debug.LogError ("\"/Assets/Resources/SoldeNoSettings.json\" is not valid JSON. Please update and saveyour settings in \"Menu->Quaravel->Settings...\".");
 					_clientId = "TestClient";

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
-using Quaravel.JSON;
+using EVDAFEN.JSON;
 using Quaravel.ThirdParty;
 
 namespace Quaravel

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Quaravel.JSON;
+using EVDAFEN.JSON;
 using UnityEngine;
-using Quaravel.Utility;
 
 namespace Quaravel
 {

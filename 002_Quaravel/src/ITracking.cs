@@ -1,12 +1,9 @@
 using UnityEngine;
 
 using Quaravel;
-using Quaravel.Utility;
-using Quaravel.JSON;
+using EVDAFEN.JSON;
 
-using Quaravel.Analytics;
 
-using ConversionData;
 
 namespace Quaravel
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Quaravel.JSON;
-using Quaravel.Analytics;
-using Quaravel.Utility;
+using EVDAFEN.JSON;
 using UnityEngine;
 
 namespace Quaravel

@@ -1,7 +1,7 @@
 namespace Quaravel
 {		
 	using UnityEngine;
-	using Quaravel.JSON;
+	using EVDAFEN.JSON;
 
 	/// <summary>
 	/// Loads Unity PlayerSettings and caches information related to the project that was exported.

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Quaravel.JSON;
+using EVDAFEN.JSON;
 using UnityEngine;
 
 namespace Quaravel

@@ -1,4 +1,4 @@
-using Quaravel.JSON;
+using EVDAFEN.JSON;
 using UnityEngine;
 
 namespace Quaravel

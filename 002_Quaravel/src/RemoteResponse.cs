@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Quaravel.JSON;
+using EVDAFEN.JSON;
 
 namespace Quaravel
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Quaravel.JSON;
+using EVDAFEN.JSON;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using EVDAFEN.JSON;
+using Quaravel;
 
 namespace EVDAFEN
 {
@@ -197,6 +198,23 @@ namespace EVDAFEN
 		{
 			_values.Remove (pKey);
 			_isDirty = true;
+		}
+		
+		public bool Has(string pKey)
+		{
+			return _values.ContainsKey (pKey);
+		}
+
+		public bool IsEmpty {
+			get { return _values.Count == 0; }
+		}
+
+		/// <summary>
+		/// Bytes are kept as base64 text, as the store itself is kept in PlayerPrefs.
+		/// </summary>
+		public byte[] GetBytes(string pKey)
+		{
+			return GetString (pKey).Base64Decode ();
 		}
 		
 		public object Get(string pKey)

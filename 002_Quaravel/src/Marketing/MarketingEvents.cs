@@ -1,6 +1,4 @@
 using UnityEngine;
-using Quaravel.Analytics;
-using Quaravel.Utility;
 
 namespace Quaravel.Marketing
 {

@@ -808,6 +808,25 @@ namespace EVDAFEN.JSON
             }
         }
 
+        public long? LongValue
+        {
+            get
+            {
+                if (_type == Type.Number)
+                {
+                    try
+                    {
+                        return Convert.ToInt64(_value);
+                    }
+                    catch (OverflowException)
+                    {
+                        return null;
+                    }
+                }
+                return null;
+            }
+        }
+
         public double? DoubleValue
         {
             get

@@ -1,0 +1,9 @@
+namespace Quaravel
+{
+	/// <summary>
+	/// Where payments are reconciled and verified (RemotePaymentBackend).
+	/// </summary>
+	public interface IPaymentBackend
+	{
+	}
+}

@@ -1,0 +1,32 @@
+// Starts the server stand-ins on loopback until Ctrl+C.
+using System;
+using System.IO;
+using System.Threading;
+
+namespace Servers
+{
+	public static class Program
+	{
+		/// <summary>
+		/// The Quaravel server's port comes from the first argument, else QUARAVEL_PORT, else 5080
+		/// (0: a free port); its client id and key from Resources/SoldeNoSettings.json beside the program.
+		/// </summary>
+		public static void Main(string[] pArguments)
+		{
+			int quaravelPort;
+			if (!int.TryParse(pArguments.Length > 0 ? pArguments[0] : Environment.GetEnvironmentVariable("QUARAVEL_PORT"), out quaravelPort))
+			{
+				quaravelPort = 5080;
+			}
+
+			QuaravelServer quaravel = QuaravelServer.FromSettingsFile(Path.Combine(AppContext.BaseDirectory, "Resources", "SoldeNoSettings.json"));
+			quaravel.Log = Console.WriteLine;
+			Console.WriteLine("Quaravel server on 127.0.0.1:" + quaravel.Start(quaravelPort));
+
+			ManualResetEventSlim stopped = new ManualResetEventSlim();
+			Console.CancelKeyPress += (pSender, pEvent) => { pEvent.Cancel = true; stopped.Set(); };
+			stopped.Wait();
+			quaravel.Stop();
+		}
+	}
+}

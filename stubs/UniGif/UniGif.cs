@@ -1,0 +1,84 @@
+// Stands in for UniGif, the GIF decoder that the Quaravel SDK uses for avatars (namespace
+// Quaravel.ThirdParty). Decoding is handed on to SixLabors.ImageSharp; each frame becomes a
+// Texture2D.
+using System.Collections.Generic;
+using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.PixelFormats;
+using UnityEngine;
+
+namespace Quaravel.ThirdParty
+{
+	public static class UniGif
+	{
+		public class GifTexture
+		{
+			public Texture2D texture2d;
+			public float delaySec;
+		}
+
+		/// <summary>
+		/// True when the data starts with a GIF signature ("GIF87a" or "GIF89a").
+		/// </summary>
+		public static bool IsGifImage(byte[] pBytes)
+		{
+			return pBytes != null && pBytes.Length >= 6 && pBytes[0] == 'G' && pBytes[1] == 'I' && pBytes[2] == 'F'
+				&& pBytes[3] == '8' && (pBytes[4] == '7' || pBytes[4] == '9') && pBytes[5] == 'a';
+		}
+
+		/// <summary>
+		/// One texture per frame with its delay in seconds; loopCount is the GIF's repeat count
+		/// (0 = for ever). Data that does not decode gives null.
+		/// </summary>
+		public static List<GifTexture> GetTextureList(byte[] pBytes, out int loopCount, out int width, out int height,
+			FilterMode filterMode, TextureWrapMode wrapMode, bool debugLog)
+		{
+			loopCount = 0;
+			width = 0;
+			height = 0;
+			Image<Rgba32> image;
+			try
+			{
+				image = Image.Load<Rgba32>(pBytes);
+			}
+			catch (System.Exception exception)
+			{
+				Debug.LogError("UniGif: cannot decode the GIF: " + exception.Message);
+				return null;
+			}
+
+			using (image)
+			{
+				loopCount = image.Metadata.GetGifMetadata().RepeatCount;
+				width = image.Width;
+				height = image.Height;
+				List<GifTexture> frames = new List<GifTexture>();
+				for (int frameIndex = 0; frameIndex < image.Frames.Count; frameIndex++)
+				{
+					ImageFrame<Rgba32> frame = image.Frames[frameIndex];
+					Color32[] pixels = new Color32[width * height];
+					for (int y = 0; y < height; y++)
+					{
+						for (int x = 0; x < width; x++)
+						{
+							// Texture rows run from the bottom up, image rows from the top down.
+							Rgba32 pixel = frame[x, y];
+							pixels[(height - 1 - y) * width + x] = new Color32(pixel.R, pixel.G, pixel.B, pixel.A);
+						}
+					}
+
+					Texture2D texture = new Texture2D(width, height, TextureFormat.ARGB32, false);
+					texture.filterMode = filterMode;
+					texture.wrapMode = wrapMode;
+					texture.SetPixels32(pixels);
+					texture.Apply();
+					frames.Add(new GifTexture { texture2d = texture, delaySec = frame.Metadata.GetGifMetadata().FrameDelay / 100f });
+					if (debugLog)
+					{
+						Debug.Log("UniGif: frame " + frameIndex + " " + width + "x" + height);
+					}
+				}
+				return frames;
+			}
+		}
+	}
+}
