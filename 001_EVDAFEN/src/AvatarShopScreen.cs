@@ -46,7 +46,7 @@ public class AvatarShopScreen : MonoBehaviour
 
 	void Start()
     {
-		SolmeLioAdsManager.Instance.ShowAd("AvatarSelect").Wait(new Action<string> (result =>
+		DarkNebulaAdsManager.Instance.ShowAd("AvatarSelect").Wait(new Action<string> (result =>
 		{
 			StartProcedure();
 		}));
@@ -204,7 +204,7 @@ public class AvatarShopScreen : MonoBehaviour
 		// buy-currency prompt opens.
 		if(HardCurrencyManager.Instance.Spend(_visibleAvatar.Price))
 		{		
-			SolmeLioMetrics.CurrencyPurchase(_visibleAvatar.ID);
+			DarkNebulaMetrics.CurrencyPurchase(_visibleAvatar.ID);
 			AvatarManager.UnlockAvatar(_visibleAvatar);
 	        UpdateButtonsAndPrice();
 	        BounceActiveButton();

@@ -30,7 +30,7 @@ public class BoosterShopScreen : MonoBehaviour
 	{
 		// Setup waits until the ad call completes, so the buttons and booster fields stay unwired
 		// while the ad is showing.
-		SolmeLioAdsManager.Instance.ShowAd("BoosterShop")
+		DarkNebulaAdsManager.Instance.ShowAd("BoosterShop")
 			.Wait(_ => { StartProcedure(); });
 	}
 	
@@ -121,15 +121,15 @@ public class BoosterShopScreen : MonoBehaviour
 		
 		if(booster.Type == Booster.BoosterType.SPEED)
 		{
-			SolmeLioMetrics.LevelUpgradeSpeed(LoadLevelScreen.LevelToLoad);	
+			DarkNebulaMetrics.LevelUpgradeSpeed(LoadLevelScreen.LevelToLoad);	
 		}
 		else if(booster.Type == Booster.BoosterType.SHIELD)
 		{
-			SolmeLioMetrics.LevelUpgradeShield(LoadLevelScreen.LevelToLoad);	
+			DarkNebulaMetrics.LevelUpgradeShield(LoadLevelScreen.LevelToLoad);	
 		}
 		else if(booster.Type == Booster.BoosterType.MAGNET)
 		{
-			SolmeLioMetrics.LevelUpgradeMagnet(LoadLevelScreen.LevelToLoad);	
+			DarkNebulaMetrics.LevelUpgradeMagnet(LoadLevelScreen.LevelToLoad);	
 		}
 	}
 	
@@ -142,8 +142,8 @@ public class BoosterShopScreen : MonoBehaviour
 		{
 			NotifyFlurryOfCurrentBooster();
 			
-			SolmeLioMetrics.LevelUpgrade(_currentProduct.ID, LoadLevelScreen.LevelToLoad);
-			SolmeLioMetrics.CurrencyPurchase(_currentProduct.ID);
+			DarkNebulaMetrics.LevelUpgrade(_currentProduct.ID, LoadLevelScreen.LevelToLoad);
+			DarkNebulaMetrics.CurrencyPurchase(_currentProduct.ID);
 			BoosterManager.UnlockBooster(_currentProduct.ID, true);
 			StartCoroutine(GotoPreviousScene());
 		}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using EVDAFEN;
 
 public class CalibrateScreen : MonoBehaviour
 {

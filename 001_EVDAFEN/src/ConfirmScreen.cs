@@ -1,4 +1,5 @@
 using UnityEngine;
+using EVDAFEN;
 
 /// <summary>
 /// Yes/No dialog on btn0 and btn1. Escape counts as No.

@@ -1,4 +1,4 @@
-using Sphero;
+using static Sphero;
 using UnityEngine;
 
 public class DarkNebulaInput

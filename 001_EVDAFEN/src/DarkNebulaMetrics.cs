@@ -402,10 +402,10 @@ public static class DarkNebulaQuaravel
             {
                 if (EVDAFEN.CustomBuildVariables<CustomBuildVars>.Instance.QuaravelTargetDevEnvironment)
                 {
-                    _connect = new Quaravel.Connect(Quaravel.HostConfiguration.DevelopmentHost, Quaravel.Connect.Options.TwoFactorAuthentication);
+                    _connect = new Quaravel.Connect(Quaravel.HostConfiguration.DevelopmentHost, Quaravel.Connect.Options.MessageAuthentication);
                 }
                 else {
-                    _connect = new Quaravel.Connect(Quaravel.HostConfiguration.ProductionHost, Quaravel.Connect.Options.TwoFactorAuthentication);
+                    _connect = new Quaravel.Connect(Quaravel.HostConfiguration.ProductionHost, Quaravel.Connect.Options.MessageAuthentication);
                 }
             }
             return _connect;

@@ -41,7 +41,6 @@ public class EndShip : Entity
         else
         {
 			World.TriggerEndOfLevel();
-            World.LoadLevel("LevelComplete", 0.5f);
         }
 		
 		// The total score goes to the global leaderboard only when every level on this difficulty

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using DarkNebulaQuaravel;
+using static DarkNebulaQuaravel;
 using Quaravel;
 
 /// <summary>
@@ -46,11 +46,11 @@ public class GetQuaravelSimpleButton : SimpleButton
 		// name.
 		DarkNebulaQuaravel.Connect.Authorize().Wait(pResult =>
 		{
-			if (pResult == AuthorizationResult.Approval)
+			if (pResult == AuthorizationResult.Granted)
 			{
 				DarkNebulaMetrics.QuaravelConnectSuccess();
 			}
-			else if (pResult == AuthorizationResult.Cancelled)
+			else if (pResult == AuthorizationResult.Denied)
 			{
 				DarkNebulaMetrics.QuaravelConnectCancel();
 			}

@@ -48,7 +48,7 @@ public class IAPLoadingPopup : MonoBehaviour {
 	public static IAPLoadingPopup Fail(string pText) {
 		IAPLoadingPopup popup = Show(string.Empty);
 		popup.ShowFailText(pText);
-		EVDAFEN.Timer.Delay(2, delegate {
+		Quaravel.Timer.Delay(2, delegate {
 			HidePopup();
 		});
 		return popup;

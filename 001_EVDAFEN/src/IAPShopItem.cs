@@ -1,6 +1,7 @@
 using UnityEngine;
 using Quaravel;
 using System;
+using EVDAFEN;
 
 public class IAPShopItem : MonoBehaviour {
 	[SerializeField] private SimpleButton _buyButton;

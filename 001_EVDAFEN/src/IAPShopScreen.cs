@@ -72,7 +72,7 @@ public class IAPShopScreen : MonoBehaviour {
 		// Only success, fail and cancel are handled; any other state leaves the loading popup
 		// visible.
 		IAPmanager.Instance.Purchase(pItem).Wait(delegate(InAppPurchaseResult pIAPResult) {
-				if(pIAPResult.State == InAppPurchaseState.State_Success) {
+				if(pIAPResult.State == InAppPurchaseState.Successful) {
 					UserPurchases.Instance.HasPurchasedIAP = true;
 					DarkNebulaMetrics.PurchaseIAPSuccess (pItem.ID);
 					pItem.GiveItem();
@@ -85,13 +85,13 @@ public class IAPShopScreen : MonoBehaviour {
 						Debug.LogError("Not a valid product");
 					}
 					IAPLoadingPopup.HidePopup();
-				} else if(pIAPResult.State == InAppPurchaseState.State_Fail) {
+				} else if(pIAPResult.State == InAppPurchaseState.Failed) {
 					DarkNebulaMetrics.PurchaseIAPFail (pItem.ID);
 					_loadingPopup.ShowFailText();
-					EVDAFEN.Timer.Delay(2, delegate {
+					Quaravel.Timer.Delay(2, delegate {
 						IAPLoadingPopup.HidePopup();
 					});
-				} else if(pIAPResult.State == InAppPurchaseState.State_Cancel) {
+				} else if(pIAPResult.State == InAppPurchaseState.Cancelled) {
 					DarkNebulaMetrics.PurchaseIAPCancel (pItem.ID);
 					IAPLoadingPopup.HidePopup();
 				}

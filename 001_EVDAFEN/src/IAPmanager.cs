@@ -1,5 +1,6 @@
 using EVDAFEN;
 using EVDAFEN.JSON;
+using Quaravel;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -88,7 +89,7 @@ public class IAPmanager
         if (_iAppService == null)
         {
             InitIAPService();
-            return Async<InAppPurchaseResult>.MakePrecompleted(new InAppPurchaseResult(InAppPurchaseState.UnknownError));
+            return Async<InAppPurchaseResult>.MakePrecompleted(new InAppPurchaseResult(InAppPurchaseState.Failed));
         }
 
         // wrap the purchase result to consume anything thay is consumable
@@ -96,7 +97,7 @@ public class IAPmanager
         {
             // Only completed purchases of consumable items are consumed. This continuation does
             // not call GiveItem.
-            if (pInAppPurchaseResult.State == InAppPurchaseState.Completed && pItem.IsConsumable)
+            if (pInAppPurchaseResult.State == InAppPurchaseState.Successful && pItem.IsConsumable)
             {
                 _iAppService.Consume(pItem.ID);
             }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Quaravel;
 using System;
+using EVDAFEN;
 
 public class LeaderboardController : MonoBehaviour {
 
@@ -13,7 +14,7 @@ public class LeaderboardController : MonoBehaviour {
 	[SerializeField] private Quaravel.LeaderboardViewType[] _wantedViewTypes;
 
 	private bool _isExpert = false;
-	private Quaravel.LeaderboardViewType _viewType = LeaderboardViewType.RECENTLY_PLAYED;
+	private Quaravel.LeaderboardViewType _viewType = LeaderboardViewType.Daily;
 	private int _level = 1;
 
 
@@ -157,7 +158,7 @@ public class LeaderboardController : MonoBehaviour {
 				_leaderboardView.SetList(new System.Collections.Generic.List<LeaderboardEntryVO>(), _isExpert);
 				// The message is shown after a short delay, so it comes after the view has
 				// finished handling SetList.
-				EVDAFEN.Timer.Delay(0.01f, () => {
+				Quaravel.Timer.Delay(0.01f, () => {
 					ShowInfoText("NO TOTAL SCORE INFO".Localize());
 				});
 			}

@@ -81,7 +81,7 @@ public class LeaderboardView : MonoBehaviour
 		{
 			GenericWaitPopup.HidePopup();
 			base.gameObject.SetActive(true);
-			if (result == Quaravel.AuthorizationResult.Success)
+			if (result == Quaravel.AuthorizationResult.Granted)
 			{
 				LeaderboardController leaderboardController = UnityEngine.Object.FindObjectOfType<LeaderboardController>();
 				if (leaderboardController != null)

@@ -43,7 +43,7 @@ public class LevelCompleteFinalSection : LevelCompleteSection
 			// A gold star has no next star, so the next-star time is shown only below gold.
 			if (LevelCompleteScreen.Result.Star != StarValue.Gold)
 			{
-				global::EVDAFEN.Timer.Delay(0.4f, delegate
+				global::Quaravel.Timer.Delay(0.4f, delegate
 				{
 					ShowNextStarTime();
 				});

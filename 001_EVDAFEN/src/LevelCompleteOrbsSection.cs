@@ -26,7 +26,7 @@ public class LevelCompleteOrbsSection : LevelCompleteSection
 	{
 		StarSound(false);
 		done = true;
-		global::EVDAFEN.Timer.Delay(1f, delegate
+		global::Quaravel.Timer.Delay(1f, delegate
 		{
 			SetComplete();
 		});

@@ -324,7 +324,7 @@ public class LevelCompleteScreen : MonoBehaviour {
 			return;
 		}
 
-		leaderboard.GetLocalPlayer(LeaderboardViewType.Global).Wait((pLeaderboardEntry) =>
+		leaderboard.GetLocalPlayer(LeaderboardViewType.Alltime).Wait((pLeaderboardEntry) =>
 		{
 			if (pLeaderboardEntry == null)
 			{
@@ -365,6 +365,7 @@ public class LevelCompleteScreen : MonoBehaviour {
 			PreviousBestCompletionTime = Result.CompletionTime;
 		}
 
+		bool isFirstCompletion = !UserProgress.Instance.HaveCompletedLevel(Result.LevelNum, Result.Expert);
 		int starInDB = UserProgress.Instance.GetLevelStar(Result.LevelNum, Result.Expert);
 
 		// Stored stars are 1-based (bronze 1, silver 2, gold 3) with 0 meaning none, so the enum
@@ -376,9 +377,9 @@ public class LevelCompleteScreen : MonoBehaviour {
 
 		// HaveCompletedLevel is read before any completion flag is set, so the new-completion
 		// argument reflects this run.
-		DarkNebulaMetrics.LevelCompleted(Result.LevelNum, Result.CompletionTime, Result.Expert, !UserProgress.Instance.HaveCompletedLevel(Result.LevelNum, Result.Expert),AvatarManager.Instance.ActiveAvatar.Name);
+		DarkNebulaMetrics.LevelCompleted(Result.LevelNum, Result.CompletionTime, Result.Expert, isFirstCompletion,AvatarManager.Instance.ActiveAvatar.Name);
 
-		if (!UserProgress.Instance.HaveCompletedLevel(Result.LevelNum, Result.Expert))
+		if (isFirstCompletion)
 		{
 			// Level 23 is the last level, so progression never reports a level past it.
 			DarkNebulaMetrics.LevelProgression(Mathf.Min(23,Result.LevelNum + 1), Result.Expert);

@@ -77,7 +77,7 @@ public class LevelCompleteSection : MonoBehaviour {
 
 		// The 0.5 s delay lets the container show before timing begins; Update stays idle until
 		// then.
-		EVDAFEN.Timer.Delay(0.5f, () =>
+		Quaravel.Timer.Delay(0.5f, () =>
 		{
 			SetupStartTime(); 
 		});

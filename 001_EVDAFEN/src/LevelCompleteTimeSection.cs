@@ -36,7 +36,7 @@ public class LevelCompleteTimeSection : LevelCompleteSection {
 		TitleBest.gameObject.SetActive(true);
 		TitleBestValue.gameObject.SetActive(true);
 
-		EVDAFEN.Timer.Delay(0.5f, () =>
+		Quaravel.Timer.Delay(0.5f, () =>
 		{
 			SetComplete();
 		});

@@ -66,7 +66,7 @@ public class LevelManager
         var key = "Scenes";
 
         // parse the JSON
-        JValue json = JValue.Parse(build, JValue.ParseOptions.CaseSensitiveProperties);
+        JValue json = JValue.Parse(build, JValue.ParseOptions.Default);
         var dictionary = json.AsDictionary;
         if(dictionary != null && dictionary.ContainsKey(key))
         {
@@ -95,7 +95,7 @@ public class LevelManager
         }
         json.Add("Scenes", jsonArray);
 
-        var text = json.Format(JValue.FormatMode.Indented);
+        var text = json.Format(JValue.FormatMode.Verbose);
         // Writes into the project's Resources folder, which is where LoadScenes reads it back
         // through Resources.Load.
         File.WriteAllText(Path.Combine(Path.Combine(Application.dataPath, "Resources"), "buildsettings.txt"), text);

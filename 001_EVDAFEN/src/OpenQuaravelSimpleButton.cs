@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using DarkNebulaQuaravel;
+using static DarkNebulaQuaravel;
 
 /// <summary>
 /// Showhs the given link if the quaravel app is installed, and the link to install it otherwise.

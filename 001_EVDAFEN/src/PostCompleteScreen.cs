@@ -32,7 +32,7 @@ public class PostCompleteScreen : MonoBehaviour
 
 	void Start()
 	{
-		SolmeLioAdsManager.Instance.ShowAd("PostComplete").Wait(new Action<string> (result =>
+		DarkNebulaAdsManager.Instance.ShowAd("PostComplete").Wait(new Action<string> (result =>
 		{
 			StartProcedure();
 		}));

@@ -2,6 +2,7 @@ using utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Quaravel;
 
 namespace EVDAFEN
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using utils;
 using System;
 using UnityEngine;
+using Quaravel;
 
 namespace EVDAFEN
 {
