@@ -128,7 +128,7 @@ public class MainMenuScreen : MonoBehaviour
 
 	void OnQuitButton(SimpleButton source) 
 	{
-		onQuit();
+		PromptQuit();
 	}
 
 	void SetEnabled(bool on) 

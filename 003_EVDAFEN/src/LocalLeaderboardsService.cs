@@ -102,7 +102,7 @@ namespace EVDAFEN
 		public Async<List<LeaderboardEntry>> GetScoresForLevel(string pBoardId, int pLevel, int pOffset, int pCount)
 		{
 			var lb = GetLeaderboard (pBoardId, pLevel);
-			return Async.MakePrecompleted (lb.Entries.Slice (pOffset, pCount).ToList ());
+			return Async.MakePrecompleted (EnumerableExtensions.Slice (lb.Entries, pOffset, pCount).ToList ());
 		}
 		
 		public bool SupportsPerScoreNames { get { return true; } }

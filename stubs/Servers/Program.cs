@@ -22,11 +22,20 @@ namespace Servers
 			QuaravelServer quaravel = QuaravelServer.FromSettingsFile(Path.Combine(AppContext.BaseDirectory, "Resources", "SoldeNoSettings.json"));
 			quaravel.Log = Console.WriteLine;
 			Console.WriteLine("Quaravel server on 127.0.0.1:" + quaravel.Start(quaravelPort));
+			// The translation service's port: the second argument, else TRANSLATION_PORT, else 5081.
+			int translationPort;
+			if (!int.TryParse(pArguments.Length > 1 ? pArguments[1] : Environment.GetEnvironmentVariable("TRANSLATION_PORT"), out translationPort))
+			{
+				translationPort = 5081;
+			}
+			TranslationServer translation = new TranslationServer { Log = Console.WriteLine };
+			Console.WriteLine("Translation service on 127.0.0.1:" + translation.Start(translationPort));
 
 			ManualResetEventSlim stopped = new ManualResetEventSlim();
 			Console.CancelKeyPress += (pSender, pEvent) => { pEvent.Cancel = true; stopped.Set(); };
 			stopped.Wait();
 			quaravel.Stop();
+			translation.Stop();
 		}
 	}
 }

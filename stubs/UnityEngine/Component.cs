@@ -94,6 +94,7 @@ namespace UnityEngine
 	{
 		internal bool _awoken;
 		internal bool _started;
+		internal int _enabledInPass = -1;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

@@ -246,7 +246,10 @@ namespace UnityEngine
 			{
 				b._onEnableSent = true;
 				if (m != null)
+				{
+					m._enabledInPass = _pass;
 					Call(m, "OnEnable");
+				}
 				else
 					b.OnEngineEnable();
 			}
@@ -312,10 +315,14 @@ namespace UnityEngine
 			}
 		}
 
+		// A script enabled during a pass gets that message from the next pass on, as in Unity.
+		static int _pass;
+
 		static void CallAll(string name)
 		{
+			_pass++;
 			foreach (MonoBehaviour m in _scripts.ToArray())
-				if (m._started && m._enabled && !m._destroyed && m._gameObject.activeInHierarchy)
+				if (m._started && m._enabled && !m._destroyed && m._gameObject.activeInHierarchy && m._enabledInPass != _pass)
 					Call(m, name);
 		}
 

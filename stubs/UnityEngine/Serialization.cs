@@ -60,7 +60,7 @@ namespace UnityEngine
 		{
 			if (IsPlain(t) || typeof(Object).IsAssignableFrom(t))
 				return true;
-			if (t.Assembly == typeof(Object).Assembly)
+			if (t.Assembly == typeof(Object).Assembly && !t.IsArray)
 				return t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false);
 			Type element = ElementType(t);
 			if (element != null)

@@ -1,0 +1,86 @@
+using Quaravel;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// The leaderboards: the level flipper and back button on the main camera; the controller with
+	/// its view-type flipper and info text; and the list, seen through a camera of its own (the view
+	/// finds it above itself), with the normal/expert headers, the rows copied from the entry
+	/// prefab, the loading spinner and the Quaravel button shown while signed out.
+	/// </summary>
+	public static class LeaderboardScene
+	{
+		[Scene("Leaderboard")]
+		static void Build()
+		{
+			Make.Camera("Hud Camera");
+			GameObject screen = Make.Object("LeaderboardScreen", null);
+			FlipperButtonMultiple("GfxLevelFlipper", screen, 160f);
+			Make.Button<SimpleButton>("GfxGoBackButton", screen, 0f, -200f);
+
+			LeaderboardController controller = Make.Object<LeaderboardController>("LeaderboardController", screen);
+			FlipperButtonMultiple("ViewTypeFlipper", controller.gameObject, 110f);
+			Make.Text("InfoText", controller.gameObject, 0f, -160f);
+			Make.Set(controller, "_wantedViewTypes", new[] { LeaderboardViewType.Daily, LeaderboardViewType.Weekly, LeaderboardViewType.Alltime });
+
+			Camera listCamera = Make.Camera("ListCamera", null, false);
+			listCamera.transform.position = new Vector3(1000f, 0f, -100f);
+			listCamera.orthographicSize = 90f;
+			listCamera.depth = 1f;
+			listCamera.rect = new Rect(0.05f, 0.2f, 0.9f, 0.37f);
+			GameObject view = Make.Object("LeaderboardView", listCamera.gameObject, 0f, 0f, 100f);
+			view.AddComponent<BoxCollider>().size = new Vector3(300f, 180f, 10f);
+			view.GetComponent<BoxCollider>().center = new Vector3(0f, -36f, 0f);
+			Header("GfxHeaderNormal", view, -60f, "NORMAL");
+			Header("GfxHeaderExpert", view, 60f, "EXPERT");
+			Make.Object("GfxContent", view, 0f, 54f);
+			Make.Object<MeshRenderer>("LoadingSpinner", view, 0f, -18f).gameObject.AddComponent<LoadingSpinner>();
+			GameObject ad = Make.Object("QuaravelAdContainer", view, 0f, -18f, -10f);
+			Make.Button<SimpleButton>("QuaravelButton", ad, 0f, 0f, "GET QUARAVEL");
+
+			LeaderboardEntry entry = Make.Prefab("EntryPrefab").AddComponent<LeaderboardEntry>();
+			Make.Sprite("Background", entry.gameObject, 0f, 0f, "LeaderboardEven", "LeaderboardOdd");
+			Make.Text("PositionText", entry.gameObject, -130f, 0f);
+			Make.Object<MeshRenderer>("ProfileImage", entry.gameObject, -100f, 0f);
+			Make.Object<SysFontText>("NameText", entry.gameObject, -40f, 0f);
+			Make.Text("UserIDText", entry.gameObject, -40f, -10f);
+			Make.Text("TimeText", entry.gameObject, 80f, 0f);
+			Make.Sprite("GfxStar", entry.gameObject, 130f, 0f, "Skillstars/0", "Skillstars/1", "Skillstars/2", "SkillstarsExpert/0", "SkillstarsExpert/1", "SkillstarsExpert/2");
+			Make.Wire(entry);
+
+			Make.Wire(view.AddComponent<LeaderboardView>());
+			Make.Wire(controller);
+			Make.Wire(screen.AddComponent<LeaderboardScreen>());
+		}
+
+		/// <summary>
+		/// A flipper through several values (FlipperButtonMultipleValues).
+		/// </summary>
+		public static FlipperButtonMultipleValues FlipperButtonMultiple(string pName, GameObject pParent, float pY)
+		{
+			FlipperButtonMultipleValues flipper = Make.Object<FlipperButtonMultipleValues>(pName, pParent, 0f, pY);
+			Make.Text("Title", flipper.gameObject, 0f, 14f);
+			Make.Text("Value", flipper.gameObject, 0f, -10f);
+			Make.Button<SimpleButton>("ButtonLeft", flipper.gameObject, -110f, 0f, 40f, 40f);
+			Make.Button<SimpleButton>("ButtonRight", flipper.gameObject, 110f, 0f, 40f, 40f);
+			Make.Object<MeshRenderer>("Overlay", flipper.gameObject);
+			return Make.Wire(flipper);
+		}
+
+		/// <summary>
+		/// A normal/expert header: a toggle with its sprite and a label that the toggle localizes.
+		/// </summary>
+		static void Header(string pName, GameObject pView, float pX, string pStringId)
+		{
+			ToggleButton toggle = Make.Object<ToggleButton>(pName, pView, pX, 72f);
+			toggle.gameObject.AddComponent<BoxCollider>().size = new Vector3(110f, 30f, 10f);
+			toggle.buttonOnSprite = "toggle_on";
+			toggle.buttonOffSprite = "toggle_off";
+			Make.Sprite("Sprite", toggle.gameObject, 0f, 0f, "toggle_off", "toggle_on");
+			tk2dTextMesh label = Make.Object<tk2dTextMesh>("Label", toggle.gameObject);
+			label.text = pStringId;
+			label.gameObject.AddComponent<SimpleText>();
+		}
+	}
+}

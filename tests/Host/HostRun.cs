@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading.Tasks;
+
+namespace Tests.Host
+{
+	/// <summary>
+	/// Runs the built host as a player would: a child process in a folder of its own (its PlayerPrefs
+	/// are kept there, so a second run in the same folder is a restart), fed typed commands until the
+	/// end of input, with what it printed kept. Screens holds each `show`'s output in order.
+	/// </summary>
+	public sealed class HostRun
+	{
+		public string Output { get; private set; }
+		public List<string> Screens { get; private set; }
+
+		/// <summary>
+		/// True when the host quit (the game's Application.Quit, `quit` or the end of input).
+		/// </summary>
+		public bool Quit
+		{
+			get { return Output.Contains("== quit =="); }
+		}
+
+		/// <summary>
+		/// A new empty folder for a player's runs.
+		/// </summary>
+		public static string NewFolder()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid());
+			Directory.CreateDirectory(folder);
+			return folder;
+		}
+
+		public static HostRun Start(string pFolder, params string[] pCommands)
+		{
+			ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+			{
+				WorkingDirectory = pFolder,
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+				UseShellExecute = false
+			};
+			start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+			start.Environment["UNITY_PREFS"] = Path.Combine(pFolder, "prefs");
+			start.Environment.Remove("UNITY_HOSTS");
+			start.Environment.Remove("UNITY_RESOURCES");
+			start.Environment.Remove("UNITY_LANGUAGE");
+
+			using (Process host = Process.Start(start))
+			{
+				host.ErrorDataReceived += delegate { };
+				host.BeginErrorReadLine();
+				Task<string> output = host.StandardOutput.ReadToEndAsync();
+				host.StandardInput.Write(string.Join("\n", pCommands) + "\n");
+				host.StandardInput.Close();
+				if (!host.WaitForExit(60000))
+				{
+					host.Kill(true);
+				}
+				return new HostRun { Output = output.Result, Screens = ScreensIn(output.Result) };
+			}
+		}
+
+		static List<string> ScreensIn(string pOutput)
+		{
+			List<string> screens = new List<string>();
+			string screen = null;
+			foreach (string line in pOutput.Split('\n'))
+			{
+				if (line.StartsWith("== ") && line != "== quit ==")
+				{
+					screen = line + "\n";
+					screens.Add(screen);
+				}
+				else if (screen != null && !line.StartsWith("> ") && line != "== quit ==")
+				{
+					screens[screens.Count - 1] = screen += line + "\n";
+				}
+				else
+				{
+					screen = null;
+				}
+			}
+			return screens;
+		}
+	}
+}

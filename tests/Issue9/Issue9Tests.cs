@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using EVDAFEN;
+using Host;
+using Servers;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Issue9
+{
+	/// <summary>
+	/// Jobs 5 (robot ball), 22 (localization), 23 (the framework calls of the example) and 24
+	/// (translation sync), in this process: the robot ball through the host's own scene builders and
+	/// commands, so the game's input can be read as well.
+	/// </summary>
+	public class Issue9Tests : IDisposable
+	{
+		private readonly string _folder = Path.Combine(Path.GetTempPath(), "issue9-tests-" + Guid.NewGuid());
+
+		public Issue9Tests()
+		{
+			EngineHost.Reset();
+			EngineHost.ResourceFolders = new[] { Path.Combine(AppContext.BaseDirectory, "Resources") };
+			EngineHost.PrefsFolder = Path.Combine(_folder, "prefs");
+		}
+
+		public void Dispose()
+		{
+			EngineHost.SystemLanguage = SystemLanguage.English;
+			LocalizationManager.SetToLoadFromText();
+			LocalizationManager.Instance.ResetForTesting();
+			if (Directory.Exists(_folder))
+			{
+				Directory.Delete(_folder, true);
+			}
+		}
+
+		[Fact]
+		public void TheRobotBallIsSearchedConnectedSteersAndDisconnectsFromTheOptions()
+		{
+			SceneAttribute.RegisterAll(typeof(SceneAttribute).Assembly);
+			Application.LoadLevel("MainMenu");
+			EngineHost.Run(1f);
+			Func<string[], string> play = pCommands => string.Concat(pCommands.Select(Commands.Run));
+
+			string adapterOff = play(new[] { "ball adapter off", "tap OptionsButton", "tap CONNECT SPHERO", "show" });
+			string noRobot = play(new[] { "tap GO BACK", "ball adapter on", "tap CONNECT SPHERO", "show" });
+			string twoRobots = play(new[] { "tap GO BACK", "ball robots Alpha Beta", "tap CONNECT SPHERO", "show" });
+			string oneRobot = play(new[] { "tap GO BACK", "ball robots Alpha", "tap CONNECT SPHERO", "show" });
+			play(new[] { "tilt -0.5 0.5", "ball 0.3 0.1" });
+			Vector2 steering = DarkNebulaInput.GetInput();
+			string connected = play(new[] { "tap GO BACK", "show" });
+			string disconnected = play(new[] { "tap DISCONNECT SPHERO", "show" });
+
+			Assert.Contains("SubTitle \"BLUETOOTH IS NOT ENABLED\"", adapterOff);
+			Assert.Contains("SubTitle \"PAIR A SPHERO FIRST\"", noRobot);
+			Assert.Matches("SubTitle \"TAP A SPHERO TO CONNECT\"[\\s\\S]*Label \"ALPHA\"[\\s\\S]*Label \"BETA\"", twoRobots);
+			Assert.Contains("SubTitle \"CONNECTED\"", oneRobot);
+			Assert.Equal(0.6f, steering.x, 2);
+			Assert.Equal(0.21f, steering.y, 2);
+			Assert.Contains("Label \"DISCONNECT SPHERO\"", connected);
+			Assert.Contains("Label \"CONNECT SPHERO\"", disconnected);
+			Assert.False(DarkNebulaInput.UseSphero);
+		}
+
+		[Fact]
+		public void ArabicIsRightToLeftAndTheGameLanguageClassReadsTheSameFiles()
+		{
+			EngineHost.SystemLanguage = SystemLanguage.Arabic;
+			LocalizationManager.Instance.ResetForTesting();
+			GameObject label = new GameObject("Label");
+			label.transform.localPosition = new Vector3(40f, 10f, 0f);
+			label.AddComponent<DynamicFont>();
+			RightToLeftHelper helper = label.AddComponent<RightToLeftHelper>();
+			Make.Set(helper, "_flipPosition", true);
+			Make.Set(helper, "_offset", new Vector3(5f, 0f, 0f));
+			EngineHost.Step();
+
+			Assert.Equal("ابدأ اللعب", "PLAY GAME".Localize());
+			Assert.Equal(new Vector3(-35f, 10f, 0f), label.transform.localPosition);
+			Language.SetLanguage(SystemLanguage.Spanish);
+			Assert.Equal("JUGAR", Language.Get("PLAY GAME"));
+			Language.SetLanguage(SystemLanguage.Arabic);
+			Assert.Equal("PLAY GAME", Language.Get("PLAY GAME"));
+		}
+
+		[Fact]
+		public void LocalLeaderboardsListTheBestScoresFirstAndThePlayersPosition()
+		{
+			LocalLeaderboardsService leaderboards = new LocalLeaderboardsService { DefaultPlayerName = "Player" };
+			leaderboards.Initialize();
+			leaderboards.SubmitScoreForLevel("issue9", 3, 120);
+			leaderboards.LocalPlayerName = "Ann";
+
+			Assert.Equal(0, leaderboards.SubmitScoreForLevel("issue9", 3, 150).Result);
+			Assert.Equal(new[] { "Ann 150", "Player 120" }, leaderboards.GetScoresForLevel("issue9", 3, 10).Result.Select(pEntry => pEntry.UserName + " " + pEntry.Score));
+			Assert.Equal(-1, leaderboards.GetLocalPlayerBestPositionForLevel("issue9", 4).Result);
+			Assert.True(PathPattern.Matches("Resources/**/*.txt", "Resources/Languages/en.txt"));
+		}
+
+		[Fact]
+		public void AMasterFileIsCreatedUpdatedAndDownloadedWhereLocalizationReadsIt()
+		{
+			TranslationServer server = new TranslationServer();
+			EngineHost.Hosts["api.getlocalization.com"] = "127.0.0.1:" + server.Start(0);
+			EngineHost.DataPath = Path.Combine(_folder, "Assets");
+			EngineHost.ResourceFolders = new[] { Path.Combine(EngineHost.DataPath, "Resources") };
+			Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources", "Languages"));
+			GetLocalization sync = GetLocalizationManager.GetLocalization;
+			List<GetLocalization.Phrase> phrases = new List<GetLocalization.Phrase> { new GetLocalization.Phrase("menu.play", "PLAY", "") };
+			Func<Action<Action<bool, string>>, bool> transfer = pStart =>
+			{
+				bool? success = null;
+				pStart((pSuccess, pText) => success = pSuccess);
+				while (success == null)
+				{
+					EngineHost.Step();
+					GetLocalization.UpdateInEditor();
+				}
+				return success.Value;
+			};
+
+			Assert.True(transfer(pDone => sync.UploadNewMasterFile(GetLocalization.BuildResxFromPhraselist(phrases), "Strings.resx", pDone)));
+			phrases[0].phrase = "PLAY GAME";
+			Assert.True(transfer(pDone => sync.UpdateMasterFileForLanguage(GetLocalization.BuildResxFromPhraselist(phrases), "Strings.resx", pDone)));
+			Assert.False(transfer(pDone => sync.GetMasterFileForLanguage("Strings.resx", "de", pDone)));
+			Assert.True(transfer(pDone => sync.GetMasterFileForLanguage("Strings.resx", "en", pDone)));
+			server.Stop();
+			LocalizationManager.SetToLoadFromResx("Strings");
+			LocalizationManager.Instance.ResetForTesting();
+
+			Assert.Equal("PLAY GAME", LocalizationManager.Instance.GetText("menu.play"));
+		}
+	}
+}
