@@ -17,6 +17,7 @@ namespace Host
 			"show              the scene and its active objects with their texts and sprites\n" +
 			"tap NAME          press and release the mouse over that object (a name, a path end such as\n" +
 			"                  FlipperMusic/ButtonRight, or a text shown on a button)\n" +
+			"swipe NAME DX     press over that object, drag DX screen units sideways, release\n" +
 			"tilt X Y          the device's tilt (Input.acceleration, in g)\n" +
 			"key NAME          press a key for one frame (Escape, Menu)\n" +
 			"type TEXT         type text (into the focused input box)\n" +
@@ -46,7 +47,10 @@ namespace Host
 				case "show":
 					return Show.Screen();
 				case "tap":
-					return Tap(argument);
+					return Tap(argument, 0f);
+				case "swipe":
+					int last = argument.LastIndexOf(' ');
+					return last < 0 ? "swipe NAME DX\n" : Tap(argument.Substring(0, last), Number(new[] { argument.Substring(last + 1) }, 0));
 				case "tilt":
 					float x = Number(numbers, 0), y = Number(numbers, 1);
 					EngineHost.SetAcceleration(new Vector3(x, y, -(float)Math.Sqrt(Math.Max(0f, 1f - x * x - y * y))));
@@ -99,9 +103,9 @@ namespace Host
 
 		/// <summary>
 		/// Mouse down over the object's collider, held a frame, then up, at the screen point where
-		/// the camera that views it shows the collider's centre.
+		/// the camera that views it shows the collider's centre; a swipe moves pDragX sideways while held.
 		/// </summary>
-		static string Tap(string pName)
+		static string Tap(string pName, float pDragX)
 		{
 			Collider target = Find(pName);
 			if (target == null)
@@ -119,6 +123,8 @@ namespace Host
 			// there), up on the third: a quick tap as a finger makes it.
 			EngineHost.SetMouse(point, true);
 			EngineHost.Step();
+			point.x += pDragX;
+			EngineHost.SetMouse(point, true);
 			EngineHost.Step();
 			EngineHost.SetMouse(point, false);
 			EngineHost.Run(FramesAfterInput);

@@ -7,11 +7,9 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
-using System.Threading;
 using System.Web;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
@@ -31,7 +29,7 @@ namespace Servers
 	/// to a signed request (and to security) carries "X-Quaravel-Mac: {next nonce}:{mac of
 	/// token, next nonce, reply body}". Times on the leaderboards are scores: lower is better.
 	/// </summary>
-	public class QuaravelServer
+	public class QuaravelServer : LoopbackServer
 	{
 		private const string MacHeader = "X-Quaravel-Mac";
 		private const int TokenLifetimeSeconds = 3600;
@@ -71,13 +69,6 @@ namespace Servers
 		private readonly Dictionary<string, User> _refreshTokens = new Dictionary<string, User>();
 		private readonly Dictionary<string, string> _nonces = new Dictionary<string, string>();
 		private readonly List<Score> _scores = new List<Score>();
-		private HttpListener _listener;
-		private Thread _thread;
-
-		/// <summary>
-		/// Receives one line per refused request; silent unless set.
-		/// </summary>
-		public Action<string> Log = delegate { };
 
 		public QuaravelServer(string pClientId, string pApplicationKey)
 		{
@@ -94,69 +85,13 @@ namespace Servers
 			return new QuaravelServer((string)settings["ApplicationIdentifier"], (string)settings["ApplicationKey"]);
 		}
 
-		public int Port { get; private set; }
-
-		/// <summary>
-		/// Listens on 127.0.0.1 at the port (0: a free one) and returns the port.
-		/// </summary>
-		public int Start(int pPort)
+		protected override void ReplyFailure(HttpListenerContext pContext, Exception pException)
 		{
-			if (pPort == 0)
-			{
-				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				pPort = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-			}
-			Port = pPort;
-			_listener = new HttpListener();
-			_listener.Prefixes.Add("http://127.0.0.1:" + pPort + "/");
-			_listener.Start();
-			_thread = new Thread(Serve) { IsBackground = true, Name = "QuaravelServer" };
-			_thread.Start();
-			return pPort;
+			Log("500 " + pContext.Request.Url.AbsolutePath + ": " + pException.Message);
+			Reply(pContext, 500, Error("server_error", pException.Message), null);
 		}
 
-		public void Stop()
-		{
-			_listener.Close();
-			_thread.Join();
-		}
-
-		private void Serve()
-		{
-			while (true)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = _listener.GetContext();
-				}
-				catch (Exception)
-				{
-					return;
-				}
-
-				try
-				{
-					Handle(context);
-				}
-				catch (Exception exception)
-				{
-					Log("500 " + context.Request.Url.AbsolutePath + ": " + exception.Message);
-					try
-					{
-						Reply(context, 500, Error("server_error", exception.Message), null);
-					}
-					catch (Exception)
-					{
-						// The connection is gone (the client left or the server stopped).
-					}
-				}
-			}
-		}
-
-		private void Handle(HttpListenerContext pContext)
+		protected override void Handle(HttpListenerContext pContext)
 		{
 			HttpListenerRequest request = pContext.Request;
 			string path = request.Url.AbsolutePath.Trim('/');

@@ -6,10 +6,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
-using System.Threading;
 
 namespace Servers
 {
@@ -20,7 +18,7 @@ namespace Servers
 	/// {project}/api/update-master/ (POST, the same form): new content for an existing master file;
 	/// {project}/api/translations/file/{file}/{language}/ (GET): the file's text in that language.
 	/// </summary>
-	public class TranslationServer
+	public class TranslationServer : LoopbackServer
 	{
 		private class MasterFile
 		{
@@ -32,79 +30,13 @@ namespace Servers
 		/// Master files by "{project}/{file name}".
 		/// </summary>
 		private readonly Dictionary<string, MasterFile> _files = new Dictionary<string, MasterFile>();
-		private HttpListener _listener;
-		private Thread _thread;
 
-		/// <summary>
-		/// Receives one line per request handled; silent unless set.
-		/// </summary>
-		public Action<string> Log = delegate { };
-
-		public int Port { get; private set; }
-
-		/// <summary>
-		/// Listens on 127.0.0.1 at the port (0: a free one) and returns the port.
-		/// </summary>
-		public int Start(int pPort)
+		protected override void ReplyFailure(HttpListenerContext pContext, Exception pException)
 		{
-			if (pPort == 0)
-			{
-				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				pPort = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-			}
-			Port = pPort;
-			_listener = new HttpListener();
-			_listener.Prefixes.Add("http://127.0.0.1:" + pPort + "/");
-			_listener.Start();
-			_thread = new Thread(Serve) { IsBackground = true, Name = "TranslationServer" };
-			_thread.Start();
-			return pPort;
+			Reply(pContext, 500, "server error: " + pException.Message);
 		}
 
-		public void Stop()
-		{
-			_listener.Close();
-			_thread.Join();
-		}
-
-		private void Serve()
-		{
-			while (true)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = _listener.GetContext();
-				}
-				catch (Exception)
-				{
-					return;
-				}
-
-				try
-				{
-					lock (_files)
-					{
-						Handle(context);
-					}
-				}
-				catch (Exception exception)
-				{
-					try
-					{
-						Reply(context, 500, "server error: " + exception.Message);
-					}
-					catch (Exception)
-					{
-						// The connection is gone (the client left or the server stopped).
-					}
-				}
-			}
-		}
-
-		private void Handle(HttpListenerContext pContext)
+		protected override void Handle(HttpListenerContext pContext)
 		{
 			HttpListenerRequest request = pContext.Request;
 			string[] parts = request.Url.AbsolutePath.Trim('/').Split('/');
