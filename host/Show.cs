@@ -155,7 +155,7 @@ namespace Host
 				foreach (Camera camera in pCameras)
 				{
 					Vector3 view = camera.WorldToViewportPoint(pNode.position);
-					if (view.x >= -0.05f && view.x <= 1.05f && view.y >= -0.05f && view.y <= 1.05f)
+					if (view.x >= -0.05f && view.x <= 1.05f && view.y >= -0.05f && view.y <= 1.05f && view.z >= camera.nearClipPlane && view.z <= camera.farClipPlane)
 					{
 						return true;
 					}

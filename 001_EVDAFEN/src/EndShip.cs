@@ -16,6 +16,7 @@ public class EndShip : Entity
         World.vessel.transform.position = transform.position + new Vector3(128, 0, -32);
 
         EVDAFEN.Audio.PauseMusic(100 / 30f);
+        bool isFirstCompletion = !UserProgress.Instance.HaveCompletedLevel(World.levelNum, UserSettings.Instance.IsExpertMode);
         
         // Level 23 is the last level and goes to the end-of-game scene.
         if (World.levelNum == 23)
@@ -23,7 +24,7 @@ public class EndShip : Entity
 			// Progression is reported only on the first completion, checked before SetLevelStar
 			// records it.
 			if (!UserProgress.Instance.HaveCompletedLevel(World.levelNum, UserSettings.Instance.IsExpertMode))
-				DarkNebulaMetrics.LevelProgression(Mathf.Max(23, World.levelNum + 1), UserSettings.Instance.IsExpertMode);
+				DarkNebulaMetrics.LevelProgression(Mathf.Min(23, World.levelNum + 1), UserSettings.Instance.IsExpertMode);
 		
             UserProgress.Instance.SetLevelStar(World.levelNum, 1, UserSettings.Instance.IsExpertMode);
             World.LoadLevel("EndOfGame", 100 / 30f);
@@ -32,7 +33,7 @@ public class EndShip : Entity
         else if (World.levelNum == 11)
         {
             if (!UserProgress.Instance.HaveCompletedLevel(World.levelNum, UserSettings.Instance.IsExpertMode))
-                DarkNebulaMetrics.LevelProgression(Mathf.Max(23, World.levelNum + 1), UserSettings.Instance.IsExpertMode);
+                DarkNebulaMetrics.LevelProgression(Mathf.Min(23, World.levelNum + 1), UserSettings.Instance.IsExpertMode);
 
             UserProgress.Instance.SetLevelStar(World.levelNum, 1, UserSettings.Instance.IsExpertMode);
             UserSettings.Instance.SetLastSelectedLevel(World.levelNum, UserSettings.Instance.IsExpertMode);
@@ -54,10 +55,9 @@ public class EndShip : Entity
 			Debug.Log("User have not completed all levels on this difficulty. Will not submit total score to quaravel");
 		}
 		
-		// By this point SetLevelStar has already run for levels 11 and 23, so the first-time flag
-		// comes out false for them.
+		// The first-time flag was read before SetLevelStar recorded levels 11 and 23.
 		DarkNebulaMetrics.LevelCompleted(World.levelNum, -1, UserSettings.Instance.IsExpertMode,
-			!UserProgress.Instance.HaveCompletedLevel(World.levelNum, UserSettings.Instance.IsExpertMode),
+			isFirstCompletion,
 			AvatarManager.Instance.ActiveAvatar.Name);
     }
 }

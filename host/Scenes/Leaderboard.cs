@@ -39,19 +39,32 @@ namespace Host
 			GameObject ad = Make.Object("QuaravelAdContainer", view, 0f, -18f, -10f);
 			Make.Button<SimpleButton>("QuaravelButton", ad, 0f, 0f, "GET QUARAVEL");
 
-			LeaderboardEntry entry = Make.Prefab("EntryPrefab").AddComponent<LeaderboardEntry>();
-			Make.Sprite("Background", entry.gameObject, 0f, 0f, "LeaderboardEven", "LeaderboardOdd");
-			Make.Text("PositionText", entry.gameObject, -130f, 0f);
-			Make.Object<MeshRenderer>("ProfileImage", entry.gameObject, -100f, 0f);
-			Make.Object<SysFontText>("NameText", entry.gameObject, -40f, 0f);
-			Make.Text("UserIDText", entry.gameObject, -40f, -10f);
-			Make.Text("TimeText", entry.gameObject, 80f, 0f);
-			Make.Sprite("GfxStar", entry.gameObject, 130f, 0f, "Skillstars/0", "Skillstars/1", "Skillstars/2", "SkillstarsExpert/0", "SkillstarsExpert/1", "SkillstarsExpert/2");
-			Make.Wire(entry);
+			EntryPrefab();
 
 			Make.Wire(view.AddComponent<LeaderboardView>());
 			Make.Wire(controller);
 			Make.Wire(screen.AddComponent<LeaderboardScreen>());
+		}
+
+		/// <summary>
+		/// The row that LeaderboardView copies for each entry (here and on the post-complete screen):
+		/// its texts, star, and the avatar quad that shows the default avatar material until the
+		/// user's avatar arrives.
+		/// </summary>
+		public static LeaderboardEntry EntryPrefab()
+		{
+			LeaderboardEntry entry = Make.Prefab("EntryPrefab").AddComponent<LeaderboardEntry>();
+			Make.Sprite("Background", entry.gameObject, 0f, 0f, "LeaderboardEven", "LeaderboardOdd");
+			Make.Text("PositionText", entry.gameObject, -130f, 0f);
+			Material defaultAvatar = new Material(Shader.Find("Unlit/Texture")) { name = "DefaultAvatar" };
+			Make.Object<MeshRenderer>("ProfileImage", entry.gameObject, -100f, 0f).sharedMaterial = defaultAvatar;
+			Make.Set(entry, "_defaultMaterial", defaultAvatar);
+			Make.Set(entry, "_currentPlayerColor", new Color(1f, 0.85f, 0.3f, 1f));
+			Make.Object<SysFontText>("NameText", entry.gameObject, -40f, 0f);
+			Make.Text("UserIDText", entry.gameObject, -40f, -10f);
+			Make.Text("TimeText", entry.gameObject, 80f, 0f);
+			Make.Sprite("GfxStar", entry.gameObject, 130f, 0f, "Skillstars/0", "Skillstars/1", "Skillstars/2", "SkillstarsExpert/0", "SkillstarsExpert/1", "SkillstarsExpert/2");
+			return Make.Wire(entry);
 		}
 
 		/// <summary>

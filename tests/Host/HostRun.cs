@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Threading.Tasks;
 
 namespace Tests.Host
@@ -15,6 +16,11 @@ namespace Tests.Host
 	{
 		public string Output { get; private set; }
 		public List<string> Screens { get; private set; }
+		/// <summary>
+		/// What the host logged (its standard error): the game's Debug.Log lines, among them the
+		/// events that the metrics stand-ins keep.
+		/// </summary>
+		public string Log { get; private set; }
 
 		/// <summary>
 		/// True when the host quit (the game's Application.Quit, `quit` or the end of input).
@@ -36,6 +42,15 @@ namespace Tests.Host
 
 		public static HostRun Start(string pFolder, params string[] pCommands)
 		{
+			return Start(pFolder, null, pCommands);
+		}
+
+		/// <summary>
+		/// As Start, with settings added to the host's environment (e.g. UNITY_HOSTS naming a server
+		/// stand-in that outlives the run).
+		/// </summary>
+		public static HostRun Start(string pFolder, IDictionary<string, string> pSettings, params string[] pCommands)
+		{
 			ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
 			{
 				WorkingDirectory = pFolder,
@@ -49,10 +64,15 @@ namespace Tests.Host
 			start.Environment.Remove("UNITY_HOSTS");
 			start.Environment.Remove("UNITY_RESOURCES");
 			start.Environment.Remove("UNITY_LANGUAGE");
+			foreach (KeyValuePair<string, string> setting in pSettings ?? new Dictionary<string, string>())
+			{
+				start.Environment[setting.Key] = setting.Value;
+			}
 
 			using (Process host = Process.Start(start))
 			{
-				host.ErrorDataReceived += delegate { };
+				StringBuilder log = new StringBuilder();
+				host.ErrorDataReceived += (pSender, pLine) => { lock (log) { log.AppendLine(pLine.Data); } };
 				host.BeginErrorReadLine();
 				Task<string> output = host.StandardOutput.ReadToEndAsync();
 				host.StandardInput.Write(string.Join("\n", pCommands) + "\n");
@@ -61,7 +81,9 @@ namespace Tests.Host
 				{
 					host.Kill(true);
 				}
-				return new HostRun { Output = output.Result, Screens = ScreensIn(output.Result) };
+				// Waits until the log has been read to its end.
+				host.WaitForExit();
+				return new HostRun { Output = output.Result, Screens = ScreensIn(output.Result), Log = log.ToString() };
 			}
 		}
 
