@@ -20,7 +20,7 @@ public class AchievementPopup : MonoBehaviour
 		GameObject icon = new GameObject("Icon");
 		icon.transform.parent = popup.transform;
 		icon.transform.localPosition = Vector3.zero;
-		icon.AddComponent<tk2dSprite>().SetSprite(pIconId);
+		icon.AddComponent<tk2dSprite>().SetSprite(Resources.Load<tk2dSpriteCollectionData>("SpriteCollections/Achievements"), pIconId);
 
 		GameObject text = new GameObject("Text");
 		text.transform.parent = popup.transform;
