@@ -16,19 +16,30 @@ namespace Host
 		{
 			Make.Camera("Hud Camera");
 			GameObject screen = Make.Object("LeaderboardScreen", null);
-			FlipperButtonMultiple("GfxLevelFlipper", screen, 160f);
+			MainMenuScene.Flipper<FlipperButtonMultipleValues>("GfxLevelFlipper", screen, 160f);
 			Make.Button<SimpleButton>("GfxGoBackButton", screen, 0f, -200f);
 
-			LeaderboardController controller = Make.Object<LeaderboardController>("LeaderboardController", screen);
-			FlipperButtonMultiple("ViewTypeFlipper", controller.gameObject, 110f);
-			Make.Text("InfoText", controller.gameObject, 0f, -160f);
+			Board(screen, 110f, -160f, 0.2f);
+			Make.Wire(screen.AddComponent<LeaderboardScreen>());
+		}
+
+		/// <summary>
+		/// The controller with its view-type flipper and info text, and the list seen through a
+		/// camera of its own (its bottom at pListBottom of the screen's height); here and on the
+		/// post-complete screen.
+		/// </summary>
+		public static LeaderboardController Board(GameObject pParent, float pFlipperY, float pInfoY, float pListBottom)
+		{
+			LeaderboardController controller = Make.Object<LeaderboardController>("LeaderboardController", pParent);
+			MainMenuScene.Flipper<FlipperButtonMultipleValues>("ViewTypeFlipper", controller.gameObject, pFlipperY);
+			Make.Text("InfoText", controller.gameObject, 0f, pInfoY);
 			Make.Set(controller, "_wantedViewTypes", new[] { LeaderboardViewType.Daily, LeaderboardViewType.Weekly, LeaderboardViewType.Alltime });
 
 			Camera listCamera = Make.Camera("ListCamera", null, false);
 			listCamera.transform.position = new Vector3(1000f, 0f, -100f);
 			listCamera.orthographicSize = 90f;
 			listCamera.depth = 1f;
-			listCamera.rect = new Rect(0.05f, 0.2f, 0.9f, 0.37f);
+			listCamera.rect = new Rect(0.05f, pListBottom, 0.9f, 0.37f);
 			GameObject view = Make.Object("LeaderboardView", listCamera.gameObject, 0f, 0f, 100f);
 			view.AddComponent<BoxCollider>().size = new Vector3(300f, 180f, 10f);
 			view.GetComponent<BoxCollider>().center = new Vector3(0f, -36f, 0f);
@@ -42,8 +53,7 @@ namespace Host
 			EntryPrefab();
 
 			Make.Wire(view.AddComponent<LeaderboardView>());
-			Make.Wire(controller);
-			Make.Wire(screen.AddComponent<LeaderboardScreen>());
+			return Make.Wire(controller);
 		}
 
 		/// <summary>
@@ -65,20 +75,6 @@ namespace Host
 			Make.Text("TimeText", entry.gameObject, 80f, 0f);
 			Make.Sprite("GfxStar", entry.gameObject, 130f, 0f, "Skillstars/0", "Skillstars/1", "Skillstars/2", "SkillstarsExpert/0", "SkillstarsExpert/1", "SkillstarsExpert/2");
 			return Make.Wire(entry);
-		}
-
-		/// <summary>
-		/// A flipper through several values (FlipperButtonMultipleValues).
-		/// </summary>
-		public static FlipperButtonMultipleValues FlipperButtonMultiple(string pName, GameObject pParent, float pY)
-		{
-			FlipperButtonMultipleValues flipper = Make.Object<FlipperButtonMultipleValues>(pName, pParent, 0f, pY);
-			Make.Text("Title", flipper.gameObject, 0f, 14f);
-			Make.Text("Value", flipper.gameObject, 0f, -10f);
-			Make.Button<SimpleButton>("ButtonLeft", flipper.gameObject, -110f, 0f, 40f, 40f);
-			Make.Button<SimpleButton>("ButtonRight", flipper.gameObject, 110f, 0f, 40f, 40f);
-			Make.Object<MeshRenderer>("Overlay", flipper.gameObject);
-			return Make.Wire(flipper);
 		}
 
 		/// <summary>

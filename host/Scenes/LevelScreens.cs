@@ -91,35 +91,7 @@ namespace Host
 			Make.Button<SimpleButton>("ButtonMainMenu", root, 0f, -210f);
 			MainMenuScene.Alert<ConfirmScreen>(root);
 
-			LeaderboardController board = Make.Object<LeaderboardController>("LeaderboardController", root);
-			LeaderboardScene.FlipperButtonMultiple("ViewTypeFlipper", board.gameObject, 150f);
-			Make.Text("InfoText", board.gameObject, 0f, -60f);
-			Make.Set(board, "_wantedViewTypes", new[] { LeaderboardViewType.Daily, LeaderboardViewType.Weekly, LeaderboardViewType.Alltime });
-
-			Camera listCamera = Make.Camera("ListCamera", null, false);
-			listCamera.transform.position = new Vector3(1000f, 0f, -100f);
-			listCamera.orthographicSize = 90f;
-			listCamera.depth = 1f;
-			listCamera.rect = new Rect(0.05f, 0.4f, 0.9f, 0.37f);
-			GameObject view = Make.Object("LeaderboardView", listCamera.gameObject, 0f, 0f, 100f);
-			view.AddComponent<BoxCollider>().size = new Vector3(300f, 180f, 10f);
-			foreach (string header2 in new[] { "NORMAL", "EXPERT" })
-			{
-				ToggleButton toggle = Make.Object<ToggleButton>(header2 == "NORMAL" ? "GfxHeaderNormal" : "GfxHeaderExpert", view, header2 == "NORMAL" ? -60f : 60f, 72f);
-				toggle.gameObject.AddComponent<BoxCollider>().size = new Vector3(110f, 30f, 10f);
-				toggle.buttonOnSprite = "toggle_on";
-				toggle.buttonOffSprite = "toggle_off";
-				Make.Sprite("Sprite", toggle.gameObject, 0f, 0f, "toggle_off", "toggle_on");
-				Make.Label("Label", toggle.gameObject, 0f, 0f, header2);
-			}
-			Make.Object("GfxContent", view, 0f, 54f);
-			Make.Object<MeshRenderer>("LoadingSpinner", view, 0f, -18f).gameObject.AddComponent<LoadingSpinner>();
-			GameObject ad = Make.Object("QuaravelAdContainer", view, 0f, -18f, -10f);
-			Make.Button<GetQuaravelSimpleButton>("QuaravelButton", ad, 0f, 0f, "GET QUARAVEL");
-
-			LeaderboardScene.EntryPrefab();
-			Make.Wire(view.AddComponent<LeaderboardView>());
-			Make.Wire(board);
+			LeaderboardScene.Board(root, 150f, -60f, 0.4f);
 
 			PostCompleteScreen screen = root.AddComponent<PostCompleteScreen>();
 			Make.Set(screen, "_menuHeader", header);

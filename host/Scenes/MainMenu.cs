@@ -45,16 +45,16 @@ namespace Host
 		public static T Options<T>(GameObject pParent, SpheroConnectScreen pSpheroConnectScreen) where T : IngameOptionScreen
 		{
 			T options = Make.Object<T>("OptionScreen", pParent);
-			Flipper("FlipperMusic", options.gameObject, 170f);
-			Flipper("FlipperSound", options.gameObject, 110f);
-			Flipper("FlipperVibration", options.gameObject, 50f);
+			Flipper<FlipperButton>("FlipperMusic", options.gameObject, 170f);
+			Flipper<FlipperButton>("FlipperSound", options.gameObject, 110f);
+			Flipper<FlipperButton>("FlipperVibration", options.gameObject, 50f);
 			SimpleButton calibrate = Make.Button<SimpleButton>("BtnCalibrateControls", options.gameObject, 0f, -70f);
 			Make.Button<SimpleButton>("ButtonSphero", options.gameObject, 0f, -120f);
 			SimpleButton back = Make.Button<SimpleButton>("BtnGoBack", options.gameObject, 0f, -200f);
 			options.SpheroConnectScreen = pSpheroConnectScreen;
 			if (options is OptionScreen)
 			{
-				Flipper("FlipperDifficulty", options.gameObject, -10f);
+				Flipper<FlipperButton>("FlipperDifficulty", options.gameObject, -10f);
 				Make.Button<SimpleButton>("RestorePurchaseButton", options.gameObject, 0f, -160f);
 				// The menu's own fields for the calibrate and back buttons name the same buttons.
 				Make.Set(options, "_calibrateButton", calibrate);
@@ -64,12 +64,12 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A two-value flipper: title and value texts, left and right arrows, and the overlay drawn
-		/// over it while it is off.
+		/// A flipper (FlipperButton, or FlipperButtonMultipleValues through several values): title and
+		/// value texts, left and right arrows, and the overlay drawn over it while it is off.
 		/// </summary>
-		public static FlipperButton Flipper(string pName, GameObject pParent, float pY)
+		public static T Flipper<T>(string pName, GameObject pParent, float pY) where T : Component
 		{
-			FlipperButton flipper = Make.Object<FlipperButton>(pName, pParent, 0f, pY);
+			T flipper = Make.Object<T>(pName, pParent, 0f, pY);
 			Make.Text("Title", flipper.gameObject, 0f, 14f);
 			Make.Text("Value", flipper.gameObject, 0f, -10f);
 			Make.Button<SimpleButton>("ButtonLeft", flipper.gameObject, -110f, 0f, 40f, 40f);
