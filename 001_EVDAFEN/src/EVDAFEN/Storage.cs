@@ -29,7 +29,7 @@ namespace EVDAFEN
 
 		public bool Has(string pKey)
 		{
-			return _store.Get(pKey) != null;
+			return _store.Has(pKey);
 		}
 
 		public void Set(string pKey, bool pValue, bool pOverwrite)

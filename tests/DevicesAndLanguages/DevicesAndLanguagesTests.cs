@@ -8,18 +8,18 @@ using Servers;
 using UnityEngine;
 using Xunit;
 
-namespace Tests.Issue9
+namespace Tests.DevicesAndLanguages
 {
 	/// <summary>
 	/// Jobs 5 (robot ball), 22 (localization), 23 (the framework calls of the example) and 24
 	/// (translation sync), in this process: the robot ball through the host's own scene builders and
 	/// commands, so the game's input can be read as well.
 	/// </summary>
-	public class Issue9Tests : IDisposable
+	public class DevicesAndLanguagesTests : IDisposable
 	{
-		private readonly string _folder = Path.Combine(Path.GetTempPath(), "issue9-tests-" + Guid.NewGuid());
+		private readonly string _folder = Path.Combine(Path.GetTempPath(), "devices-languages-tests-" + Guid.NewGuid());
 
-		public Issue9Tests()
+		public DevicesAndLanguagesTests()
 		{
 			EngineHost.Reset();
 			EngineHost.ResourceFolders = new[] { Path.Combine(AppContext.BaseDirectory, "Resources") };
@@ -91,12 +91,12 @@ namespace Tests.Issue9
 		{
 			LocalLeaderboardsService leaderboards = new LocalLeaderboardsService { DefaultPlayerName = "Player" };
 			leaderboards.Initialize();
-			leaderboards.SubmitScoreForLevel("issue9", 3, 120);
+			leaderboards.SubmitScoreForLevel("stars", 3, 120);
 			leaderboards.LocalPlayerName = "Ann";
 
-			Assert.Equal(0, leaderboards.SubmitScoreForLevel("issue9", 3, 150).Result);
-			Assert.Equal(new[] { "Ann 150", "Player 120" }, leaderboards.GetScoresForLevel("issue9", 3, 10).Result.Select(pEntry => pEntry.UserName + " " + pEntry.Score));
-			Assert.Equal(-1, leaderboards.GetLocalPlayerBestPositionForLevel("issue9", 4).Result);
+			Assert.Equal(0, leaderboards.SubmitScoreForLevel("stars", 3, 150).Result);
+			Assert.Equal(new[] { "Ann 150", "Player 120" }, leaderboards.GetScoresForLevel("stars", 3, 10).Result.Select(pEntry => pEntry.UserName + " " + pEntry.Score));
+			Assert.Equal(-1, leaderboards.GetLocalPlayerBestPositionForLevel("stars", 4).Result);
 			Assert.True(PathPattern.Matches("Resources/**/*.txt", "Resources/Languages/en.txt"));
 		}
 
