@@ -19,7 +19,7 @@ namespace Host
 			"                  FlipperMusic/ButtonRight, or a text shown on a button)\n" +
 			"swipe NAME DX     press over that object, drag DX screen units sideways, release\n" +
 			"tilt X Y          the device's tilt (Input.acceleration, in g)\n" +
-			"touch X Y X Y...  fingers on the screen for one frame (two recalibrate the tilt in a level)\n" +
+			"touch FINGERS     fingers on the screen for one frame (two recalibrate the tilt in a level)\n" +
 			"key NAME          press a key for one frame (Escape, Menu)\n" +
 			"type TEXT         type text (into the focused input box)\n" +
 			"ball X Y          the robot ball's accelerometer reading (in g)\n" +
@@ -57,14 +57,9 @@ namespace Host
 					EngineHost.SetAcceleration(new Vector3(x, y, -(float)Math.Sqrt(Math.Max(0f, 1f - x * x - y * y))));
 					break;
 				case "touch":
-					Vector2[] fingers = new Vector2[numbers.Length / 2];
-					for (int i = 0; i < fingers.Length; i++)
-					{
-						fingers[i] = new Vector2(Number(numbers, 2 * i), Number(numbers, 2 * i + 1));
-					}
-					EngineHost.SetTouches(fingers);
+					EngineHost.SetTouches((int)Number(numbers, 0));
 					EngineHost.Step();
-					EngineHost.SetTouches();
+					EngineHost.SetTouches(0);
 					break;
 				case "key":
 					KeyCode key;

@@ -8,11 +8,6 @@ namespace UnityEngine
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute
-	{
-	}
-
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public abstract class PropertyAttribute : Attribute
 	{
@@ -28,34 +23,6 @@ namespace UnityEngine
 		{
 			this.min = min;
 			this.max = max;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-	public sealed class MultilineAttribute : PropertyAttribute
-	{
-		public MultilineAttribute()
-		{
-		}
-
-		public MultilineAttribute(int lines)
-		{
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-	public sealed class TooltipAttribute : PropertyAttribute
-	{
-		public TooltipAttribute(string tooltip)
-		{
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-	public sealed class HeaderAttribute : PropertyAttribute
-	{
-		public HeaderAttribute(string header)
-		{
 		}
 	}
 

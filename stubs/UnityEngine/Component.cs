@@ -134,19 +134,9 @@ namespace UnityEngine
 				Engine.StopCoroutines(this, null, routine._routine);
 		}
 
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this, null, null);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
-			Engine.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Engine.AddInvoke(this, methodName, time, repeatRate);
+			Engine.AddInvoke(this, methodName, time);
 		}
 
 		public void CancelInvoke()
@@ -157,16 +147,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName)
 		{
 			Engine.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Engine.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.IsInvoking(this, methodName);
 		}
 	}
 }

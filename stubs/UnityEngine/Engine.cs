@@ -35,7 +35,6 @@ namespace UnityEngine
 			internal MonoBehaviour Owner;
 			internal string Method;
 			internal double Due;
-			internal float Repeat;
 			internal bool Cancelled;
 		}
 
@@ -574,9 +573,9 @@ namespace UnityEngine
 					c._done = true;
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			_invokes.Add(new InvokeCall { Owner = owner, Method = method, Due = Time._time + time, Repeat = repeat });
+			_invokes.Add(new InvokeCall { Owner = owner, Method = method, Due = Time._time + time });
 		}
 
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
@@ -584,14 +583,6 @@ namespace UnityEngine
 			foreach (InvokeCall i in _invokes)
 				if (i.Owner == owner && (method == null || i.Method == method))
 					i.Cancelled = true;
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			foreach (InvokeCall i in _invokes)
-				if (!i.Cancelled && i.Owner == owner && (method == null || i.Method == method))
-					return true;
-			return false;
 		}
 
 		static void ProcessInvokes()
@@ -607,10 +598,7 @@ namespace UnityEngine
 					i.Cancelled = true;
 					continue;
 				}
-				if (i.Repeat > 0)
-					i.Due += i.Repeat;
-				else
-					i.Cancelled = true;
+				i.Cancelled = true;
 				MethodInfo m = FindMethod(i.Owner.GetType(), i.Method);
 				if (m == null)
 					Debug.LogError("Trying to Invoke method: " + i.Owner.GetType().Name + "." + i.Method + " couldn't be called.");

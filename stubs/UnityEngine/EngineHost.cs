@@ -132,12 +132,10 @@ namespace UnityEngine
 			Input.QueueMouse(screenPosition, down);
 		}
 
-		public static void SetTouches(params Vector2[] positions)
+		// The fingers on the screen (the scripts read only their count), until set again.
+		public static void SetTouches(int count)
 		{
-			Touch[] touches = new Touch[positions.Length];
-			for (int i = 0; i < positions.Length; i++)
-				touches[i] = new Touch { fingerId = i, position = positions[i], phase = TouchPhase.Stationary };
-			Input.SetTouches(touches);
+			Input.SetTouches(count);
 		}
 
 		public static void PressKey(KeyCode key)

@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		static readonly Queue<KeyValuePair<Vector3, bool>> _mouseQueue = new Queue<KeyValuePair<Vector3, bool>>();
 		static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> _up = new HashSet<KeyCode>();
 		static readonly List<KeyCode> _pressQueue = new List<KeyCode>();
 		static readonly List<KeyCode> _releaseNext = new List<KeyCode>();
@@ -17,24 +16,17 @@ namespace UnityEngine
 		static bool _mouseHeld;
 		static bool _mouseDown;
 		static bool _mouseUp;
-		static Touch[] _touches = new Touch[0];
+		static int _touchCount;
 
 		public static Vector3 acceleration { get; internal set; }
 		public static Vector3 mousePosition { get { return _mousePosition; } }
 		public static string inputString { get { return _inputString; } }
-		public static int touchCount { get { return _touches.Length; } }
-		public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
-
-		public static Touch GetTouch(int index)
-		{
-			return _touches[index];
-		}
+		public static int touchCount { get { return _touchCount; } }
 
 		public static bool GetMouseButton(int button) { return button == 0 && _mouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && _mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && _mouseUp; }
 		public static bool GetKey(KeyCode key) { return _held.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
 
 		internal static void QueueMouse(Vector3 position, bool down)
@@ -52,9 +44,9 @@ namespace UnityEngine
 			_typed += text;
 		}
 
-		internal static void SetTouches(Touch[] touches)
+		internal static void SetTouches(int count)
 		{
-			_touches = touches == null ? new Touch[0] : (Touch[])touches.Clone();
+			_touchCount = count;
 		}
 
 		// A button change per frame: a press and a release queued together land on two frames.
@@ -73,7 +65,6 @@ namespace UnityEngine
 					break;
 				}
 			}
-			_down.Clear();
 			_up.Clear();
 			foreach (KeyCode key in _releaseNext)
 			{
@@ -83,8 +74,7 @@ namespace UnityEngine
 			_releaseNext.Clear();
 			foreach (KeyCode key in _pressQueue)
 			{
-				if (_held.Add(key))
-					_down.Add(key);
+				_held.Add(key);
 				_releaseNext.Add(key);
 			}
 			_pressQueue.Clear();
@@ -101,31 +91,15 @@ namespace UnityEngine
 		{
 			_mouseQueue.Clear();
 			_held.Clear();
-			_down.Clear();
 			_up.Clear();
 			_pressQueue.Clear();
 			_releaseNext.Clear();
 			_typed = _inputString = "";
 			_mousePosition = Vector3.zero;
 			_mouseHeld = _mouseDown = _mouseUp = false;
-			_touches = new Touch[0];
+			_touchCount = 0;
 			acceleration = Vector3.zero;
 		}
 	}
 
-	public struct Touch
-	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
-	}
-
-	public enum TouchPhase
-	{
-		Began = 0,
-		Moved = 1,
-		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
-	}
 }

@@ -32,12 +32,6 @@ namespace UnityEngine
 	{
 		static uint _state = 1;
 
-		public static int seed
-		{
-			get { return (int)_state; }
-			set { _state = value == 0 ? 1u : (uint)value; }
-		}
-
 		// xorshift32: the same numbers from the same seed on every machine.
 		static uint Next()
 		{

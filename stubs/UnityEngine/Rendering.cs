@@ -131,7 +131,6 @@ namespace UnityEngine
 			set { _vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
 		}
 
-		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Bounds bounds { get; set; }
 
 		public int subMeshCount
@@ -186,7 +185,6 @@ namespace UnityEngine
 		{
 			_vertices = new Vector3[0];
 			_subMeshes = new List<int[]> { new int[0] };
-			uv = new Vector2[0];
 			bounds = new Bounds();
 		}
 	}
@@ -275,13 +273,6 @@ namespace UnityEngine
 		{
 			if (x >= 0 && y >= 0 && x < _width && y < _height)
 				Pixels[y * _width + x] = color;
-		}
-
-		public Color GetPixel(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, Math.Max(0, _width - 1));
-			y = Mathf.Clamp(y, 0, Math.Max(0, _height - 1));
-			return _width == 0 || _height == 0 ? Color.clear : Pixels[y * _width + x];
 		}
 
 		public void SetPixels32(Color32[] colors)

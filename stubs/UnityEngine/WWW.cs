@@ -77,11 +77,6 @@ namespace UnityEngine
 			_pending.Remove(this);
 		}
 
-		public static string EscapeURL(string s)
-		{
-			return Uri.EscapeDataString(s).Replace("%20", "+");
-		}
-
 		async Task Send(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			Uri target;
@@ -171,30 +166,9 @@ namespace UnityEngine
 
 	public sealed class WWWForm
 	{
-		readonly List<KeyValuePair<string, byte[]>> _fields = new List<KeyValuePair<string, byte[]>>();
 		readonly List<string[]> _files = new List<string[]>();
 		readonly List<byte[]> _fileData = new List<byte[]>();
 		readonly string _boundary = "----StandInFormBoundary" + Guid.NewGuid().ToString("N").Substring(0, 16);
-
-		public void AddField(string fieldName, string value)
-		{
-			_fields.Add(new KeyValuePair<string, byte[]>(fieldName, Encoding.UTF8.GetBytes(value ?? "")));
-		}
-
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString());
-		}
-
-		public void AddBinaryData(string fieldName, byte[] contents)
-		{
-			AddBinaryData(fieldName, contents, "file.dat", "application/octet-stream");
-		}
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName)
-		{
-			AddBinaryData(fieldName, contents, fileName, "application/octet-stream");
-		}
 
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
 		{
@@ -207,7 +181,7 @@ namespace UnityEngine
 			get
 			{
 				Hashtable h = new Hashtable();
-				h["Content-Type"] = _files.Count == 0 ? "application/x-www-form-urlencoded" : "multipart/form-data; boundary=\"" + _boundary + "\"";
+				h["Content-Type"] = "multipart/form-data; boundary=\"" + _boundary + "\"";
 				return h;
 			}
 		}
@@ -225,18 +199,6 @@ namespace UnityEngine
 			get
 			{
 				MemoryStream s = new MemoryStream();
-				if (_files.Count == 0)
-				{
-					for (int i = 0; i < _fields.Count; i++)
-					{
-						string pair = (i > 0 ? "&" : "") + WWW.EscapeURL(_fields[i].Key) + "=" + WWW.EscapeURL(Encoding.UTF8.GetString(_fields[i].Value));
-						byte[] b = Encoding.UTF8.GetBytes(pair);
-						s.Write(b, 0, b.Length);
-					}
-					return s.ToArray();
-				}
-				foreach (KeyValuePair<string, byte[]> f in _fields)
-					Part(s, "Content-Disposition: form-data; name=\"" + f.Key + "\"\r\nContent-Type: text/plain; charset=\"utf-8\"", f.Value);
 				for (int i = 0; i < _files.Count; i++)
 					Part(s, "Content-Disposition: form-data; name=\"" + _files[i][0] + "\"; filename=\"" + _files[i][1] + "\"\r\nContent-Type: " + _files[i][2], _fileData[i]);
 				byte[] end = Encoding.UTF8.GetBytes("--" + _boundary + "--\r\n");

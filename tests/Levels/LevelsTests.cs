@@ -31,7 +31,7 @@ namespace Tests.Levels
 		public void TiltSteersFromTheCentreCalibratedInTheMenuOrWithTwoFingers()
 		{
 			HostRun run = HostRun.Start(_folder, "tilt 0 0.5", "tap OptionsButton", "tap CALIBRATE CONTROLS", "tap ButtonCalibrate", "wait 3", "tap BtnGoBack", "tap PLAY GAME", "wait 5",
-				"show", "tilt 0 0.95", "show", "touch 100 200 220 200", "wait 3", "show");
+				"show", "tilt 0 0.95", "show", "touch 2", "wait 3", "show");
 
 			Assert.Contains("GfxTextOrbs \"0/5\"", run.Screens[0]);
 			Assert.Contains("GfxTextOrbs \"3/5\"", run.Screens[1]);
