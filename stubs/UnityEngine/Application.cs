@@ -1,6 +1,5 @@
-// Stands in for the Unity engine: Application, Screen, Debug, Handheld, SystemInfo and their enums.
+// Stands in for the Unity engine: Application, Screen, Debug, Handheld and their enums.
 using System;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -13,14 +12,7 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static string loadedLevelName { get { return Engine.LoadedLevelName; } }
 
-		public static string dataPath
-		{
-			get
-			{
-				Directory.CreateDirectory(Path.Combine(EngineHost.DataPath, "Resources"));
-				return EngineHost.DataPath;
-			}
-		}
+		public static string dataPath { get { return EngineHost.DataPath; } }
 
 		public static void LoadLevel(string name)
 		{
@@ -47,7 +39,7 @@ namespace UnityEngine
 	{
 		public static int width { get { return EngineHost.ScreenWidth; } }
 		public static int height { get { return EngineHost.ScreenHeight; } }
-		public static float dpi { get { return EngineHost.ScreenDpi; } }
+		public static float dpi { get { return 160f; } }
 		public static int sleepTimeout { get; set; }
 	}
 
@@ -64,32 +56,22 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class SystemInfo
-	{
-		public static string deviceUniqueIdentifier { get { return "0123456789abcdef0123456789abcdef"; } }
-	}
-
 	public sealed class Debug
 	{
+		// The host runs as a release build, so the scripts' debug-only cheats stay hidden.
 		public static bool isDebugBuild { get { return false; } }
 
 		public static void Log(object message) { EngineHost.Write(LogType.Log, message); }
-		public static void Log(object message, Object context) { EngineHost.Write(LogType.Log, message); }
 		public static void LogWarning(object message) { EngineHost.Write(LogType.Warning, message); }
-		public static void LogWarning(object message, Object context) { EngineHost.Write(LogType.Warning, message); }
 		public static void LogError(object message) { EngineHost.Write(LogType.Error, message); }
-		public static void LogError(object message, Object context) { EngineHost.Write(LogType.Error, message); }
 		public static void LogException(Exception exception) { EngineHost.Write(LogType.Exception, exception); }
-		public static void LogException(Exception exception, Object context) { EngineHost.Write(LogType.Exception, exception); }
 
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
 	public enum LogType
 	{
 		Error = 0,
-		Assert = 1,
 		Warning = 2,
 		Log = 3,
 		Exception = 4
@@ -97,13 +79,10 @@ namespace UnityEngine
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
 		OSXPlayer = 1,
 		WindowsPlayer = 2,
 		OSXWebPlayer = 3,
-		OSXDashboardPlayer = 4,
 		WindowsWebPlayer = 5,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
 		LinuxPlayer = 13
@@ -112,7 +91,6 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
 		ReachableViaLocalAreaNetwork = 2
 	}
 

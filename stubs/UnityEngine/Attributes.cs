@@ -16,13 +16,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public sealed class RangeAttribute : PropertyAttribute
 	{
-		public readonly float min;
-		public readonly float max;
-
 		public RangeAttribute(float min, float max)
 		{
-			this.min = min;
-			this.max = max;
 		}
 	}
 
@@ -52,45 +47,26 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
 		Escape = 27,
-		Space = 32,
-		Delete = 127,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276,
-		RightShift = 303,
 		LeftShift = 304,
 		Menu = 319
 	}
 
 	public enum TouchScreenKeyboardType
 	{
-		Default = 0,
-		ASCIICapable = 1,
-		NumbersAndPunctuation = 2,
-		URL = 3,
-		NumberPad = 4,
-		PhonePad = 5,
-		NamePhonePad = 6,
-		EmailAddress = 7
+		Default = 0
 	}
 
 	// No on-screen keyboard here: an opened keyboard keeps its text until the code closes it.
 	public sealed class TouchScreenKeyboard
 	{
-		public string text { get; set; }
-		public bool active { get; set; }
+		public string text { get; private set; }
 		public bool done { get; private set; }
 		public bool wasCanceled { get; private set; }
 
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false)
 		{
-			return new TouchScreenKeyboard { text = text, active = true };
+			return new TouchScreenKeyboard { text = text };
 		}
 	}
 
@@ -102,10 +78,7 @@ namespace UnityEngine
 		}
 
 		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public void Call(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-		public void CallStatic(string methodName, params object[] args) { }
-		public T Get<T>(string fieldName) { return default(T); }
 		public T GetStatic<T>(string fieldName) { return default(T); }
 		public void Dispose() { }
 	}
@@ -119,8 +92,6 @@ namespace UnityEngine
 
 	public enum ScaleMode
 	{
-		StretchToFill = 0,
-		ScaleAndCrop = 1,
 		ScaleToFit = 2
 	}
 

@@ -96,65 +96,50 @@ namespace UnityEngine
 		}
 	}
 
+	// Clips are names only: nothing plays.
 	public sealed class Animation : Behaviour
 	{
-		[NonSerialized]
-		string _playing;
-
-		public bool isPlaying { get { return _playing != null; } }
-
-		// Clips are names only: a played clip stays playing until Stop.
 		public bool Play(string animation)
 		{
-			_playing = animation;
 			return true;
 		}
 
 		public void Stop()
 		{
-			_playing = null;
 		}
-
 	}
 
 	public struct Keyframe
 	{
-		public Keyframe(float time, float value) : this(time, value, 0, 0)
-		{
-		}
-
-		public Keyframe(float time, float value, float inTangent, float outTangent)
+		public Keyframe(float time, float value)
 		{
 			this.time = time;
 			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
 		}
 
-		public float time { get; set; }
-		public float value { get; set; }
-		public float inTangent { get; set; }
-		public float outTangent { get; set; }
+		public float time { get; }
+		public float value { get; }
 	}
 
 	[Serializable]
 	public sealed class AnimationCurve
 	{
+		readonly Keyframe[] _keys;
+
 		public AnimationCurve() : this(new Keyframe[0])
 		{
 		}
 
 		public AnimationCurve(params Keyframe[] keys)
 		{
-			this.keys = keys ?? new Keyframe[0];
+			_keys = keys ?? new Keyframe[0];
 		}
 
-		public Keyframe[] keys { get; set; }
-
-		// Hermite between keys, clamped outside the first and last key.
+		// Hermite between keys with the flat tangents that keys made from a time and a value have
+		// (a smooth ease from one key to the next), clamped outside the first and last key.
 		public float Evaluate(float time)
 		{
-			Keyframe[] k = keys;
+			Keyframe[] k = _keys;
 			if (k.Length == 0)
 				return 0;
 			if (time <= k[0].time)
@@ -165,12 +150,9 @@ namespace UnityEngine
 			while (time > k[i + 1].time)
 				i++;
 			Keyframe a = k[i], b = k[i + 1];
-			float dt = b.time - a.time;
-			float t = (time - a.time) / dt;
-			float t2 = t * t, t3 = t2 * t;
-			return (2 * t3 - 3 * t2 + 1) * a.value + (t3 - 2 * t2 + t) * a.outTangent * dt + (-2 * t3 + 3 * t2) * b.value + (t3 - t2) * b.inTangent * dt;
+			float t = (time - a.time) / (b.time - a.time);
+			return a.value + (b.value - a.value) * t * t * (3 - 2 * t);
 		}
-
 	}
 
 	public sealed class ParticleSystem : Component
@@ -181,30 +163,22 @@ namespace UnityEngine
 		public bool enableEmission { get; set; } = true;
 		public bool isPlaying { get { return _playing; } }
 
+		// With the systems under it, as Unity's Play() and Stop() do.
 		public void Play()
 		{
-			Play(true);
-		}
-
-		public void Play(bool withChildren)
-		{
-			_playing = true;
-			if (withChildren)
-				foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
-					p._playing = true;
+			SetPlaying(true);
 		}
 
 		public void Stop()
 		{
-			Stop(true);
+			SetPlaying(false);
 		}
 
-		public void Stop(bool withChildren)
+		void SetPlaying(bool playing)
 		{
-			_playing = false;
-			if (withChildren)
-				foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
-					p._playing = false;
+			_playing = playing;
+			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
+				p._playing = playing;
 		}
 	}
 }

@@ -5,9 +5,6 @@ namespace UnityEngine
 {
 	public sealed class Camera : Behaviour
 	{
-		[NonSerialized]
-		float? _aspect;
-
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
@@ -30,9 +27,8 @@ namespace UnityEngine
 			get
 			{
 				Rect p = pixelRect;
-				return _aspect ?? (p.height > 0 ? p.width / p.height : 1f);
+				return p.height > 0 ? p.width / p.height : 1f;
 			}
-			set { _aspect = value; }
 		}
 
 		public static Camera main

@@ -19,23 +19,16 @@ namespace UnityEngine
 			this.a = a;
 		}
 
-		public Color(float r, float g, float b) : this(r, g, b, 1f)
-		{
-		}
-
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
 		public static Color green { get { return new Color(0, 1, 0, 1); } }
 		public static Color blue { get { return new Color(0, 0, 1, 1); } }
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
 		public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
 		public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
-		public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
 		public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
-		public static Color operator *(float d, Color a) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
 		public static Color operator /(Color a, float d) { return new Color(a.r / d, a.g / d, a.b / d, a.a / d); }
 		public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
 		public static bool operator !=(Color a, Color b) { return !(a == b); }
@@ -61,19 +54,9 @@ namespace UnityEngine
 			this.a = a;
 		}
 
-		public static implicit operator Color32(Color c)
-		{
-			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		}
-
 		public static implicit operator Color(Color32 c)
 		{
 			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		}
-
-		static byte ToByte(float f)
-		{
-			return (byte)Mathf.Clamp(Mathf.RoundToInt(f * 255f), 0, 255);
 		}
 	}
 
@@ -107,9 +90,9 @@ namespace UnityEngine
 			_extents = size * 0.5f;
 		}
 
-		public Vector3 center { get { return _center; } set { _center = value; } }
-		public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
-		public Vector3 extents { get { return _extents; } set { _extents = value; } }
+		public Vector3 center { get { return _center; } }
+		public Vector3 size { get { return _extents * 2f; } }
+		public Vector3 extents { get { return _extents; } }
 		public Vector3 min { get { return _center - _extents; } }
 		public Vector3 max { get { return _center + _extents; } }
 

@@ -37,11 +37,8 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
 		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return _gameObject.GetComponents(type); }
 		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return _gameObject.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-		public Component GetComponentInParent(Type type) { return _gameObject.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return _gameObject.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -49,11 +46,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			_gameObject.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			_gameObject.SendMessage(methodName, null, options);
 		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -120,28 +112,12 @@ namespace UnityEngine
 
 		public void StopCoroutine(string methodName)
 		{
-			Engine.StopCoroutines(this, methodName, null);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Engine.StopCoroutines(this, null, routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-				Engine.StopCoroutines(this, null, routine._routine);
+			Engine.StopCoroutines(this, methodName);
 		}
 
 		public void Invoke(string methodName, float time)
 		{
 			Engine.AddInvoke(this, methodName, time);
-		}
-
-		public void CancelInvoke()
-		{
-			Engine.CancelInvoke(this, null);
 		}
 
 		public void CancelInvoke(string methodName)

@@ -17,7 +17,7 @@ namespace UnityEngine
 		static readonly List<GameObject> _deferred = new List<GameObject>();
 		static readonly List<Coroutine> _coroutines = new List<Coroutine>();
 		static readonly List<InvokeCall> _invokes = new List<InvokeCall>();
-		static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
+		static readonly List<Object> _destroyQueue = new List<Object>();
 		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> _methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 		static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
 		internal static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
@@ -278,7 +278,7 @@ namespace UnityEngine
 					continue;
 				DisableComponent(b);
 				if (b is MonoBehaviour)
-					StopCoroutines((MonoBehaviour)b, null, null);
+					StopCoroutines((MonoBehaviour)b, null);
 			}
 		}
 
@@ -391,11 +391,11 @@ namespace UnityEngine
 			return go;
 		}
 
-		internal static void Destroy(Object obj, float delay)
+		internal static void Destroy(Object obj)
 		{
 			if (Object.IsNull(obj))
 				return;
-			_destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+			_destroyQueue.Add(obj);
 		}
 
 		internal static void DestroyNow(Object obj)
@@ -450,11 +450,10 @@ namespace UnityEngine
 		{
 			if (_destroyQueue.Count == 0)
 				return;
-			float now = Time.time;
-			List<KeyValuePair<Object, float>> due = _destroyQueue.FindAll(p => p.Value <= now);
-			_destroyQueue.RemoveAll(p => p.Value <= now);
-			foreach (KeyValuePair<Object, float> p in due)
-				DestroyNow(p.Key);
+			Object[] due = _destroyQueue.ToArray();
+			_destroyQueue.Clear();
+			foreach (Object o in due)
+				DestroyNow(o);
 		}
 
 		static void Compact()
@@ -566,10 +565,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string name, IEnumerator routine)
+		// name null: every coroutine of the owner.
+		internal static void StopCoroutines(MonoBehaviour owner, string name)
 		{
 			foreach (Coroutine c in _coroutines)
-				if (c._owner == owner && (name == null && routine == null || name != null && c._name == name || routine != null && c._routine == routine))
+				if (c._owner == owner && (name == null || c._name == name))
 					c._done = true;
 		}
 
@@ -581,7 +581,7 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
 			foreach (InvokeCall i in _invokes)
-				if (i.Owner == owner && (method == null || i.Method == method))
+				if (i.Owner == owner && i.Method == method)
 					i.Cancelled = true;
 		}
 
@@ -719,12 +719,6 @@ namespace UnityEngine
 			SendToAll("OnApplicationQuit", null);
 			PlayerPrefs.Save();
 			EngineHost.QuitRequested = true;
-		}
-
-		internal static void Pause(bool paused)
-		{
-			SendToAll("OnApplicationPause", paused);
-			SendToAll("OnApplicationFocus", !paused);
 		}
 
 		internal static void Reset()

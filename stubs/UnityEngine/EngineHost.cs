@@ -13,12 +13,9 @@ namespace UnityEngine
 		static Dictionary<string, string> _hosts;
 		static SystemLanguage? _language;
 
-		public static bool QuitRequested { get; set; }
-		public static bool LogToConsole { get; set; } = true;
+		public static bool QuitRequested { get; internal set; }
 		public static int ScreenWidth { get; set; } = 320;
 		public static int ScreenHeight { get; set; } = 480;
-		public static float ScreenDpi { get; set; } = 160f;
-		public static readonly List<string> LogLines = new List<string>();
 
 		// UNITY_RESOURCES: folders separated by ':'.
 		public static string[] ResourceFolders
@@ -104,12 +101,6 @@ namespace UnityEngine
 			Engine.Scenes[name] = builder;
 		}
 
-		// Runs a builder as a scene load does (Awake and OnEnable once it returns) without unloading anything.
-		public static void Build(Action builder)
-		{
-			Engine.Build(builder);
-		}
-
 		public static void Step(float dt = 1 / 60f)
 		{
 			Engine.Step(dt);
@@ -148,11 +139,6 @@ namespace UnityEngine
 			Input.QueueText(text);
 		}
 
-		public static void Pause(bool paused)
-		{
-			Engine.Pause(paused);
-		}
-
 		public static List<GameObject> RootObjects()
 		{
 			List<GameObject> roots = new List<GameObject>();
@@ -173,20 +159,12 @@ namespace UnityEngine
 			Random.Reset();
 			WWW.Reset();
 			QuitRequested = false;
-			LogLines.Clear();
 		}
 
 		internal static void Write(LogType type, object message)
 		{
-			string text = (type == LogType.Log ? "" : type + ": ") + (message == null ? "Null" : message.ToString());
-			lock (LogLines)
-			{
-				LogLines.Add(text);
-				if (LogLines.Count > 1000)
-					LogLines.RemoveAt(0);
-			}
-			if (LogToConsole)
-				Console.Error.WriteLine(text);
+			Console.Error.WriteLine((type == LogType.Log ? "" : type + ": ") + (message == null ? "Null" : message.ToString()));
+
 		}
 	}
 }

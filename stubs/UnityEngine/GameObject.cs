@@ -126,15 +126,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> found = new List<Component>();
-			foreach (Component c in _components)
-				if (!c._destroyed && type.IsInstanceOfType(c))
-					found.Add(c);
-			return found.ToArray();
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> found = new List<T>();
@@ -216,13 +207,8 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			if (!Engine.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+			if (!Engine.SendMessage(this, methodName, value))
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
 		}
 
 		public static GameObject Find(string name)
@@ -251,15 +237,11 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 	}
 
 	public enum SendMessageOptions
 	{
-		RequireReceiver = 0,
-		DontRequireReceiver = 1
+		RequireReceiver = 0
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public const float Infinity = float.PositiveInfinity;
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
@@ -24,7 +23,6 @@ namespace UnityEngine
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
-		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return value < 0 ? 0 : value > 1 ? 1 : value; }
 	}
 
@@ -44,11 +42,6 @@ namespace UnityEngine
 		}
 
 		public static float value { get { return Next() / (float)uint.MaxValue; } }
-
-		public static float Range(float min, float max)
-		{
-			return min + (max - min) * value;
-		}
 
 		public static int Range(int min, int max)
 		{

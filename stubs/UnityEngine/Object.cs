@@ -88,12 +88,7 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj)
 		{
-			Engine.Destroy(obj, 0f);
-		}
-
-		public static void Destroy(Object obj, float t)
-		{
-			Engine.Destroy(obj, t);
+			Engine.Destroy(obj);
 		}
 
 		public static void DestroyImmediate(Object obj)
@@ -135,11 +130,6 @@ namespace UnityEngine
 	[Flags]
 	public enum HideFlags
 	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSave = 4,
-		NotEditable = 8,
-		HideAndDontSave = 13
+		HideInHierarchy = 1
 	}
 }

@@ -44,17 +44,16 @@ namespace UnityEngine
 		{
 			hitInfo = new RaycastHit();
 			float t;
-			Vector3 normal;
-			if (!Live || !Intersect(ray, 0f, out t, out normal) || t > distance)
+			if (!Live || !Intersect(ray, 0f, out t) || t > distance)
 				return false;
-			hitInfo = new RaycastHit(this, ray.GetPoint(t), normal, t);
+			hitInfo = new RaycastHit(this);
 			return true;
 		}
 
 		// Distance along the ray to the shape grown by radius; false when the ray starts inside.
-		internal virtual bool Intersect(Ray ray, float radius, out float distance, out Vector3 normal)
+		internal virtual bool Intersect(Ray ray, float radius, out float distance)
 		{
-			return Physics.RayBox(ray, bounds, radius, out distance, out normal);
+			return Physics.RayBox(ray, bounds, radius, out distance);
 		}
 	}
 
@@ -86,23 +85,18 @@ namespace UnityEngine
 			}
 		}
 
-		internal override bool Intersect(Ray ray, float radius, out float distance, out Vector3 normal)
+		internal override bool Intersect(Ray ray, float radius, out float distance)
 		{
 			// Exact for a rotated box: the ray is tested in the box's own space (a sphere cast uses the world bounds).
 			Matrix4x4 toLocal = transform.worldToLocalMatrix;
 			Vector3 dir = toLocal.MultiplyVector(ray.direction);
 			float scale = dir.magnitude;
 			if (radius > 0 || scale == 0)
-				return base.Intersect(ray, radius, out distance, out normal);
+				return base.Intersect(ray, radius, out distance);
 			Ray local = new Ray(toLocal.MultiplyPoint3x4(ray.origin), dir);
-			Vector3 localNormal;
-			if (!Physics.RayBox(local, new Bounds(center, size), 0, out distance, out localNormal))
-			{
-				normal = Vector3.zero;
+			if (!Physics.RayBox(local, new Bounds(center, size), 0, out distance))
 				return false;
-			}
 			distance /= scale;
-			normal = transform.TransformDirection(localNormal).normalized;
 			return true;
 		}
 	}
@@ -135,10 +129,9 @@ namespace UnityEngine
 
 		public override Bounds bounds { get { return new Bounds(WorldCenter, Vector3.one * WorldRadius * 2f); } }
 
-		internal override bool Intersect(Ray ray, float radius, out float distance, out Vector3 normal)
+		internal override bool Intersect(Ray ray, float radius, out float distance)
 		{
 			distance = 0;
-			normal = Vector3.zero;
 			float r = WorldRadius + radius;
 			Vector3 m = ray.origin - WorldCenter;
 			float b = Vector3.Dot(m, ray.direction);
@@ -149,7 +142,6 @@ namespace UnityEngine
 			if (disc < 0)
 				return false;
 			distance = -b - (float)Math.Sqrt(disc);
-			normal = (ray.GetPoint(distance) - WorldCenter).normalized;
 			return true;
 		}
 	}
@@ -157,12 +149,9 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		[NonSerialized]
-		internal Vector3 _force;
-		[NonSerialized]
 		internal Vector3? _moveTo;
 
 		public Vector3 velocity { get; set; }
-		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
@@ -174,28 +163,11 @@ namespace UnityEngine
 			set { transform.position = value; }
 		}
 
-		public Quaternion rotation
-		{
-			get { return transform.rotation; }
-			set { transform.rotation = value; }
-		}
-
-		public void AddForce(Vector3 force)
-		{
-			AddForce(force, ForceMode.Force);
-		}
-
+		// Both modes change the velocity at once: the mass is Unity's default of 1 (nothing sets another).
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			if (isKinematic)
-				return;
-			switch (mode)
-			{
-				case ForceMode.Force: _force += force / mass; break;
-				case ForceMode.Acceleration: _force += force; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
-				case ForceMode.VelocityChange: velocity += force; break;
-			}
+			if (!isKinematic)
+				velocity += force;
 		}
 
 		public void MovePosition(Vector3 position)
@@ -206,50 +178,35 @@ namespace UnityEngine
 
 	public enum ForceMode
 	{
-		Force = 0,
-		Acceleration = 5,
 		Impulse = 1,
 		VelocityChange = 2
 	}
 
 	public enum RigidbodyInterpolation
 	{
-		None = 0,
-		Interpolate = 1,
-		Extrapolate = 2
+		None = 0
 	}
 
 	public struct ContactPoint
 	{
-		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
 	}
 
 	public class Collision
 	{
-		public Collider collider { get; internal set; }
+		public GameObject gameObject { get; internal set; }
 		public Rigidbody rigidbody { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public struct RaycastHit
 	{
-		internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance)
+		internal RaycastHit(Collider collider)
 		{
 			this.collider = collider;
-			this.point = point;
-			this.normal = normal;
-			this.distance = distance;
 		}
 
 		public Collider collider { get; private set; }
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public sealed class Physics
@@ -261,14 +218,13 @@ namespace UnityEngine
 		static readonly bool[,] _ignore = new bool[32, 32];
 		static Dictionary<long, Contact> _contacts = new Dictionary<long, Contact>();
 
-		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+		static readonly Vector3 Gravity = new Vector3(0, -9.81f, 0);
 
 		sealed class Contact
 		{
 			internal Collider A;
 			internal Collider B;
 			internal bool Trigger;
-			internal Vector3 Point;
 			internal Vector3 Normal;
 		}
 
@@ -299,27 +255,23 @@ namespace UnityEngine
 				if ((layerMask & (1 << c.gameObject.layer)) == 0)
 					continue;
 				float t;
-				Vector3 normal;
-				if (c.Intersect(ray, radius, out t, out normal) && t <= best)
+				if (c.Intersect(ray, radius, out t) && t <= best)
 				{
 					best = t;
 					found = true;
-					hitInfo = new RaycastHit(c, ray.GetPoint(t) - normal * radius, normal, t);
+					hitInfo = new RaycastHit(c);
 				}
 			}
 			return found;
 		}
 
 		// Slab test against a box grown by radius.
-		internal static bool RayBox(Ray ray, Bounds box, float radius, out float distance, out Vector3 normal)
+		internal static bool RayBox(Ray ray, Bounds box, float radius, out float distance)
 		{
 			distance = 0;
-			normal = Vector3.zero;
 			Vector3 lo = box.min - Vector3.one * radius, hi = box.max + Vector3.one * radius;
 			Vector3 o = ray.origin, d = ray.direction;
 			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-			int axis = -1;
-			float sign = 0;
 			for (int i = 0; i < 3; i++)
 			{
 				if (Math.Abs(d[i]) < 1E-12f)
@@ -329,30 +281,14 @@ namespace UnityEngine
 					continue;
 				}
 				float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-				float s = -1;
-				if (t1 > t2)
-				{
-					float tmp = t1;
-					t1 = t2;
-					t2 = tmp;
-					s = 1;
-				}
-				if (t1 > tMin)
-				{
-					tMin = t1;
-					axis = i;
-					sign = s;
-				}
-				tMax = Math.Min(tMax, t2);
+				tMin = Math.Max(tMin, Math.Min(t1, t2));
+				tMax = Math.Min(tMax, Math.Max(t1, t2));
 				if (tMin > tMax)
 					return false;
 			}
-			if (axis < 0 || tMin < 0)
+			if (tMin < 0)
 				return false;
 			distance = tMin;
-			Vector3 n = Vector3.zero;
-			n[axis] = sign;
-			normal = n;
 			return true;
 		}
 
@@ -379,8 +315,7 @@ namespace UnityEngine
 				}
 				if (rb.isKinematic)
 					continue;
-				Vector3 v = rb.velocity + (rb.useGravity ? gravity : Vector3.zero) * dt + rb._force * dt;
-				rb._force = Vector3.zero;
+				Vector3 v = rb.velocity + (rb.useGravity ? Gravity : Vector3.zero) * dt;
 				v *= 1f / (1f + dt * rb.drag);
 				rb.velocity = v;
 				rb.transform.position += v * dt;
@@ -411,13 +346,13 @@ namespace UnityEngine
 					bool dynamicA = ra != null && !ra.isKinematic, dynamicB = rb != null && !rb.isKinematic;
 					if (!trigger && !dynamicA && !dynamicB)
 						continue;
-					Vector3 normal, point;
+					Vector3 normal;
 					float depth;
-					if (!Overlap(a, b, out normal, out point, out depth) || depth <= (trigger ? 0 : -ContactOffset))
+					if (!Overlap(a, b, out normal, out depth) || depth <= (trigger ? 0 : -ContactOffset))
 						continue;
 					if (!trigger && depth > 0)
 						PushOut(dynamicA ? ra : null, dynamicB ? rb : null, normal, depth);
-					current[Key(a, b)] = new Contact { A = a, B = b, Trigger = trigger, Point = point, Normal = normal };
+					current[Key(a, b)] = new Contact { A = a, B = b, Trigger = trigger, Normal = normal };
 				}
 			}
 
@@ -455,7 +390,7 @@ namespace UnityEngine
 		}
 
 		// The normal points from b to a; depth is how far they overlap.
-		static bool Overlap(Collider a, Collider b, out Vector3 normal, out Vector3 point, out float depth)
+		static bool Overlap(Collider a, Collider b, out Vector3 normal, out float depth)
 		{
 			SphereCollider sa = a as SphereCollider, sb = b as SphereCollider;
 			if (sa != null && sb != null)
@@ -464,7 +399,6 @@ namespace UnityEngine
 				float dist = d.magnitude;
 				normal = dist > 0 ? d / dist : Vector3.up;
 				depth = sa.WorldRadius + sb.WorldRadius - dist;
-				point = sb.WorldCenter + normal * sb.WorldRadius;
 				return true;
 			}
 			if (sa != null || sb != null)
@@ -485,15 +419,11 @@ namespace UnityEngine
 					BoxDepth(new Bounds(c, Vector3.zero), box, out normal, out depth);
 					depth += s.WorldRadius;
 				}
-				point = q;
 				if (sb != null)
 					normal = -normal;
 				return true;
 			}
-			Bounds ba = a.bounds, bb = b.bounds;
-			BoxDepth(ba, bb, out normal, out depth);
-			Vector3 lo = Vector3.Max(ba.min, bb.min), hi = Vector3.Min(ba.max, bb.max);
-			point = (lo + hi) * 0.5f;
+			BoxDepth(a.bounds, b.bounds, out normal, out depth);
 			return true;
 		}
 
@@ -522,14 +452,14 @@ namespace UnityEngine
 				Send(contact.B, "OnTrigger" + phase, contact.A);
 				return;
 			}
-			Send(contact.A, "OnCollision" + phase, MakeCollision(contact.A, contact.B, contact.Point, contact.Normal));
-			Send(contact.B, "OnCollision" + phase, MakeCollision(contact.B, contact.A, contact.Point, -contact.Normal));
+			Send(contact.A, "OnCollision" + phase, MakeCollision(contact.B, contact.Normal));
+			Send(contact.B, "OnCollision" + phase, MakeCollision(contact.A, -contact.Normal));
 		}
 
-		static Collision MakeCollision(Collider self, Collider other, Vector3 point, Vector3 normal)
+		static Collision MakeCollision(Collider other, Vector3 normal)
 		{
-			ContactPoint cp = new ContactPoint { point = point, normal = normal };
-			return new Collision { collider = other, rigidbody = other.attachedRigidbody, contacts = new[] { cp } };
+			ContactPoint cp = new ContactPoint { normal = normal };
+			return new Collision { gameObject = other.gameObject, rigidbody = other.attachedRigidbody, contacts = new[] { cp } };
 		}
 
 		// Unity sends these to the collider's object and to its rigidbody's object, disabled scripts included.
@@ -547,7 +477,6 @@ namespace UnityEngine
 		{
 			Array.Clear(_ignore, 0, _ignore.Length);
 			_contacts = new Dictionary<long, Contact>();
-			gravity = new Vector3(0, -9.81f, 0);
 		}
 	}
 }

@@ -39,35 +39,6 @@ namespace UnityEngine
 			return Euler(euler.x, euler.y, euler.z);
 		}
 
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				Matrix4x4 m = Matrix4x4.TRS(Vector3.zero, this, Vector3.one);
-				float sx = Mathf.Clamp(-m.m12, -1, 1);
-				float ex = (float)Math.Asin(sx);
-				float ey, ez;
-				if (Math.Abs(sx) < 0.99999f)
-				{
-					ey = (float)Math.Atan2(m.m02, m.m22);
-					ez = (float)Math.Atan2(m.m10, m.m11);
-				}
-				else
-				{
-					ey = (float)Math.Atan2(-m.m20, m.m00);
-					ez = 0;
-				}
-				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-			}
-			set { this = Euler(value); }
-		}
-
-		static float Wrap(float angle)
-		{
-			angle %= 360f;
-			return angle < 0 ? angle + 360f : angle;
-		}
-
 		public static Quaternion Inverse(Quaternion q)
 		{
 			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
@@ -75,8 +46,6 @@ namespace UnityEngine
 				return identity;
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
-
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
 		{
@@ -127,14 +96,6 @@ namespace UnityEngine
 			return n == 0 ? identity : new Quaternion(x / n, y / n, z / n, w / n);
 		}
 
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			if (Dot(a, b) < 0)
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).Normalized();
-		}
-
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(
@@ -156,11 +117,6 @@ namespace UnityEngine
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-		public override bool Equals(object other) { return other is Quaternion && this == (Quaternion)other; }
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 
@@ -171,16 +127,6 @@ namespace UnityEngine
 		public float m10, m11, m12, m13;
 		public float m20, m21, m22, m23;
 		public float m30, m31, m32, m33;
-
-		public static Matrix4x4 identity
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = m.m11 = m.m22 = m.m33 = 1;
-				return m;
-			}
-		}
 
 		public float this[int row, int column]
 		{

@@ -13,23 +13,6 @@ namespace UnityEngine
 
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
 
-		public Bounds bounds
-		{
-			get
-			{
-				MeshFilter filter = GetComponent<MeshFilter>();
-				Mesh mesh = filter == null ? null : filter.sharedMesh;
-				if (mesh == null)
-					return new Bounds(transform.position, Vector3.zero);
-				Bounds local = mesh.bounds;
-				Bounds b = new Bounds(transform.TransformPoint(local.center), Vector3.zero);
-				Vector3 h = local.extents;
-				for (int i = 0; i < 8; i++)
-					b.Encapsulate(transform.TransformPoint(local.center + new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z)));
-				return b;
-			}
-		}
-
 		public Material sharedMaterial
 		{
 			get { return _materials.Length > 0 ? _materials[0] : null; }
@@ -39,7 +22,6 @@ namespace UnityEngine
 		public Material[] sharedMaterials
 		{
 			get { return (Material[])_materials.Clone(); }
-			set { _materials = value == null ? new Material[0] : (Material[])value.Clone(); }
 		}
 
 		// As in Unity, reading material gives this renderer its own copies of its materials.
@@ -53,20 +35,6 @@ namespace UnityEngine
 			set
 			{
 				sharedMaterial = value;
-				_instanced = true;
-			}
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				Instance();
-				return sharedMaterials;
-			}
-			set
-			{
-				sharedMaterials = value;
 				_instanced = true;
 			}
 		}
@@ -92,38 +60,16 @@ namespace UnityEngine
 	public sealed class MeshFilter : Component
 	{
 		Mesh _mesh;
-		[NonSerialized]
-		bool _instanced;
 
-		public Mesh sharedMesh
-		{
-			get { return _mesh; }
-			set { _mesh = value; }
-		}
-
-		public Mesh mesh
-		{
-			get
-			{
-				if (!_instanced && _mesh != null)
-				{
-					_mesh = (Mesh)Instantiate(_mesh);
-					_instanced = true;
-				}
-				return _mesh;
-			}
-			set
-			{
-				_mesh = value;
-				_instanced = true;
-			}
-		}
+		public Mesh sharedMesh { get { return _mesh; } }
+		public Mesh mesh { set { _mesh = value; } }
 	}
 
+	// One submesh.
 	public sealed class Mesh : Object
 	{
 		Vector3[] _vertices = new Vector3[0];
-		List<int[]> _subMeshes = new List<int[]> { new int[0] };
+		int[] _triangles = new int[0];
 
 		public Vector3[] vertices
 		{
@@ -133,39 +79,20 @@ namespace UnityEngine
 
 		public Bounds bounds { get; set; }
 
-		public int subMeshCount
-		{
-			get { return _subMeshes.Count; }
-			set
-			{
-				List<int[]> subMeshes = new List<int[]>(_subMeshes);
-				while (subMeshes.Count < value)
-					subMeshes.Add(new int[0]);
-				if (value >= 0 && subMeshes.Count > value)
-					subMeshes.RemoveRange(value, subMeshes.Count - value);
-				_subMeshes = subMeshes;
-			}
-		}
+		public int subMeshCount { get { return 1; } }
 
 		public int[] triangles
 		{
-			get
-			{
-				List<int> all = new List<int>();
-				foreach (int[] sub in _subMeshes)
-					all.AddRange(sub);
-				return all.ToArray();
-			}
 			set
 			{
-				_subMeshes = new List<int[]> { value == null ? new int[0] : (int[])value.Clone() };
+				_triangles = value == null ? new int[0] : (int[])value.Clone();
 				RecalculateBounds();
 			}
 		}
 
 		public int[] GetTriangles(int submesh)
 		{
-			return (int[])_subMeshes[submesh].Clone();
+			return (int[])_triangles.Clone();
 		}
 
 		public void RecalculateBounds()
@@ -180,33 +107,23 @@ namespace UnityEngine
 				b.Encapsulate(v);
 			bounds = b;
 		}
-
-		public void Clear()
-		{
-			_vertices = new Vector3[0];
-			_subMeshes = new List<int[]> { new int[0] };
-			bounds = new Bounds();
-		}
 	}
 
 	public class Material : Object
 	{
 		public Material(Shader shader)
 		{
-			this.shader = shader;
 			name = shader == null ? "" : shader.name;
 		}
 
 		public Material(Material source)
 		{
-			shader = source.shader;
 			name = source.name;
 			renderQueue = source.renderQueue;
 			color = source.color;
 			mainTexture = source.mainTexture;
 		}
 
-		public Shader shader { get; set; }
 		public int renderQueue { get; set; } = 2000;
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
@@ -231,16 +148,17 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		internal int _width;
+		internal int _height;
+
+		public int width { get { return _width; } }
+		public int height { get { return _height; } }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public sealed class Texture2D : Texture
 	{
-		int _width;
-		int _height;
 		Color[] _pixels;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true)
@@ -251,12 +169,7 @@ namespace UnityEngine
 		{
 			_width = width;
 			_height = height;
-			this.format = format;
 		}
-
-		public override int width { get { return _width; } set { } }
-		public override int height { get { return _height; } set { } }
-		public TextureFormat format { get; private set; }
 
 		internal override void AfterClone()
 		{
@@ -286,17 +199,8 @@ namespace UnityEngine
 		{
 		}
 
-		public void Apply(bool updateMipmaps)
-		{
-		}
-
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-		{
-		}
-
 		public void Compress(bool highQuality)
 		{
-			format = TextureFormat.DXT1;
 		}
 
 		public bool Resize(int width, int height)
@@ -317,7 +221,6 @@ namespace UnityEngine
 				return false;
 			}
 			Resize(w, h);
-			format = TextureFormat.ARGB32;
 			return true;
 		}
 
@@ -358,26 +261,17 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		ARGB4444 = 2,
-		RGB24 = 3,
-		RGBA32 = 4,
 		ARGB32 = 5,
-		RGB565 = 7,
-		DXT1 = 10,
-		DXT5 = 12
+		RGB565 = 7
 	}
 
 	public enum FilterMode
 	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
+		Bilinear = 1
 	}
 
 	public enum TextureWrapMode
 	{
-		Repeat = 0,
 		Clamp = 1
 	}
 }

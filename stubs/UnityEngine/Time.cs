@@ -86,7 +86,6 @@ namespace UnityEngine
 		bool _isDone;
 
 		public bool isDone { get { return _isDone; } }
-		public float progress { get { return _isDone ? 1f : 0f; } }
 
 		internal void Complete()
 		{

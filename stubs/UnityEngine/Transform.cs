@@ -38,7 +38,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Transform parent
@@ -158,52 +157,25 @@ namespace UnityEngine
 
 		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
+		// Translate and Rotate work in the object's own space, as Unity's default Space.Self does.
 		public void Translate(Vector3 translation)
 		{
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
+			position += TransformDirection(translation);
 		}
 
 		public void Translate(float x, float y, float z)
 		{
-			Translate(new Vector3(x, y, z), Space.Self);
+			Translate(new Vector3(x, y, z));
 		}
 
 		public void Rotate(Vector3 eulerAngles)
 		{
-			Rotate(eulerAngles, Space.Self);
-		}
-
-		public void Rotate(Vector3 eulerAngles, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self)
-				_localRotation = _localRotation * q;
-			else
-				rotation = q * rotation;
+			_localRotation = _localRotation * Quaternion.Euler(eulerAngles);
 		}
 
 		public void Rotate(Vector3 axis, float angle)
 		{
-			Rotate(axis, angle, Space.Self);
+			_localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
 		}
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			if (relativeTo == Space.Self)
-				_localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-			else
-				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-	}
-
-	public enum Space
-	{
-		World = 0,
-		Self = 1
 	}
 }

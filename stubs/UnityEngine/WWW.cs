@@ -36,10 +36,6 @@ namespace UnityEngine
 		{
 		}
 
-		public WWW(string url, byte[] postData) : this(url, postData, (Dictionary<string, string>)null)
-		{
-		}
-
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			_url = url;
@@ -55,16 +51,6 @@ namespace UnityEngine
 		public Dictionary<string, string> responseHeaders { get { return isDone ? _headers : new Dictionary<string, string>(); } }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public float uploadProgress { get { return isDone ? 1f : 0f; } }
-
-		public Texture2D texture
-		{
-			get
-			{
-				Texture2D t = new Texture2D(2, 2);
-				t.LoadImage(bytes);
-				return t;
-			}
-		}
 
 		public void LoadImageIntoTexture(Texture2D tex)
 		{
