@@ -22,7 +22,7 @@ public class CustomBuildVars : CustomBuildVariables<CustomBuildVars>
 	public int InGameHCValue;
 
 	/// <summary>
-	/// Percent chance that a level shows its hard currency orb, until a lower chance is stored.
+	/// Percent chance that a level shows its hard currency orb, until a chance is stored.
 	/// </summary>
 	public int HCSpawnChancePercent;
 

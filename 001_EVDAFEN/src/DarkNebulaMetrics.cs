@@ -392,7 +392,7 @@ public static class DarkNebulaQuaravel
 {
     /// <summary>
     /// Created on first access. The host is chosen by the build variable at that moment, and both
-    /// hosts use two-factor authentication.
+    /// hosts use message authentication.
     /// </summary>
     public static Quaravel.Connect Connect
     {

@@ -3,8 +3,8 @@ using System.IO;
 using EVDAFEN;
 
 /// <summary>
-/// Reads a language file in the format LocalizationManager reads: one id=text a line, lines
-/// starting with # are comments, text escapes (\n, \t, ...) are unescaped. Ids are kept as written.
+/// Reads a language file of one id=text a line (a line with no '=' or more than one is skipped);
+/// lines starting with # are comments, text escapes (\n, \t, ...) are unescaped. Ids are kept as written.
 /// </summary>
 public static class DarkNebulaStringParser
 {

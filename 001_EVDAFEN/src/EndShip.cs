@@ -23,7 +23,7 @@ public class EndShip : Entity
         {
 			// Progression is reported only on the first completion, checked before SetLevelStar
 			// records it.
-			if (!UserProgress.Instance.HaveCompletedLevel(World.levelNum, UserSettings.Instance.IsExpertMode))
+			if (isFirstCompletion)
 				DarkNebulaMetrics.LevelProgression(Mathf.Min(23, World.levelNum + 1), UserSettings.Instance.IsExpertMode);
 		
             UserProgress.Instance.SetLevelStar(World.levelNum, 1, UserSettings.Instance.IsExpertMode);
@@ -32,7 +32,7 @@ public class EndShip : Entity
         // chapter one end level
         else if (World.levelNum == 11)
         {
-            if (!UserProgress.Instance.HaveCompletedLevel(World.levelNum, UserSettings.Instance.IsExpertMode))
+            if (isFirstCompletion)
                 DarkNebulaMetrics.LevelProgression(Mathf.Min(23, World.levelNum + 1), UserSettings.Instance.IsExpertMode);
 
             UserProgress.Instance.SetLevelStar(World.levelNum, 1, UserSettings.Instance.IsExpertMode);

@@ -50,6 +50,7 @@ public class GetQuaravelSimpleButton : SimpleButton
 			{
 				DarkNebulaMetrics.QuaravelConnectSuccess();
 			}
+			// No result means cancelled: Denied (given also for a refused password) is sent as the cancel.
 			else if (pResult == AuthorizationResult.Denied)
 			{
 				DarkNebulaMetrics.QuaravelConnectCancel();

@@ -84,7 +84,7 @@ public class IAPmanager
         
     public Async<InAppPurchaseResult> Purchase(IAPItem pItem)
     {
-        // With no service, this starts initialisation and fails at once with UnknownError. The
+        // With no service, this starts initialisation and fails at once with Failed. The
         // caller has to retry once the service is up.
         if (_iAppService == null)
         {

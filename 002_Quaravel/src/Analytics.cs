@@ -28,12 +28,10 @@ namespace Quaravel
 	{
 		private const string UserIdStorageKey = "DeltaDNAUserId";
 
-		private HostConfiguration _host;
 		private string _userId;
 
 		public DeltaDNAAnalytics(HostConfiguration pHost, PersistentStore pGlobalStore)
 		{
-			_host = pHost;
 			_userId = pGlobalStore.GetString(UserIdStorageKey);
 			if (string.IsNullOrEmpty(_userId))
 			{

@@ -5,11 +5,8 @@ namespace Quaravel
 	/// </summary>
 	internal class AppsFlyerTracking : ITracking
 	{
-		private DeltaDNAAnalytics _analytics;
-
 		public AppsFlyerTracking(DeltaDNAAnalytics pAnalytics)
 		{
-			_analytics = pAnalytics;
 		}
 
 		public void loadConversionData(string callbackObject, string callbackMethod, string callbackErrorMethod)

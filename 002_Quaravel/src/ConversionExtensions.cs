@@ -7,19 +7,17 @@ namespace Quaravel
 	/// </summary>
 	internal static class ConversionExtensions
 	{
-		private static readonly DateTime JavaEpochUTC = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-
 		/// <summary>
 		/// Java time stamps count milliseconds since 1970-01-01 UTC.
 		/// </summary>
 		public static DateTime JavaTimeStampToDateTime(this long pJavaTimeStamp)
 		{
-			return JavaEpochUTC.AddMilliseconds(pJavaTimeStamp);
+			return EVDAFEN.DateTimeExtensions.UnixEpoch.AddMilliseconds(pJavaTimeStamp);
 		}
 
 		public static long ToJavaTimeStamp(this DateTime pDateTimeUTC)
 		{
-			return (long)(pDateTimeUTC - JavaEpochUTC).TotalMilliseconds;
+			return (long)(pDateTimeUTC - EVDAFEN.DateTimeExtensions.UnixEpoch).TotalMilliseconds;
 		}
 
 		/// <summary>

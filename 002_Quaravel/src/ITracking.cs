@@ -3,8 +3,6 @@ using UnityEngine;
 using Quaravel;
 using EVDAFEN.JSON;
 
-
-
 namespace Quaravel
 {
 	/// <summary>

@@ -60,19 +60,4 @@ namespace Quaravel
 			get { return _entries; }
 		}
 	}
-
-	/// <summary>
-	/// What the server says of one achievement for the signed-in user.
-	/// </summary>
-	public class AchievementInfo
-	{
-		private int _id;
-		private bool _isAwarded;
-
-		public AchievementInfo(JValue pInfo)
-		{
-			_id = pInfo["id"].IntValue ?? 0;
-			_isAwarded = pInfo["awarded"].BoolValue ?? false;
-		}
-	}
 }

@@ -13,9 +13,9 @@ namespace Quaravel
 
 		private string _secretKey;
 
-		public MessageAuthenticator( string secretKey )
+		public MessageAuthenticator( string pSecretKey )
 		{
-			_secretKey = secretKey;
+			_secretKey = pSecretKey;
 		}
 
 		/// <summary>
@@ -35,9 +35,9 @@ namespace Quaravel
 		/// True when the reply's MAC matches its nonce and body for this token; the nonce is then
 		/// handed on for the next signed request.
 		/// </summary>
-		public bool Authenticate( WWW pReply, string pToken, out string serverNonce )
+		public bool Authenticate( WWW pReply, string pToken, out string pServerNonce )
 		{
-			serverNonce = null;
+			pServerNonce = null;
 			string header = pReply.GetHeader( MacHeader );
 			int separator = header == null ? -1 : header.IndexOf( ':' );
 			if ( separator <= 0 )
@@ -54,7 +54,7 @@ namespace Quaravel
 				return false;
 			}
 
-			serverNonce = nonce;
+			pServerNonce = nonce;
 			return true;
 		}
 	}

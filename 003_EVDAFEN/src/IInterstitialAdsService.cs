@@ -8,9 +8,5 @@ namespace EVDAFEN
 		/// Completes when the interstitial has finished showing, or at once when none was cached.
 		/// </summary>
 		Async<string> ShowInterstitial(string pLocation);
-
-		Async<string> CacheInterstitial(string pLocation);
-
-		bool HasCachedInterstitial(string pLocation);
 	}
 }

@@ -1,11 +1,6 @@
-using Quaravel;
-
 namespace EVDAFEN
 {
 	public interface INativeDialogService : IService
 	{
-		Async ShowMessage(string pMessage, string pCaption);
-
-		Async<bool> ShowYesNoQuestion(string pMessage, string pCaption);
 	}
 }

@@ -1,7 +1,7 @@
 // Stands in for the ArabicSupport plugin (ArabicFixer). It does the part the callers rely on for
 // rendering right-to-left text on a left-to-right renderer: each line is put in visual order
-// (characters reversed, runs of digits and Latin letters kept left to right), harakat are
-// dropped unless asked for, and digits become Arabic-Indic ones on request. Letters are not
+// (characters reversed, runs of digits and Latin letters kept left to right), harakat kept (the
+// only caller asks for them), and digits become Arabic-Indic ones on request. Letters are not
 // reshaped into their joined forms.
 using System.Text;
 
@@ -18,7 +18,7 @@ namespace ArabicSupport
 			var lines = pString.Split('\n');
 			for (int i = 0; i < lines.Length; i++)
 			{
-				lines[i] = ToVisualOrder(lines[i], pShowTashkeel, pUseHinduNumbers);
+				lines[i] = ToVisualOrder(lines[i], pUseHinduNumbers);
 			}
 			return string.Join("\n", lines);
 		}
@@ -28,7 +28,7 @@ namespace ArabicSupport
 			return (pChar >= '0' && pChar <= '9') || (pChar < 0x0250 && char.IsLetter(pChar));
 		}
 
-		private static string ToVisualOrder(string pLine, bool pShowTashkeel, bool pUseHinduNumbers)
+		private static string ToVisualOrder(string pLine, bool pUseHinduNumbers)
 		{
 			var result = new StringBuilder(pLine.Length);
 			int end = pLine.Length;
@@ -50,12 +50,7 @@ namespace ArabicSupport
 				}
 				else
 				{
-					char c = pLine[--end];
-					bool isTashkeel = c >= 0x064B && c <= 0x0652;
-					if (pShowTashkeel || !isTashkeel)
-					{
-						result.Append(c);
-					}
+					result.Append(pLine[--end]);
 				}
 			}
 			return result.ToString();

@@ -13,7 +13,6 @@ public class GoTween
 	private bool _started;
 	private Vector3 _startScale;
 	private Vector3 _startLocalPosition;
-	private Vector3 _endLocalPosition;
 
 	internal GoTween(Transform pTarget, float pDuration, GoTweenConfig pConfig)
 	{
@@ -54,7 +53,6 @@ public class GoTween
 			_started = true;
 			_startScale = _target.localScale;
 			_startLocalPosition = _target.localPosition;
-			_endLocalPosition = _config.LocalPositionIsRelative ? _startLocalPosition + _config.EndLocalPosition : _config.EndLocalPosition;
 		}
 		_elapsed += pDeltaTime;
 		float progress = _duration <= 0f ? 1f : Mathf.Min(1f, _elapsed / _duration);
@@ -66,7 +64,7 @@ public class GoTween
 		}
 		if (_config.HasLocalPosition)
 		{
-			_target.localPosition = _startLocalPosition + (_endLocalPosition - _startLocalPosition) * eased;
+			_target.localPosition = _startLocalPosition + (_config.EndLocalPosition - _startLocalPosition) * eased;
 		}
 		if (progress < 1f)
 		{

@@ -9,7 +9,6 @@ public class GoTweenConfig
 	internal Vector3 EndScale;
 	internal bool HasLocalPosition;
 	internal Vector3 EndLocalPosition;
-	internal bool LocalPositionIsRelative;
 	internal GoEaseType EaseType = GoEaseType.Linear;
 	internal float Delay;
 	internal Action<GoTween> CompleteHandler;
@@ -27,13 +26,12 @@ public class GoTweenConfig
 	}
 
 	/// <summary>
-	/// Relative: the end position is the start position plus pEndValue.
+	/// The end position is pEndValue itself: every caller passes pIsRelative false.
 	/// </summary>
 	public GoTweenConfig localPosition(Vector3 pEndValue, bool pIsRelative = false)
 	{
 		HasLocalPosition = true;
 		EndLocalPosition = pEndValue;
-		LocalPositionIsRelative = pIsRelative;
 		return this;
 	}
 

@@ -1,7 +1,7 @@
 // Stands in for Prime31's Google Play in-app billing plugin (GoogleIAB). Nothing is charged: a
 // purchase fails as unpaid unless a test has set TestPaysPurchases. Prices come from the text
 // resource "ProductPrices" ("SKU CURRENCYCODE PRICE" per line, beside the product list); owned
-// purchases are kept while the process runs.
+// purchases are kept while the process runs, until TestPaysPurchases is set back to false.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,9 +11,23 @@ public static class GoogleIAB
 	private const string PricesResourcePath = "ProductPrices";
 
 	/// <summary>
-	/// Only a test's own code sets this; with it a purchase of a listed product succeeds.
+	/// Only a test's own code sets this; with it a purchase of a listed product succeeds. Setting it
+	/// back to false drops what was bought, so no later test owns it unpaid.
 	/// </summary>
-	public static bool TestPaysPurchases;
+	public static bool TestPaysPurchases
+	{
+		get { return _testPaysPurchases; }
+		set
+		{
+			_testPaysPurchases = value;
+			if (!value)
+			{
+				_owned.Clear();
+			}
+		}
+	}
+
+	private static bool _testPaysPurchases;
 
 	private static List<GooglePurchase> _owned = new List<GooglePurchase>();
 	private static int _orderCount;

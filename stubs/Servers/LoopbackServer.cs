@@ -17,8 +17,6 @@ namespace Servers
 		/// </summary>
 		public Action<string> Log = delegate { };
 
-		public int Port { get; private set; }
-
 		/// <summary>
 		/// Listens on 127.0.0.1 at the port (0: a free one) and returns the port.
 		/// </summary>
@@ -31,7 +29,6 @@ namespace Servers
 				pPort = ((IPEndPoint)probe.LocalEndpoint).Port;
 				probe.Stop();
 			}
-			Port = pPort;
 			_listener = new HttpListener();
 			_listener.Prefixes.Add("http://127.0.0.1:" + pPort + "/");
 			_listener.Start();
@@ -52,6 +49,18 @@ namespace Servers
 		/// The reply to a request whose handling threw.
 		/// </summary>
 		protected abstract void ReplyFailure(HttpListenerContext pContext, Exception pException);
+
+		/// <summary>
+		/// Sends the reply with this status, content type and body, and closes it.
+		/// </summary>
+		protected static void Reply(HttpListenerContext pContext, int pStatus, byte[] pBody, string pContentType)
+		{
+			pContext.Response.StatusCode = pStatus;
+			pContext.Response.ContentType = pContentType;
+			pContext.Response.ContentLength64 = pBody.Length;
+			pContext.Response.OutputStream.Write(pBody, 0, pBody.Length);
+			pContext.Response.Close();
+		}
 
 		private void Serve()
 		{

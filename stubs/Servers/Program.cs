@@ -8,13 +8,13 @@ namespace Servers
 	public static class Program
 	{
 		/// <summary>
-		/// The Quaravel server's port comes from the first argument, else QUARAVEL_PORT, else 5080
-		/// (0: a free port); its client id and key from Resources/SoldeNoSettings.json beside the program.
+		/// The Quaravel server's port comes from the first argument, else 5080 (0: a free port); its
+		/// client id and key from Resources/SoldeNoSettings.json beside the program.
 		/// </summary>
 		public static void Main(string[] pArguments)
 		{
 			int quaravelPort;
-			if (!int.TryParse(pArguments.Length > 0 ? pArguments[0] : Environment.GetEnvironmentVariable("QUARAVEL_PORT"), out quaravelPort))
+			if (!int.TryParse(pArguments.Length > 0 ? pArguments[0] : null, out quaravelPort))
 			{
 				quaravelPort = 5080;
 			}
@@ -22,9 +22,9 @@ namespace Servers
 			QuaravelServer quaravel = QuaravelServer.FromSettingsFile(Path.Combine(AppContext.BaseDirectory, "Resources", "SoldeNoSettings.json"));
 			quaravel.Log = Console.WriteLine;
 			Console.WriteLine("Quaravel server on 127.0.0.1:" + quaravel.Start(quaravelPort));
-			// The translation service's port: the second argument, else TRANSLATION_PORT, else 5081.
+			// The translation service's port: the second argument, else 5081.
 			int translationPort;
-			if (!int.TryParse(pArguments.Length > 1 ? pArguments[1] : Environment.GetEnvironmentVariable("TRANSLATION_PORT"), out translationPort))
+			if (!int.TryParse(pArguments.Length > 1 ? pArguments[1] : null, out translationPort))
 			{
 				translationPort = 5081;
 			}

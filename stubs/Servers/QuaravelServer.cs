@@ -533,15 +533,6 @@ namespace Servers
 			Reply(pContext, pStatus, Encoding.UTF8.GetBytes(pJson), "application/json");
 		}
 
-		private static void Reply(HttpListenerContext pContext, int pStatus, byte[] pBody, string pContentType)
-		{
-			pContext.Response.StatusCode = pStatus;
-			pContext.Response.ContentType = pContentType;
-			pContext.Response.ContentLength64 = pBody.Length;
-			pContext.Response.OutputStream.Write(pBody, 0, pBody.Length);
-			pContext.Response.Close();
-		}
-
 		private static string RandomHex(int pBytes)
 		{
 			return Convert.ToHexString(RandomNumberGenerator.GetBytes(pBytes)).ToLowerInvariant();

@@ -1,7 +1,7 @@
 // Stands in for the GetLocalization translation service that the framework's GetLocalization class
-// (003_EVDAFEN) talks to: it keeps master files and their translations per project and serves them.
-// HTTP on loopback; every request must carry Basic credentials (any user and password); the files
-// live in memory while the server runs.
+// (003_EVDAFEN) talks to: it keeps master files per project, each one text in its language, and
+// serves them. HTTP on loopback; every request must carry Basic credentials (any user and
+// password); the files live in memory while the server runs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,14 +16,15 @@ namespace Servers
 	/// {project}/api/create-master/{format}/{language}/ (POST, a form with the file as part "file",
 	/// named by its file name): a new master file, kept as the file's text in that language;
 	/// {project}/api/update-master/ (POST, the same form): new content for an existing master file;
-	/// {project}/api/translations/file/{file}/{language}/ (GET): the file's text in that language.
+	/// {project}/api/translations/file/{file}/{language}/ (GET): the file's text, found only in
+	/// the master's language.
 	/// </summary>
 	public class TranslationServer : LoopbackServer
 	{
 		private class MasterFile
 		{
 			public string Language;
-			public Dictionary<string, string> Texts = new Dictionary<string, string>();
+			public string Text;
 		}
 
 		/// <summary>
@@ -87,14 +88,13 @@ namespace Servers
 		private void GetFile(HttpListenerContext pContext, string pKey, string pLanguage)
 		{
 			MasterFile file;
-			string text;
-			if (!_files.TryGetValue(pKey, out file) || !file.Texts.TryGetValue(pLanguage, out text))
+			if (!_files.TryGetValue(pKey, out file) || file.Language != pLanguage)
 			{
 				Reply(pContext, 404, "no file " + pKey + " in " + pLanguage);
 				return;
 			}
 			Log("GET " + pKey + " (" + pLanguage + ")");
-			Reply(pContext, 200, text);
+			Reply(pContext, 200, file.Text);
 		}
 
 		/// <summary>
@@ -123,7 +123,7 @@ namespace Servers
 				file = new MasterFile { Language = pLanguage };
 				_files[key] = file;
 			}
-			file.Texts[file.Language] = content;
+			file.Text = content;
 			Log((pCreate ? "created " : "updated ") + key + " (" + file.Language + ", " + content.Length + " characters)");
 			Reply(pContext, 200, new JsonObject { ["success"] = true, ["file"] = fileName, ["language"] = file.Language }.ToJsonString());
 		}
@@ -192,12 +192,7 @@ namespace Servers
 
 		private static void Reply(HttpListenerContext pContext, int pStatus, string pText)
 		{
-			byte[] body = Encoding.UTF8.GetBytes(pText);
-			pContext.Response.StatusCode = pStatus;
-			pContext.Response.ContentType = pText.StartsWith("{") ? "application/json" : "text/plain; charset=utf-8";
-			pContext.Response.ContentLength64 = body.Length;
-			pContext.Response.OutputStream.Write(body, 0, body.Length);
-			pContext.Response.Close();
+			Reply(pContext, pStatus, Encoding.UTF8.GetBytes(pText), pText.StartsWith("{") ? "application/json" : "text/plain; charset=utf-8");
 		}
 	}
 }

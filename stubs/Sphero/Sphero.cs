@@ -44,23 +44,6 @@ public class Sphero
 
 	public SpheroDeviceInfo DeviceInfo { get; private set; }
 
-	/// <summary>
-	/// Host-facing: the brightness of the back LED (0..1) and the color of the main LED, as last set.
-	/// </summary>
-	public float BackLEDBrightness { get; private set; }
-	public Color RGBLEDColor { get; private set; }
-
-	/// <summary>
-	/// Host-facing: true while the robot streams sensor data.
-	/// </summary>
-	public bool IsStreaming
-	{
-		get
-		{
-			return _streaming;
-		}
-	}
-
 	public void EnableControllerStreaming(ushort pDivisor, ushort pFramesPerPacket, SpheroDataStreamingMask pMask)
 	{
 		_streaming = true;
@@ -80,12 +63,12 @@ public class Sphero
 
 	public void SetBackLED(float pBrightness)
 	{
-		BackLEDBrightness = pBrightness;
+		Debug.Log("Sphero " + DeviceInfo.Name + ": back LED at " + pBrightness);
 	}
 
 	public void SetRGBLED(float pRed, float pGreen, float pBlue)
 	{
-		RGBLEDColor = new Color(pRed, pGreen, pBlue);
+		Debug.Log("Sphero " + DeviceInfo.Name + ": main LED at " + pRed + ", " + pGreen + ", " + pBlue);
 	}
 
 	/// <summary>

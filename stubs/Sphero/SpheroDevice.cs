@@ -35,14 +35,6 @@ public static class SpheroDevice
 		}
 	}
 
-	public static string[] RobotsInReach
-	{
-		get
-		{
-			return _robotsInReach.ToArray();
-		}
-	}
-
 	/// <summary>
 	/// Switches the phone's Bluetooth adapter (on at start); switched off, connected robots drop.
 	/// </summary>

@@ -26,15 +26,15 @@ namespace Quaravel.ThirdParty
 		}
 
 		/// <summary>
-		/// One texture per frame with its delay in seconds; loopCount is the GIF's repeat count
+		/// One texture per frame with its delay in seconds; pLoopCount is the GIF's repeat count
 		/// (0 = for ever). Data that does not decode gives null.
 		/// </summary>
-		public static List<GifTexture> GetTextureList(byte[] pBytes, out int loopCount, out int width, out int height,
-			FilterMode filterMode, TextureWrapMode wrapMode, bool debugLog)
+		public static List<GifTexture> GetTextureList(byte[] pBytes, out int pLoopCount, out int pWidth, out int pHeight,
+			FilterMode pFilterMode, TextureWrapMode pWrapMode, bool pDebugLog)
 		{
-			loopCount = 0;
-			width = 0;
-			height = 0;
+			pLoopCount = 0;
+			pWidth = 0;
+			pHeight = 0;
 			Image<Rgba32> image;
 			try
 			{
@@ -48,33 +48,33 @@ namespace Quaravel.ThirdParty
 
 			using (image)
 			{
-				loopCount = image.Metadata.GetGifMetadata().RepeatCount;
-				width = image.Width;
-				height = image.Height;
+				pLoopCount = image.Metadata.GetGifMetadata().RepeatCount;
+				pWidth = image.Width;
+				pHeight = image.Height;
 				List<GifTexture> frames = new List<GifTexture>();
 				for (int frameIndex = 0; frameIndex < image.Frames.Count; frameIndex++)
 				{
 					ImageFrame<Rgba32> frame = image.Frames[frameIndex];
-					Color32[] pixels = new Color32[width * height];
-					for (int y = 0; y < height; y++)
+					Color32[] pixels = new Color32[pWidth * pHeight];
+					for (int y = 0; y < pHeight; y++)
 					{
-						for (int x = 0; x < width; x++)
+						for (int x = 0; x < pWidth; x++)
 						{
 							// Texture rows run from the bottom up, image rows from the top down.
 							Rgba32 pixel = frame[x, y];
-							pixels[(height - 1 - y) * width + x] = new Color32(pixel.R, pixel.G, pixel.B, pixel.A);
+							pixels[(pHeight - 1 - y) * pWidth + x] = new Color32(pixel.R, pixel.G, pixel.B, pixel.A);
 						}
 					}
 
-					Texture2D texture = new Texture2D(width, height, TextureFormat.ARGB32, false);
-					texture.filterMode = filterMode;
-					texture.wrapMode = wrapMode;
+					Texture2D texture = new Texture2D(pWidth, pHeight, TextureFormat.ARGB32, false);
+					texture.filterMode = pFilterMode;
+					texture.wrapMode = pWrapMode;
 					texture.SetPixels32(pixels);
 					texture.Apply();
 					frames.Add(new GifTexture { texture2d = texture, delaySec = frame.Metadata.GetGifMetadata().FrameDelay / 100f });
-					if (debugLog)
+					if (pDebugLog)
 					{
-						Debug.Log("UniGif: frame " + frameIndex + " " + width + "x" + height);
+						Debug.Log("UniGif: frame " + frameIndex + " " + pWidth + "x" + pHeight);
 					}
 				}
 				return frames;

@@ -11,7 +11,6 @@ namespace Quaravel.Marketing
         private Connect _connect;
         private Analytics _analytics;
         private AppsFlyerTracking _appsFlyerTracking;
-        private UserManager _userManager;
         private MarketingEventDispatcher _marketingEventDispatcher;
 
         public AuthorizationAnalyticsEvents(Connect pConnect, Analytics pAnalytics, AppsFlyerTracking pAppsFlyerTracking, UserManager pUserManager, MarketingEventDispatcher pMarketingEventDispatcher)
@@ -19,7 +18,6 @@ namespace Quaravel.Marketing
             this._connect = pConnect;
             this._analytics = pAnalytics;
             this._appsFlyerTracking = pAppsFlyerTracking;
-            this._userManager = pUserManager;
             this._marketingEventDispatcher = pMarketingEventDispatcher;
 
             this._marketingEventDispatcher.Subscribe(MarketingEventType.AuthorizationSuccess, this.OnMarketingEvent);
