@@ -5,8 +5,7 @@ namespace Host
 {
 	/// <summary>
 	/// The scenes around a level: the stub that loads the next scene, the level-complete screen with
-	/// its three sections, the post-complete screen with the level's board, the two endings, and the
-	/// level circle that the loading screen shows.
+	/// its three sections, the post-complete screen with the level's board, the two endings.
 	/// </summary>
 	public static class LevelScreens
 	{
@@ -22,7 +21,7 @@ namespace Host
 		{
 			Camera camera = Make.Camera("Main Camera");
 			// The header first, so it has started (and hidden its titles) before the screen sets them.
-			MenuHeader header = Header(null);
+			MenuHeader header = ShopParts.Header(null);
 			GameObject root = Make.Object("LevelCompleteScreen", null);
 
 			LevelCompleteOrbsSection orbs = Section<LevelCompleteOrbsSection>("OrbsGroup", root, 120f);
@@ -66,16 +65,6 @@ namespace Host
 			return section;
 		}
 
-		static MenuHeader Header(GameObject pParent)
-		{
-			MenuHeader header = Make.Object<MenuHeader>("MenuHeader", pParent);
-			Make.Text("TitleSingle", header.gameObject, 0f, 200f);
-			Make.Text("Title", header.gameObject, 0f, 210f);
-			Make.Text("Subtitle", header.gameObject, 0f, 185f);
-			Make.Button<SimpleButton>("BackButton", header.gameObject, -120f, 200f, 60f, 40f);
-			return Make.Wire(header);
-		}
-
 		/// <summary>
 		/// Next level, try again and main menu, the level's leaderboard (normal/expert headers and
 		/// its rows, seen through a camera of its own) and the confirm dialog.
@@ -84,7 +73,7 @@ namespace Host
 		static void PostComplete()
 		{
 			Make.Camera("Hud Camera");
-			MenuHeader header = Header(null);
+			MenuHeader header = ShopParts.Header(null);
 			GameObject root = Make.Object("PostCompleteScreen", null);
 			Make.Button<SimpleButton>("ButtonNextLevel", root, 0f, -110f);
 			Make.Button<SimpleButton>("ButtonTryAgain", root, 0f, -160f);
@@ -118,29 +107,6 @@ namespace Host
 			Make.Button<GetQuaravelSimpleButton>("QuaravelButton", screen.gameObject, 0f, -80f, "GET QUARAVEL");
 			Make.Button<SimpleButton>("ContinueButton", screen.gameObject, 0f, -180f);
 			Make.Wire(screen);
-		}
-
-		/// <summary>
-		/// A page of the level map (LevelCircle) for levels pFirst..pLast: a highlight per level plus
-		/// the page's overlay after the last, and the levels' stars.
-		/// </summary>
-		public static LevelCircle Circle(string pName, GameObject pParent, int pFirst, int pLast)
-		{
-			LevelCircle circle = Make.Object<LevelCircle>(pName, pParent, 0f, 40f);
-			Make.Set(circle, "_firstSelectableLevel", pFirst);
-			Make.Set(circle, "_lastSelectableLevel", pLast);
-			GameObject stars = Make.Object("Stars", circle.gameObject);
-			for (int i = pFirst; i <= pLast + 1; i++)
-			{
-				float angle = 2f * Mathf.PI * (i - pFirst) / (pLast - pFirst + 2);
-				float x = 100f * Mathf.Sin(angle), y = 100f * Mathf.Cos(angle);
-				Make.Sprite("Selected" + i, circle.gameObject, x, y, "select_" + i, "unlocked_" + i, "Select" + i.ToString("D2")).gameObject.AddComponent<LevelSelectGfx>();
-				if (i <= pLast)
-				{
-					Make.Sprite("Star" + i, stars, x, y - 20f, "Skillstars/0", "Skillstars/1", "Skillstars/2", "SkillstarsExpert/0", "SkillstarsExpert/1", "SkillstarsExpert/2", "level_lock");
-				}
-			}
-			return circle;
 		}
 	}
 }

@@ -13,19 +13,14 @@ namespace Host
 		{
 			UnityEngine.Camera camera = Make.Camera("Main Camera");
 			UnityEngine.GameObject screen = Make.Object("LevelSelectScreen", null);
-			MenuHeader header = Make.Object<MenuHeader>("MenuHeader", screen);
-			Make.Text("TitleSingle", header.gameObject, 0f, 200f);
-			Make.Text("Title", header.gameObject, 0f, 210f);
-			Make.Text("Subtitle", header.gameObject, 0f, 185f);
-			Make.Button<SimpleButton>("BackButton", header.gameObject, -120f, 200f, 60f, 40f);
-			Make.Wire(header);
+			ShopParts.Header(screen);
 			Make.Button<SimpleButton>("BtnStart", screen, 0f, -180f);
 			Make.Object("BtnCheat", screen);
 			SwipeSelector swiper = Make.Object<SwipeSelector>("SwipeSelector", screen);
 			GameObject pages = Make.Object("Pages", swiper.gameObject);
 			BoxCollider touch = Make.Object<BoxCollider>("TouchArea", swiper.gameObject, 0f, 50f, 20f);
 			touch.size = new Vector3(320f, 200f, 10f);
-			LevelCircle[] circles = { Page(pages, 0f, 1, 10), Page(pages, 320f, 12, 22) };
+			LevelCircle[] circles = { Page("LevelCircle", pages, 0f, 0f, 1, 10, true), Page("LevelCircleExtended", pages, 320f, 0f, 12, 22, true) };
 			Make.Set(swiper, "_touchCollider", touch);
 			Make.Set(swiper, "_movingObject", pages.transform);
 			Make.Set(swiper, "_selectableObjects", new[] { circles[0].transform, circles[1].transform });
@@ -37,20 +32,24 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A page of the level map: for each level its highlight (SelectedN), its star (Stars/StarN)
-		/// and the tap target the screen reads the level from (ColliderN); the level after the last
-		/// is the page's end level.
+		/// A page of the level map (LevelCircle, also shown by the loading screen): for each level its
+		/// highlight (SelectedN), its star (Stars/StarN) and, where levels are chosen, the tap target
+		/// the screen reads the level from (ColliderN); the level after the last is the page's end
+		/// level.
 		/// </summary>
-		static LevelCircle Page(GameObject pPages, float pX, int pFirst, int pLast)
+		public static LevelCircle Page(string pName, GameObject pParent, float pX, float pY, int pFirst, int pLast, bool pTapTargets)
 		{
-			LevelCircle circle = Make.Object<LevelCircle>("LevelCircle" + pFirst, pPages, pX, 0f);
+			LevelCircle circle = Make.Object<LevelCircle>(pName, pParent, pX, pY);
 			GameObject stars = Make.Object("Stars", circle.gameObject);
 			for (int level = pFirst; level <= pLast + 1; level++)
 			{
 				float x = -105f + 70f * ((level - pFirst) % 4), y = 110f - 60f * ((level - pFirst) / 4);
 				Make.Sprite("Selected" + level, circle.gameObject, x, y, "select_" + level, "unlocked_" + level, "Select" + level.ToString("00")).gameObject.AddComponent<LevelSelectGfx>();
 				Make.Sprite("Star" + level, stars, x, y - 22f, "Skillstars/0", "Skillstars/1", "Skillstars/2", "SkillstarsExpert/0", "SkillstarsExpert/1", "SkillstarsExpert/2", "level_lock");
-				Make.Object<BoxCollider>("Collider" + level, circle.gameObject, x, y).size = new Vector3(60f, 50f, 10f);
+				if (pTapTargets)
+				{
+					Make.Object<BoxCollider>("Collider" + level, circle.gameObject, x, y).size = new Vector3(60f, 50f, 10f);
+				}
 			}
 			Make.Set(circle, "_firstSelectableLevel", pFirst);
 			Make.Set(circle, "_lastSelectableLevel", pLast);

@@ -50,7 +50,7 @@ namespace Host
 			Flipper<FlipperButton>("FlipperVibration", options.gameObject, 50f);
 			SimpleButton calibrate = Make.Button<SimpleButton>("BtnCalibrateControls", options.gameObject, 0f, -70f);
 			Make.Button<SimpleButton>("ButtonSphero", options.gameObject, 0f, -120f);
-			SimpleButton back = Make.Button<SimpleButton>("BtnGoBack", options.gameObject, 0f, -200f);
+			SimpleButton back = Make.Button<SimpleButton>("BtnGoBack", options.gameObject, 0f, -200f, "GO BACK");
 			options.SpheroConnectScreen = pSpheroConnectScreen;
 			if (options is OptionScreen)
 			{

@@ -3,9 +3,9 @@ using UnityEngine;
 namespace Host
 {
 	/// <summary>
-	/// Parts the booster, avatar and IAP screens share: the menu header with its back button, the
-	/// hard-currency balance with its "+" to the IAP shop, the button that shows the equipped vessel
-	/// and opens the avatar shop, and the "HC NEEDED" dialog.
+	/// Parts the menu screens share: the menu header with its back button (also level select's and
+	/// the results'), the hard-currency balance with its "+" to the IAP shop, the button that shows
+	/// the equipped vessel and opens the avatar shop, and the "HC NEEDED" dialog.
 	/// </summary>
 	public static class ShopParts
 	{

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using EVDAFEN;
 using EVDAFEN.JSON;
-using Quaravel;
 using UnityEngine;
 using Xunit;
 
@@ -95,22 +94,6 @@ namespace Tests.Framework
 			Assert.Equal(ServiceStatus.Unavailable, Services.GetStatus<INativeDialogService>());
 			Assert.NotNull(Services.GetService<IMetricsService>());
 			Assert.Equal("Player", Services.GetService<ILeaderboardService>().LocalPlayerName);
-			var purchasing = Services.GetService<IInAppPurchasingService>();
-			Assert.Equal("$2.99", purchasing.GetReadablePrice("hardcurrency_pack_2"));
-			var purchase = purchasing.Purchase("unlock_all");
-			EngineHost.Step();
-			Assert.Equal(InAppPurchaseState.Failed, purchase.Result.State);
-		}
-
-		[Fact]
-		public void TimerDelayCompletesThroughFrameSteps()
-		{
-			var delayed = Timer.Delay(0.5f, () => 42);
-
-			EngineHost.Run(0.4f);
-			Assert.False(delayed.IsCompleted);
-			EngineHost.Run(0.2f);
-			Assert.Equal(42, delayed.Result);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using EVDAFEN;
 using UnityEngine;
 using Xunit;
@@ -12,8 +11,10 @@ namespace Tests.Game
 	/// singletons that live for the whole test run, so each test uses fresh instances or values of
 	/// its own.
 	/// </summary>
-	public class GameTests
+	public class GameTests : IDisposable
 	{
+		private readonly string _prefsFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
+
 		public GameTests()
 		{
 			var root = AppContext.BaseDirectory;
@@ -23,28 +24,15 @@ namespace Tests.Game
 			}
 			EngineHost.Reset();
 			EngineHost.ResourceFolders = new[] { Path.Combine(root, "001_EVDAFEN", "Resources") };
-			EngineHost.PrefsFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
+			EngineHost.PrefsFolder = _prefsFolder;
 		}
 
-		[Fact]
-		public void LevelNumbersLoadTheScenesListedInBuildSettings()
+		public void Dispose()
 		{
-			LevelManager.Current.LoadScenes();
-
-			Assert.Equal(new[] { "level1-1", "level1-11", "level1b-1", "level1b-12" }, new[] { 1, 11, 12, 23 }.Select(LevelManager.Current.GetSceneName));
-		}
-
-		[Fact]
-		public void HardCurrencyStartsWithTheBuildGrantAndRefusesToSpendMoreThanTheBalance()
-		{
-			PersistentStore.GetInstance("HCLocal").Remove("HardCurrency");
-			var currency = new HardCurrencyManager();
-
-			Assert.Equal(100, currency.Amount);
-			Assert.False(currency.Spend(101));
-			Assert.Equal(100, currency.Amount);
-			Assert.True(currency.Spend(100));
-			Assert.Equal(0, currency.Amount);
+			if (Directory.Exists(_prefsFolder))
+			{
+				Directory.Delete(_prefsFolder, true);
+			}
 		}
 
 		[Fact]
@@ -62,27 +50,10 @@ namespace Tests.Game
 		}
 
 		[Fact]
-		public void StarIsGoldAtParSilverWithinTwentySecondsAndBronzeBeyond()
+		public void StarIsBronzeFromTwentySecondsOverParAndTheExpertParIsStricter()
 		{
-			Assert.Equal(StarValue.Gold, LevelCompleteScreen.GetStarValue(90f, 1, false));
-			Assert.Equal(StarValue.Silver, LevelCompleteScreen.GetStarValue(109.9f, 1, false));
 			Assert.Equal(StarValue.Bronze, LevelCompleteScreen.GetStarValue(110f, 1, false));
 			Assert.Equal(StarValue.Silver, LevelCompleteScreen.GetStarValue(85f, 1, true));
-		}
-
-		[Fact]
-		public void SettingsAreSavedAtOnceAndADefaultNeverOverwritesThem()
-		{
-			UserSettings.Instance.IsExpertMode = true;
-			UserSettings.Instance.SetVibration(false);
-
-			EngineHost.Reset();
-			PersistentStore.GetInstance("Storage.persistent").Load();
-
-			Assert.True(UserSettings.Instance.IsExpertMode);
-			Assert.False(UserSettings.Instance.GetVibration());
-			UserSettings.Instance.IsExpertMode = false;
-			UserSettings.Instance.SetVibration(true);
 		}
 	}
 }

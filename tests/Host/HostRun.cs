@@ -4,6 +4,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
+using EVDAFEN;
+using UnityEngine;
 
 namespace Tests.Host
 {
@@ -85,6 +87,41 @@ namespace Tests.Host
 				host.WaitForExit();
 				return new HostRun { Output = output.Result, Screens = ScreensIn(output.Result), Log = log.ToString() };
 			}
+		}
+
+		/// <summary>
+		/// Levels 1 to pLast finished with that star, each in 10 s but level 11 (its end ship keeps no
+		/// time), kept in the player's prefs as a finished level keeps them.
+		/// </summary>
+		public static void Finished(string pFolder, int pLast, int pStar = UserProgress.StarGold)
+		{
+			Prefs(pFolder);
+			UserProgress progress = new UserProgress();
+			for (int level = 1; level <= pLast; level++)
+			{
+				progress.SetLevelStar(level, pStar, false);
+				if (level != 11)
+				{
+					progress.SetBestTime(10f, level, false);
+				}
+			}
+			DarkNebulaQuaravel.Connect.UserData.Storage.Save();
+		}
+
+		/// <summary>
+		/// The engine reset and the game's stores read again from the player's prefs folder (the
+		/// game's managers live on in this process and keep their stores).
+		/// </summary>
+		public static void Prefs(string pFolder)
+		{
+			EngineHost.Reset();
+			EngineHost.ResourceFolders = new[] { Path.Combine(AppContext.BaseDirectory, "Resources") };
+			EngineHost.PrefsFolder = Path.Combine(pFolder, "prefs");
+			foreach (string store in new[] { "DN1UserSettings", "HCLocal", "Storage.persistent", "ContentGates" })
+			{
+				PersistentStore.GetInstance(store).Load();
+			}
+			DarkNebulaQuaravel.Connect.UserData.Storage.Load();
 		}
 
 		static List<string> ScreensIn(string pOutput)

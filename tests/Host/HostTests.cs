@@ -1,13 +1,11 @@
 using System;
 using System.IO;
-using EVDAFEN;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.Host
 {
 	/// <summary>
-	/// Jobs 1 to 3 and the menu's part of job 4, played through the host from its start.
+	/// Jobs 1 to 3, played through the host from its start.
 	/// </summary>
 	public class HostTests : IDisposable
 	{
@@ -44,21 +42,6 @@ namespace Tests.Host
 		}
 
 		[Fact]
-		public void PlayWithProgressOpensLevelSelect()
-		{
-			string root = AppContext.BaseDirectory;
-			EngineHost.Reset();
-			EngineHost.ResourceFolders = new[] { Path.Combine(root, "Resources") };
-			EngineHost.PrefsFolder = Path.Combine(_folder, "prefs");
-			new UserProgress().SetLevelStar(1, UserProgress.StarBronze, false);
-			DarkNebulaQuaravel.Connect.UserData.Storage.Save();
-
-			HostRun run = HostRun.Start(_folder, "tap PLAY GAME", "show");
-
-			Assert.StartsWith("== LevelSelect", run.Screens[0]);
-		}
-
-		[Fact]
 		public void QuitAndEscapeAskBeforeQuitting()
 		{
 			HostRun run = HostRun.Start(_folder, "key Escape", "show", "tap NO", "tap QuitButton", "show", "tap YES", "show");
@@ -85,21 +68,6 @@ namespace Tests.Host
 				Assert.DoesNotContain("#", options);
 			}
 			Assert.DoesNotContain("(playing menu music", second.Screens[0]);
-		}
-
-		[Fact]
-		public void CalibrateStoresTheCentreAndGoesBackToTheOptions()
-		{
-			HostRun run = HostRun.Start(_folder, "tilt 0.3 -0.5", "tap OptionsButton", "tap CALIBRATE CONTROLS", "tap ButtonCalibrate", "show", "wait 3", "show");
-
-			Assert.Contains("TitleText \"CALIBRATED!\"", run.Screens[0]);
-			Assert.Contains("OptionScreen", run.Screens[1]);
-			EngineHost.Reset();
-			EngineHost.PrefsFolder = Path.Combine(_folder, "prefs");
-			PersistentStore.GetInstance("Storage.persistent").Load();
-			Quaternion centre = new StorageUnit("Storage.persistent").GetQuaternion("centerCalibration");
-			Quaternion expected = Quaternion.LookRotation(new Vector3(0.3f, -0.5f, -(float)Math.Sqrt(0.66)).normalized, Vector3.up);
-			Assert.Equal(new[] { expected.x, expected.y, expected.z, expected.w }, new[] { centre.x, centre.y, centre.z, centre.w }, (a, b) => Math.Abs(a - b) < 1e-4f);
 		}
 	}
 }

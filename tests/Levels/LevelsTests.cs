@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using EVDAFEN;
 using Tests.Host;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.Levels
@@ -19,7 +17,8 @@ namespace Tests.Levels
 
 		public void Dispose()
 		{
-			Prefs(HostRun.NewFolder());
+			Directory.Delete(_folder, true);
+			HostRun.Prefs(_folder);
 		}
 
 		/// <summary>
@@ -45,7 +44,7 @@ namespace Tests.Levels
 		[Fact]
 		public void LoadLevelNamesTheLevelAndOpensItsScene()
 		{
-			Finished(11);
+			HostRun.Finished(_folder, 11);
 			UserSettings.Instance.SetLastSelectedLevel(12, false);
 
 			HostRun run = HostRun.Start(_folder, "tap PLAY GAME", "tap Collider12", "tap BtnStart", "tap PLAY", "show", "wait 3", "show");
@@ -125,7 +124,7 @@ namespace Tests.Levels
 			Assert.Contains("Value \"SILVER STAR!\"", slow.Screens[0]);
 			Assert.Contains("TO THE NEXT STAR\"", slow.Screens[0]);
 			Assert.Contains("TitleBestValue \"00:14.517\"", slow.Screens[0]);
-			Prefs(_folder);
+			HostRun.Prefs(_folder);
 			UserProgress progress = new UserProgress();
 			Assert.Equal(14.517f, progress.GetBestTime(1, false), 2);
 			Assert.Equal(UserProgress.StarGold, progress.GetLevelStar(1, false));
@@ -155,9 +154,9 @@ namespace Tests.Levels
 		[Fact]
 		public void LevelsElevenAndTwentyThreeEndTheChapterAndTheGame()
 		{
-			Finished(10);
+			HostRun.Finished(_folder, 10);
 			HostRun chapter = HostRun.Start(_folder, "tilt 0 0.5", "tap PLAY GAME", "tap Collider11", "tap BtnStart", "tap PLAY", "wait 14", "show", "tap CONTINUE", "wait 1", "show");
-			Finished(22);
+			HostRun.Finished(_folder, 22);
 			UserSettings.Instance.SetLastSelectedLevel(22, false);
 			HostRun game = HostRun.Start(_folder, "tilt 0 0.5", "tap PLAY GAME", "tap Collider23", "tap BtnStart", "tap PLAY", "wait 14", "show", "tap CONTINUE", "wait 1", "show");
 
@@ -174,36 +173,6 @@ namespace Tests.Levels
 		{
 			int start = pScreen.IndexOf("GfxTextTime");
 			return pScreen.Substring(start, pScreen.IndexOf('\n', start) - start);
-		}
-
-		/// <summary>
-		/// Levels 1 to pLast finished with gold, each in 10 s but level 11 (its end ship keeps no time).
-		/// </summary>
-		private void Finished(int pLast)
-		{
-			Prefs(_folder);
-			UserProgress progress = new UserProgress();
-			for (int level = 1; level <= pLast; level++)
-			{
-				progress.SetLevelStar(level, UserProgress.StarGold, false);
-				if (level != 11)
-				{
-					progress.SetBestTime(10f, level, false);
-				}
-			}
-			DarkNebulaQuaravel.Connect.UserData.Storage.Save();
-		}
-
-		/// <summary>
-		/// The engine reset and the game's stores read again from the player's prefs folder.
-		/// </summary>
-		private static void Prefs(string pFolder)
-		{
-			EngineHost.Reset();
-			EngineHost.ResourceFolders = new[] { Path.Combine(AppContext.BaseDirectory, "Resources") };
-			EngineHost.PrefsFolder = Path.Combine(pFolder, "prefs");
-			PersistentStore.GetInstance("Storage.persistent").Load();
-			DarkNebulaQuaravel.Connect.UserData.Storage.Load();
 		}
 	}
 }

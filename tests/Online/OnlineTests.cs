@@ -13,9 +13,14 @@ namespace Tests.Online
 	/// <summary>
 	/// Jobs 18 to 21: sign-in, leaderboards, achievements and metrics against the Quaravel server stand-in.
 	/// </summary>
-	public class OnlineTests
+	public class OnlineTests : IDisposable
 	{
 		private readonly string _folder = HostRun.NewFolder();
+
+		public void Dispose()
+		{
+			Directory.Delete(_folder, true);
+		}
 
 		/// <summary>
 		/// Job 19: the menu's Quaravel button signs in with the credentials file in the working folder
@@ -28,7 +33,7 @@ namespace Tests.Online
 			QuaravelServer server = QuaravelServer.FromSettingsFile(Path.Combine(AppContext.BaseDirectory, "Resources", "SoldeNoSettings.json"));
 			string address = "127.0.0.1:" + server.Start(0);
 			Dictionary<string, string> hosts = new Dictionary<string, string> { { "UNITY_HOSTS", "api.playhub.example=" + address + ",dev.playhub.example=" + address } };
-			string other = HostRun.NewFolder();
+			string other = Directory.CreateDirectory(Path.Combine(_folder, "other")).FullName;
 			File.WriteAllText(Path.Combine(_folder, ".quaravelEditorCredentials"), "alice:5f4dcc3b5aa765d6");
 			File.WriteAllText(Path.Combine(other, ".quaravelEditorCredentials"), "alice:0000000000000000");
 			HostRun signIn, wrongPassword;

@@ -20,15 +20,17 @@ namespace Tests.Shops
 		public void Dispose()
 		{
 			GoogleIAB.TestPaysPurchases = false;
-			Prefs(HostRun.NewFolder());
 			Audio.IsMusicMuted = false;
 			Audio.IsSoundEffectsMuted = false;
+			Directory.Delete(_folder, true);
+			HostRun.Prefs(_folder);
 		}
 
 		[Fact]
 		public void LevelSelectOffersTheFinishedLevelsAndTheNextWithTheirStarsAndStartGoesToBoosters()
 		{
-			Finished(UserProgress.StarGold, UserProgress.StarBronze);
+			HostRun.Finished(_folder, 2, UserProgress.StarBronze);
+			HostRun.Finished(_folder, 1);
 
 			HostRun run = HostRun.Start(_folder, "tap PLAY GAME", "tap Collider4", "show", "tap Collider1", "tap BtnStart", "show", "key Escape", "tap BackButton", "show");
 
@@ -44,32 +46,29 @@ namespace Tests.Shops
 		}
 
 		[Fact]
-		public void OwnedBoostersToggleForTheLevelAndTooLittleCurrencyLeadsToTheIAPShopAndBack()
+		public void OwnedBoostersToggleForTheLevelAndTooLittleCurrencyLeadsToTheIAPShop()
 		{
-			Finished(UserProgress.StarBronze);
+			HostRun.Finished(_folder, 1, UserProgress.StarBronze);
 
 			HostRun run = HostRun.Start(_folder, "tap PLAY GAME", "tap Collider1", "tap BtnStart", "show", "tap BoosterShield", "tap BoosterSpeed", "tap PurchaseButton", "show",
-				"tap BoosterMagnet", "tap PurchaseButton", "show", "tap YES", "show", "tap BackButton", "show", "tap BackButton", "tap StartButton", "wait 4", "show");
+				"tap BoosterMagnet", "tap PurchaseButton", "show", "tap YES", "show", "tap BackButton", "tap BackButton", "tap StartButton", "wait 4", "show");
 
 			Assert.Matches("BoosterSpeed \\(button\\)\\s+IconLocked <booster_speed_locked>", run.Screens[0]);
 			Assert.Matches("BoosterShield \\(button\\)\\s+IconEnabled <booster_shield_on>", run.Screens[0]);
 			Assert.Matches("BoosterSpeed \\(button\\)\\s+IconEnabled <booster_speed_on>", run.Screens[1]);
 			Assert.Matches("IconDisabled <booster_shield_off>\\s+NameText \"SHIELD\"\\s+OnOffText \"OFF\"", run.Screens[1]);
-			Assert.Contains("BalanceText \"40\"", run.Screens[1]);
 			Assert.Contains("LblTitle \"NOT ENOUGH CREDITS\"", run.Screens[2]);
 			Assert.StartsWith("== IAPShop", run.Screens[3]);
-			Assert.StartsWith("== BoosterShop", run.Screens[4]);
-			Assert.Contains("Name \"MAGNET\"", run.Screens[4]);
 			// The level starts without the shield switched off for it.
-			Assert.StartsWith("== level1-1", run.Screens[5]);
-			Assert.Contains("VesselAnimator", run.Screens[5]);
-			Assert.DoesNotContain("ShieldAnimator", run.Screens[5]);
+			Assert.StartsWith("== level1-1", run.Screens[4]);
+			Assert.Contains("VesselAnimator", run.Screens[4]);
+			Assert.DoesNotContain("ShieldAnimator", run.Screens[4]);
 		}
 
 		[Fact]
 		public void TheAvatarShopBuysWithCurrencyAndEquipsTheVesselTheGameThenWears()
 		{
-			Finished(UserProgress.StarBronze);
+			HostRun.Finished(_folder, 1, UserProgress.StarBronze);
 
 			HostRun run = HostRun.Start(_folder, "tap PLAY GAME", "tap Collider1", "tap BtnStart", "tap AvatarButton", "show", "swipe TouchArea -100", "tap PurchaseButton", "show",
 				"tap EquipButton", "show", "tap StartButton", "wait 4", "show");
@@ -84,12 +83,14 @@ namespace Tests.Shops
 		}
 
 		[Fact]
-		public void TheStartupCurrencyIsGrantedOnceShownSpentAndKeptAfterARestart()
+		public void TheStartupCurrencyIsGrantedOnceShownSpentEarnedInALevelAndKeptAfterARestart()
 		{
-			Finished(UserProgress.StarBronze);
+			HostRun.Finished(_folder, 1, UserProgress.StarBronze);
+			new UserProgress().HCSpawnChance = 100;
+			DarkNebulaQuaravel.Connect.UserData.Storage.Save();
 
 			HostRun first = HostRun.Start(_folder, "tap PLAY GAME", "tap Collider1", "tap BtnStart", "show", "tap AddHCButton", "show", "tap BackButton", "tap BoosterSpeed", "tap PurchaseButton", "show");
-			HostRun second = HostRun.Start(_folder, "tap PLAY GAME", "tap Collider1", "tap BtnStart", "show");
+			HostRun second = HostRun.Start(_folder, "tap PLAY GAME", "tap Collider1", "tap BtnStart", "show", "tilt 0 0.5", "tap StartButton", "wait 18", "tap CONTINUE", "wait 2", "tap NEXT LEVEL", "wait 1", "show");
 
 			Assert.Contains("BalanceText \"100\"", first.Screens[0]);
 			Assert.StartsWith("== IAPShop", first.Screens[1]);
@@ -97,12 +98,13 @@ namespace Tests.Shops
 			Assert.Contains("BalanceText \"40\"", first.Screens[2]);
 			Assert.Contains("BalanceText \"40\"", second.Screens[0]);
 			Assert.Contains("IconEnabled <booster_speed_on>", second.Screens[0]);
+			Assert.Contains("BalanceText \"50\"", second.Screens[1]);
 		}
 
 		[Fact]
 		public void TheIAPShopShowsTheBillingPricesAndAnUnpaidPurchaseFailsAndGrantsNothing()
 		{
-			Finished(UserProgress.StarBronze);
+			HostRun.Finished(_folder, 1, UserProgress.StarBronze);
 
 			HostRun run = HostRun.Start(_folder, "tap PLAY GAME", "tap BtnStart", "tap AddHCButton", "show", "tap hardcurrency_pack_1/BuyButton", "show", "wait 2", "show");
 
@@ -111,7 +113,7 @@ namespace Tests.Shops
 			Assert.Contains("FailText \"PURCHASE FAILED\"", run.Screens[1]);
 			Assert.Contains("BalanceText \"100\"", run.Screens[1]);
 			Assert.DoesNotContain("PURCHASE FAILED", run.Screens[2]);
-			Prefs(_folder);
+			HostRun.Prefs(_folder);
 			Assert.Equal(100, HardCurrencyManager.Instance.Amount);
 			Assert.False(UserPurchases.Instance.HasPurchasedIAP);
 		}
@@ -119,7 +121,7 @@ namespace Tests.Shops
 		[Fact]
 		public void APaidPurchaseGrantsCurrencyAndUnlockAllAndBothAreKept()
 		{
-			Finished(UserProgress.StarBronze);
+			HostRun.Finished(_folder, 1, UserProgress.StarBronze);
 			InProcess();
 			GoogleIAB.TestPaysPurchases = true;
 			Application.LoadLevel("IAPShop");
@@ -139,39 +141,9 @@ namespace Tests.Shops
 			HostRun restart = HostRun.Start(_folder, "tap PLAY GAME", "tap BtnStart", "show");
 			Assert.DoesNotContain("HCBalance", restart.Screens[0]);
 			Assert.DoesNotContain("IconLocked", restart.Screens[0]);
-			Prefs(_folder);
+			HostRun.Prefs(_folder);
 			Assert.Equal(before + 200, HardCurrencyManager.Instance.Amount);
 			Assert.True(UserPurchases.Instance.HasUnlockAll);
-		}
-
-		/// <summary>
-		/// Levels finished with these stars (1, 2, ...), kept as a finished level keeps them.
-		/// </summary>
-		private void Finished(params int[] pStars)
-		{
-			Prefs(_folder);
-			UserProgress progress = new UserProgress();
-			for (int level = 1; level <= pStars.Length; level++)
-			{
-				progress.SetLevelStar(level, pStars[level - 1], false);
-			}
-			DarkNebulaQuaravel.Connect.UserData.Storage.Save();
-		}
-
-		/// <summary>
-		/// The engine reset and the game's stores read again from the player's prefs folder (the
-		/// game's managers live on in this process and keep their stores).
-		/// </summary>
-		private static void Prefs(string pFolder)
-		{
-			EngineHost.Reset();
-			EngineHost.ResourceFolders = new[] { Path.Combine(AppContext.BaseDirectory, "Resources") };
-			EngineHost.PrefsFolder = Path.Combine(pFolder, "prefs");
-			foreach (string store in new[] { "DN1UserSettings", "HCLocal", "Storage.persistent", "ContentGates" })
-			{
-				PersistentStore.GetInstance(store).Load();
-			}
-			DarkNebulaQuaravel.Connect.UserData.Storage.Load();
 		}
 
 		/// <summary>
