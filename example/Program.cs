@@ -45,6 +45,10 @@ namespace Example
 			Print("leaderboards.GetScoresForLevel(\"stars\", 3, 10)", string.Join(", ", leaderboards.GetScoresForLevel("stars", 3, 10).Result.Select(pEntry => pEntry.UserName + " " + pEntry.Score)));
 			Print("leaderboards.GetLocalPlayerBestPositionForLevel(\"stars\", 3)", leaderboards.GetLocalPlayerBestPositionForLevel("stars", 3).Result);
 
+			LocalizationManager.Instance.PrimaryLanguageId = "ar";
+			Print("LocalizationManager.Instance.ConvertForRendering(\"ابدأ اللعب\")  (language ar)", LocalizationManager.Instance.ConvertForRendering("ابدأ اللعب"));
+			Print("LocalizationManager.Instance.ConvertArabicForRendering(\"المستوى 12\", true)", LocalizationManager.Instance.ConvertArabicForRendering("المستوى 12", true));
+
 			Print("1994.ToRomanNumerals()", 1994.ToRomanNumerals());
 			Print("\"the quick brown fox jumps\".WordWrap(10)", "the quick brown fox jumps".WordWrap(10).Replace("\n", "\\n"));
 			Print("\"abc\".MD5()", "abc".MD5());

@@ -17,6 +17,7 @@ namespace Host
 			"show              the scene and its active objects with their texts and sprites\n" +
 			"tap NAME          press and release the mouse over that object (a name, a path end such as\n" +
 			"                  FlipperMusic/ButtonRight, or a text shown on a button)\n" +
+			"tap               press and release the mouse over the middle of the screen\n" +
 			"swipe NAME DX     press over that object, drag DX screen units sideways, release\n" +
 			"tilt X Y          the device's tilt (Input.acceleration, in g)\n" +
 			"touch FINGERS     fingers on the screen for one frame (two recalibrate the tilt in a level)\n" +
@@ -48,7 +49,7 @@ namespace Host
 				case "show":
 					return Show.Screen();
 				case "tap":
-					return Tap(argument, 0f);
+					return argument.Length == 0 ? Press(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f), 0f) : Tap(argument, 0f);
 				case "swipe":
 					int last = argument.LastIndexOf(' ');
 					return last < 0 ? "swipe NAME DX\n" : Tap(argument.Substring(0, last), Number(new[] { argument.Substring(last + 1) }, 0));
@@ -125,14 +126,22 @@ namespace Host
 			}
 			Vector3 point = camera.WorldToScreenPoint(target.bounds.center);
 			point.z = 0f;
+			return Press(point, pDragX);
+		}
+
+		/// <summary>
+		/// Mouse down at that screen point, held a frame, then up; a swipe moves pDragX sideways while held.
+		/// </summary>
+		static string Press(Vector3 pPoint, float pDragX)
+		{
 			// Down on one frame, still held on the next (buttons that act while pressed see it
 			// there), up on the third: a quick tap as a finger makes it.
-			EngineHost.SetMouse(point, true);
+			EngineHost.SetMouse(pPoint, true);
 			EngineHost.Step();
-			point.x += pDragX;
-			EngineHost.SetMouse(point, true);
+			pPoint.x += pDragX;
+			EngineHost.SetMouse(pPoint, true);
 			EngineHost.Step();
-			EngineHost.SetMouse(point, false);
+			EngineHost.SetMouse(pPoint, false);
 			EngineHost.Run(FramesAfterInput);
 			return string.Empty;
 		}

@@ -109,18 +109,20 @@ namespace Tests.Levels
 
 		/// <summary>
 		/// Job 15: three cells missed add three seconds; under par the star is gold; time and star are
-		/// kept. A slower run is silver, tells the time to gold and leaves the best time.
+		/// kept; a tap anywhere skips the count-up to CONTINUE. A slower run is silver, tells the time
+		/// to gold and leaves the best time.
 		/// </summary>
 		[Fact]
 		public void LevelCompleteAddsMissedCellsAndStarsAgainstParKeepingTheBest()
 		{
-			HostRun fast = HostRun.Start(_folder, "tap PLAY GAME", "wait 3", "tilt 0.1 0.5", "tilt -0.1 0.5", "tilt 0 0.5", "wait 18", "show");
+			HostRun fast = HostRun.Start(_folder, "tap PLAY GAME", "wait 3", "tilt 0.1 0.5", "tilt -0.1 0.5", "tilt 0 0.5", "wait 10", "tap", "show");
 			HostRun slow = HostRun.Start(_folder, "tilt 0 0", "tap PLAY GAME", "tap Collider1", "tap BtnStart", "tap PLAY", "wait 95", "tilt 0 0.5", "wait 18", "show");
 
 			Assert.Contains("Value \"2/5\"", fast.Screens[0]);
 			Assert.Contains("PenaltyText \"+3 SECONDS FOR MISSED CELLS\"", fast.Screens[0]);
 			Assert.Matches("YOUR TIME\"\\s+Value \"00:14\\.517\"", fast.Screens[0]);
 			Assert.Contains("Star <SkillstarsLarge/2>", fast.Screens[0]);
+			Assert.Contains("Label \"CONTINUE\"", fast.Screens[0]);
 			Assert.Contains("Value \"SILVER STAR!\"", slow.Screens[0]);
 			Assert.Contains("TO THE NEXT STAR\"", slow.Screens[0]);
 			Assert.Contains("TitleBestValue \"00:14.517\"", slow.Screens[0]);
