@@ -165,7 +165,7 @@ namespace EVDAFEN {
 			  if (word.Length + 1 > linelen)
 			  {
 			    sb.Append('\n'); 
-			    linelen = pMaxCharactersPerLine - word.Length;
+			    linelen = pMaxCharactersPerLine - (word.Length + 1);
 			  }
 			  else
 			    linelen -= (word.Length + 1);
@@ -387,9 +387,13 @@ namespace EVDAFEN {
 			return true;
 		}
 
+		/// <summary>
+		/// Returns '\0' at the end of the stream.
+		/// </summary>
 		public char ReadSingleCharacter()
 		{
-			return (char)_reader.Read();
+			int i = _reader.Read();
+			return i < 0 ? '\0' : (char)i;
 		}
 
 		public string ReadCharacters(int pCount)

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Security;
 using System.Text;
 using UnityEngine;
 
@@ -12,8 +13,12 @@ using UnityEngine;
 	public readonly static string defaultPhrase = "game_phrase";
 	public readonly static string defaultComment = "game_phrase_comment";
 
-	private const string password = "YOUR_PASSWORD";
-	private const string userName = "sample.user";
+	/// <summary>
+	/// The account is read from the environment (GETLOCALIZATION_USER, GETLOCALIZATION_PASSWORD),
+	/// so no credentials ship with the code.
+	/// </summary>
+	private static readonly string password = Environment.GetEnvironmentVariable("GETLOCALIZATION_PASSWORD") ?? String.Empty;
+	private static readonly string userName = Environment.GetEnvironmentVariable("GETLOCALIZATION_USER") ?? String.Empty;
 
 	/// <summary>
 	/// Validation switches read by ArePhrasesOk; static and not settable from outside.
@@ -83,7 +88,7 @@ using UnityEngine;
 		// get string that represents our unsafe username + passw ord
 		// convert it to base64 (cause we need to give it as bytes)
 		var headers = new Dictionary<string, String>();
-		headers["Authorization"] = "Basic " + System.Convert.ToBase64String (System.Text.Encoding.ASCII.GetBytes ("sample.user" + ":" + "YOUR_PASSWORD"));
+		headers["Authorization"] = "Basic " + System.Convert.ToBase64String (System.Text.Encoding.ASCII.GetBytes (userName + ":" + password));
 		
 		// create the www object
 		www = new WWW (url, null, headers);
@@ -121,7 +126,7 @@ using UnityEngine;
 		}
 		
 		// add authorization header too
-		headerDict.Add("Authorization", "Basic " + System.Convert.ToBase64String (System.Text.Encoding.ASCII.GetBytes ("sample.user" + ":" + "YOUR_PASSWORD")));
+		headerDict.Add("Authorization", "Basic " + System.Convert.ToBase64String (System.Text.Encoding.ASCII.GetBytes (userName + ":" + password)));
 		
 		// it is done...now call the url with our form data plus our custom headers...GO GO GO!
 		www = new WWW (url, form.data, headerDict);
@@ -155,7 +160,7 @@ using UnityEngine;
 		}
 		
 		// add authorization header too
-		headerDict.Add("Authorization", "Basic " + System.Convert.ToBase64String (System.Text.Encoding.ASCII.GetBytes ("sample.user" + ":" + "YOUR_PASSWORD")));
+		headerDict.Add("Authorization", "Basic " + System.Convert.ToBase64String (System.Text.Encoding.ASCII.GetBytes (userName + ":" + password)));
 		
 		// it is done...now call the url with our form data plus our custom headers...GO GO GO!
 		www = new WWW (url, form.data, headerDict);
@@ -299,14 +304,14 @@ using UnityEngine;
 	
 	static string GetPhraseElementString(string pPhraseId, string pPhrase, string pComment)
 	{
-		string returnValue = " <data name= \"" + pPhraseId + "\">\n" +
-							 "  <value>" + pPhrase + "</value>\n";
+		string returnValue = " <data name= \"" + SecurityElement.Escape(pPhraseId) + "\">\n" +
+							 "  <value>" + SecurityElement.Escape(pPhrase) + "</value>\n";
 
 		// Only an exact empty string omits the element. A null comment concatenates as empty and
 		// emits an empty comment element.
 		if(pComment != String.Empty)
 		{
-			returnValue += "  <comment>" + pComment + "</comment>\n";
+			returnValue += "  <comment>" + SecurityElement.Escape(pComment) + "</comment>\n";
 		}
 
 		returnValue += " </data>\n\n";

@@ -243,11 +243,11 @@ public static class Http
 	 */
 	public static Dictionary<string,string> URLDecodeParameters(string pParameters) {
 		Dictionary<string,string> pairs = new Dictionary<string, string>();
-		foreach (string pair in pParameters.Split('&')) {
+		foreach (string pair in pParameters.Split(new[] {'&'}, StringSplitOptions.RemoveEmptyEntries)) {
 			string[] strings = pair.Split ('=');
 			// Splits on every '=', so the value is only what comes before a second '='; a pair
-			// with no '=' throws, and a duplicate key makes Add throw.
-			pairs.Add (UrlDecode (strings[0]), UrlDecode (strings[1]));		    
+			// with no '=' is a flag with an empty value, and a duplicate key makes Add throw.
+			pairs.Add (UrlDecode (strings[0]), strings.Length > 1 ? UrlDecode (strings[1]) : String.Empty);		    
 		}
 		return pairs;
 	}

@@ -122,7 +122,7 @@ namespace EVDAFEN
 				case SystemLanguage.English:
 					return "en";
 				case SystemLanguage.Estonian:
-					return "ee";
+					return "et";
 				case SystemLanguage.Faroese:
 					return "fo";
 				case SystemLanguage.Finnish:
@@ -205,18 +205,18 @@ namespace EVDAFEN
 			// if there is a language file for this language, try to load it
 			if (!_wordLists.ContainsKey(_primaryLanguageId))
 			{
-				_hasFileForPrimaryLanguage = TryLoadLanguage(_primaryLanguageId);
-				
 				if(String.IsNullOrEmpty(_filenameForLocalization))
 				{
+					TryLoadLanguage(_primaryLanguageId);
 					TryLoadLanguage(FallbackLanguageId); // Fallback
 				}
 				else 
 				{
+					TryLoadLanguage(_primaryLanguageId, _filenameForLocalization);
 					TryLoadLanguage(FallbackLanguageId, _filenameForLocalization);	
 				}
 			}
-			_wordLists.TryGetValue(_primaryLanguageId, out _primaryWords);
+			_hasFileForPrimaryLanguage = _wordLists.TryGetValue(_primaryLanguageId, out _primaryWords);
 		}
 		
 		public void SetPlatform(string pPlatform)
@@ -458,12 +458,14 @@ namespace EVDAFEN
 							if (line.Length > 1 && line[1] == '!')
 							{
 								string[] parts = line.Split(' ');
-								ProcessMetaCommand(parts[0].Substring(2), parts[1], pWordList);
+								// With no argument left, the argument was whitespace that Trim took away,
+								// e.g. a space as group separator.
+								ProcessMetaCommand(parts[0].Substring(2), parts.Length > 1 ? parts[1] : " ", pWordList);
 							}
 						}
 						else
 						{
-							string[] parts = line.Split('=');
+							string[] parts = line.Split(new[] {'='}, 2);
 							if (parts != null && parts.Length == 2)
 							{
 								string key = NormalizeStringId(parts[0]);
@@ -517,17 +519,21 @@ namespace EVDAFEN
 				if(node["value"].Value == null)
 					continue; //Comments, headers, ...
 				
-				var key = node.GetAttribute("name").Value;
-				var value = node["value"].Value;
+				var key = NormalizeStringId(node.GetAttribute("name").Value);
+				var value = StringExtensions.Unescape(node["value"].Value);
 
 				if(key.Contains("@")) // is array, even last element of array
 				{
-					if (isArray) // we are already part of an array, just continue
+					if (isArray && key.StartsWith(currentArrayId + "@")) // we are already part of an array, just continue
 					{
 						array.Add(value);
 					}
 					else // its a new array
 					{
+						if (isArray) // the previous array is finished
+						{
+							pWordList[currentArrayId] = array.ToArray();
+						}
 						var firstCharAt = key.IndexOf('@');
 						if (firstCharAt > 0) 
 						{
@@ -546,18 +552,15 @@ namespace EVDAFEN
 				}
 				else 
 				{	
-					if (!isArray)
-					{
-						// Single string
-						pWordList[key] = new[] {StringExtensions.Unescape(value)};
-					}
-					else
+					if (isArray)
 					{
 						// we just found out this array is finished
 						// so add it to the dictionary!
 						pWordList[currentArrayId] = array.ToArray();
 						isArray = false;
 					}
+					// Single string
+					pWordList[key] = new[] {value};
 				}
 			}
 			// in case there was a dodgy array at the end without an ending marker

@@ -186,12 +186,10 @@ namespace EVDAFEN
 			pData[0] ^= (byte)((pData.Length & 0xFF) ^ ScrambleKey[0]);
 		}
 		
-		/// <summary>
-		/// This does not mark the store dirty, so a clear alone is not persisted by Save.
-		/// </summary>
 		public void Clear()
 		{
 			_values.Clear ();
+			_isDirty = true;
 		}
 		
 		public void Remove(string pKey)

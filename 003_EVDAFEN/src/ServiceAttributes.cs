@@ -29,8 +29,7 @@ public sealed class ServiceAttribute : Attribute
 	public string AvailablePlatforms
 	{
 		get {
-			// Reading this when the value was never set passes a null array to Join.
-			return string.Join(",", _platforms);
+			return _platforms == null ? null : string.Join(",", _platforms);
 		}
 		set {
 			_platforms = value.Split (',');

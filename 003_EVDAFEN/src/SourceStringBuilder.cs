@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 
 namespace EVDAFEN
@@ -20,7 +21,7 @@ namespace EVDAFEN
 		
 		public SourceStringBuilder Indent() {
 			_indentLevel++;
-			if (_pendingIndents < _indentLevel) {
+			if (_pendingIndents >= 0 && _pendingIndents < _indentLevel) {
 				_pendingIndents = _indentLevel;
 			}
 			return this;
@@ -47,8 +48,8 @@ namespace EVDAFEN
 		}
 		
 		private void AppendPendingIndents() {
-			// This leaves the counter at -1 after the loop. Any positive value it had set later is
-			// reset after a newline.
+			// This leaves the counter at -1 after the loop, marking the line as written on, until
+			// a newline resets it.
 			while (_pendingIndents-- > 0) {
 				_builder.Append (IndentCharacter);
 			}
@@ -69,11 +70,15 @@ namespace EVDAFEN
 		}
 		
 		public SourceStringBuilder Append(string txt) {
+			// Text after a newline is appended as a line of its own, so it is indented too.
+			int newline = txt == null ? -1 : txt.IndexOf ('\n');
+			if (newline >= 0 && newline < txt.Length - 1) {
+				return Append (txt.Substring (0, newline + 1)).Append (txt.Substring (newline + 1));
+			}
 			AppendPendingIndents ();
 			if (!string.IsNullOrEmpty (txt)) {
 				_builder.Append (txt);
-				// After text that contains a newline, indentation is re-armed for the next line,
-				// even if text followed that newline in the same call.
+				// After text that ends with a newline, indentation is re-armed for the next line.
 				if (txt.IndexOf ('\n') >= 0) {
 					_pendingIndents = _indentLevel;
 				}
@@ -101,7 +106,7 @@ namespace EVDAFEN
 		public SourceStringBuilder Append(double txt)
 		{
 			AppendPendingIndents ();
-			_builder.Append (txt);
+			_builder.Append (txt.ToString (CultureInfo.InvariantCulture));
 			return this;
 		}
 		

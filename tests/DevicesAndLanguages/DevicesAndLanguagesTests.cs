@@ -98,18 +98,28 @@ namespace Tests.DevicesAndLanguages
 			Assert.Equal(new[] { "Ann 150", "Player 120" }, leaderboards.GetScoresForLevel("stars", 3, 10).Result.Select(pEntry => pEntry.UserName + " " + pEntry.Score));
 			Assert.Equal(-1, leaderboards.GetLocalPlayerBestPositionForLevel("stars", 4).Result);
 			Assert.True(PathPattern.Matches("Resources/**/*.txt", "Resources/Languages/en.txt"));
+			Assert.Equal(new[] { "board: level1/easy", "expert: " }, Http.URLDecodeParameters("board=level1%2feasy&expert&").Select(pPair => pPair.Key + ": " + pPair.Value));
 		}
 
 		[Fact]
 		public void AMasterFileIsCreatedUpdatedAndDownloadedWhereLocalizationReadsIt()
 		{
+			Environment.SetEnvironmentVariable("GETLOCALIZATION_USER", "sample.user");
+			Environment.SetEnvironmentVariable("GETLOCALIZATION_PASSWORD", "YOUR_PASSWORD");
 			TranslationServer server = new TranslationServer();
 			EngineHost.Hosts["api.getlocalization.com"] = "127.0.0.1:" + server.Start(0);
 			EngineHost.DataPath = Path.Combine(_folder, "Assets");
 			EngineHost.ResourceFolders = new[] { Path.Combine(EngineHost.DataPath, "Resources") };
 			Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources", "Languages"));
 			GetLocalization sync = GetLocalizationManager.GetLocalization;
-			List<GetLocalization.Phrase> phrases = new List<GetLocalization.Phrase> { new GetLocalization.Phrase("menu.play", "PLAY", "") };
+			List<GetLocalization.Phrase> phrases = new List<GetLocalization.Phrase>
+			{
+				new GetLocalization.Phrase("menu.play", "PLAY", ""),
+				new GetLocalization.Phrase("Menu Quit", "QUIT & SAVE <now>", "leaves the game"),
+				new GetLocalization.Phrase("ranks@0", "GOLD\\nSTAR", ""),
+				new GetLocalization.Phrase("ranks@1", "SILVER", ""),
+				new GetLocalization.Phrase("menu.options", "OPTIONS", "")
+			};
 			Func<Action<Action<bool, string>>, bool> transfer = pStart =>
 			{
 				bool? success = null;
@@ -132,6 +142,14 @@ namespace Tests.DevicesAndLanguages
 			LocalizationManager.Instance.ResetForTesting();
 
 			Assert.Equal("PLAY GAME", LocalizationManager.Instance.GetText("menu.play"));
+			Assert.Equal("QUIT & SAVE <now>", LocalizationManager.Instance.GetText("MENU QUIT"));
+			Assert.Equal(new[] { "GOLD\nSTAR", "SILVER" }, new[] { LocalizationManager.Instance.GetText(0, "ranks"), LocalizationManager.Instance.GetText(1, "ranks") });
+			Assert.Equal("OPTIONS", LocalizationManager.Instance.GetText("menu.options"));
+
+			File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "Languages", "Strings_da.txt"), GetLocalization.BuildResxFromPhraselist(new List<GetLocalization.Phrase> { new GetLocalization.Phrase("menu.play", "SPIL", "") }));
+			EngineHost.SystemLanguage = SystemLanguage.Danish;
+			LocalizationManager.Instance.ResetForTesting();
+			Assert.Equal("SPIL", LocalizationManager.Instance.GetText("menu.play"));
 		}
 	}
 }

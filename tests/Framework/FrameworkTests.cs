@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using EVDAFEN;
 using EVDAFEN.JSON;
@@ -49,7 +50,7 @@ namespace Tests.Framework
 			Assert.Equal("LEVEL 3", "LEVEL_NR".Localize(3));
 			Assert.Equal("NO INTERNET CONNECTION", "NO INTERNET".Localize());
 			Assert.Equal("#NO SUCH TEXT#", "NO SUCH TEXT".Localize());
-			Assert.Equal("1.234.567", 1234567.FormatInteger());
+			Assert.Equal("1 234 567", 1234567.FormatInteger());
 		}
 
 		[Fact]
@@ -71,6 +72,13 @@ namespace Tests.Framework
 			PlayerPrefs.SetString("uFuga2.PStore.FrameworkTest", new string(saved));
 			store.Load();
 			Assert.Null(store.Get("name"));
+
+			store.Set("name", "Ann");
+			store.Save();
+			store.Clear();
+			store.Save();
+			store.Load();
+			Assert.True(store.IsEmpty);
 		}
 
 		[Fact]
@@ -82,6 +90,19 @@ namespace Tests.Framework
 			Assert.Equal(-2.5, json["list"].AsList[1].DoubleValue);
 			Assert.Equal("{\"name\":\"A \\\"b\\\"\\n\u00e9\",\"list\":[1,-2.5,300],\"ok\":true,\"none\":null}", json.Format());
 			Assert.Null(JValue.Parse("{\"a\": [1,]}", JValue.ParseOptions.SuppressErrorMessages));
+			Assert.Null(JValue.Parse("{\"a\": \"b", JValue.ParseOptions.SuppressErrorMessages));
+			Assert.Equal(16777217, ((JValue)16777217).IntValue);
+
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Assert.Equal("[1,-2.5,300]", JValue.Parse("[1, -2.5, 3e2]").Format());
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

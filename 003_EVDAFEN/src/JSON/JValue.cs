@@ -286,7 +286,7 @@ namespace EVDAFEN.JSON
                         literal += e2;
                     }
                 }
-                return new JValue(Double.Parse(literal));
+                return new JValue(Double.Parse(literal, CultureInfo.InvariantCulture));
             }
             if (aToken == "\"")
             {
@@ -398,6 +398,10 @@ namespace EVDAFEN.JSON
                 {
                     case '"':
                         return aBuilder.ToString();
+                    // A '\0' means the stream ran out before the closing quote.
+                    case '\0':
+                        ReportError(pTokenizer, pOptions, "Unexpected end of stream");
+                        return null;
                     case '\\':
                         c = pTokenizer.ReadSingleCharacter();
                         switch (c)
@@ -575,7 +579,7 @@ namespace EVDAFEN.JSON
                         pStringBuilder.Append("\\\"");
                         break;
                     default:
-                        if (c >= 0x100)
+                        if (c >= 0x100 || c < 0x20)
                         {
                             pStringBuilder.AppendFormat("\\u{0:x4}", (int) c);
                         }
@@ -1071,13 +1075,9 @@ namespace EVDAFEN.JSON
         #endregion
         #region Conversions
 
-        /// <summary>
-        /// The int goes through float before double, so magnitudes above 2^24 lose precision:
-        /// 16777217 becomes 16777216.
-        /// </summary>
         public static implicit operator JValue(int pValue)
         {
-            return new JValue((float) pValue);
+            return new JValue((double) pValue);
         }
 
         public static implicit operator JValue(float pValue)
