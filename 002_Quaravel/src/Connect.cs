@@ -220,7 +220,9 @@ namespace Quaravel {
 							pLocalUser.GetUserInfo().Wait (delegate (UserInfo pUserInfo) {
 								// set user id in the global store to the anonymous backend user id 
 								// (dont want to save the game specific identifier, since it could change)
-								_globalStore.Set (UserIdStorageKey, pUserInfo.UserId);
+								if (pUserInfo != null) {
+									_globalStore.Set (UserIdStorageKey, pUserInfo.UserId);
+								}
 								authResult.Complete (AuthorizationResult.Granted);
 							});
 						} else {
@@ -242,11 +244,13 @@ namespace Quaravel {
 			// Setup auth attempt time out timer if needed
 			if (AuthorizationService.AuthorizationTimeout > 0.0f) {
 				// The timer and FinishAuthorization share these two flags. Whichever runs first
-				// decides the outcome, and the other becomes a no-op.
+				// decides the outcome, and the other becomes a no-op. The timer acts only on the
+				// attempt that started it.
 				_authTimedOut = false;
 				_authCanTimeOut = true;
+				Async<AuthorizationResult> attempt = _authAsync;
 				Timer.Delay (AuthorizationService.AuthorizationTimeout, delegate {
-					if (_authCanTimeOut) {
+					if (_authCanTimeOut && _authAsync == attempt) {
 						UnityEngine.Debug.LogWarning ("Authorization timed out");
 
 						// Cancel any pending authorization activity

@@ -85,10 +85,11 @@ namespace Quaravel
 			
 			if (fallbackSettings == null)
 			{
-				// Invalid JSON is only logged; null is still returned, and the indexing in
-				// Initialize then throws.
+				// Invalid JSON is logged and, like a missing file, gives an empty JValue, so the
+				// lookups fall back to their defaults.
 				Debug.LogError("\"/" + ApplicationConfigurationFilename + "\" is not valid JSON. Please update and save"
 					+ "your settings in \"Menu->Quaravel->Settings...\".");
+				return new JValue();
 			}
 			
 			return fallbackSettings;

@@ -35,7 +35,8 @@ namespace Quaravel
 			}
 			set 
 			{
-				if(IsConsistent)
+				// A default SecureInt (value and hash both 0) takes its first value like a fresh one.
+				if(IsConsistent || (_value == 0 && _valueHash == 0))
 				{
 					_value = value;
 					_valueHash = CalculateHash(value);

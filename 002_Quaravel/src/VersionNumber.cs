@@ -36,9 +36,9 @@ namespace Quaravel
 		public int Minor { get { return _minor; } }
 
 		/// <summary>
-		/// Maps the revision to a comparable number: empty gives -1, "final" gives 1, "rN" gives
-		/// N+1 (e.g. "r4" gives 5) and a bad "r" value gives 0. A plain number gives itself, or 0
-		/// if it cannot be parsed.
+		/// Maps the revision to a comparable number: empty gives -1, "final" gives int.MaxValue,
+		/// "rN" gives N+1 (e.g. "r4" gives 5) and a bad "r" value gives 0. A plain number gives
+		/// itself, or 0 if it cannot be parsed.
 		/// </summary>
 		internal int GetRevisionNumber()
 		{
@@ -46,7 +46,7 @@ namespace Quaravel
 
 			int number = 0;
 			if (_revision.Trim () == "final") {
-				return 1;
+				return int.MaxValue;
 			} else if (_revision.Trim ().ToLower ().StartsWith ("r")) {
 				string revision = _revision.Trim ().Substring (1);
 				if (int.TryParse (revision, out number)) {
@@ -65,8 +65,7 @@ namespace Quaravel
 			if (obj is VersionNumber) {
 				VersionNumber ver = (VersionNumber)obj;
 
-				// Compares mapped revision numbers, so "r0" and "final" both map to 1 and count as
-				// equal.
+				// Compares mapped revision numbers, so "final" equals no "rN".
 				if (!Major.Equals (ver.Major) 
 					|| !Minor.Equals (ver.Minor)
 					|| !GetRevisionNumber().Equals (ver.GetRevisionNumber())) {

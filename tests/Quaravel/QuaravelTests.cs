@@ -69,5 +69,14 @@ namespace Tests.Quaravel
 
 			Assert.False(Wait(reply).IsSuccessful);
 		}
+
+		[Fact]
+		public void SettingsThatAreNotValidJsonGiveTheDefaultBundleVersion()
+		{
+			File.WriteAllText(Path.Combine(_folder, "SoldeNoSettings.json"), "{\"BundleVersion\": ");
+			EngineHost.ResourceFolders = new[] { _folder };
+
+			Assert.Equal("0.1", new ProjectMetaData().BundleVersion);
+		}
 	}
 }
