@@ -226,7 +226,7 @@ public class AvatarShopScreen : MonoBehaviour
         StartCoroutine(GotoPreviousScene());
     }
 
-    private bool _isEnabled = true;
+    private bool _isEnabled = false;
 
 	void Update()
 	{

@@ -13,7 +13,7 @@ public class BoosterSelectionScreen : MonoBehaviour
 	private MenuHeader _menuHeader;
 
 	
-	bool _isEnabled = true;
+	bool _isEnabled = false;
 	CameraFade fade;
 
 	// Use this for initialization
@@ -77,6 +77,9 @@ public class BoosterSelectionScreen : MonoBehaviour
 		// start another load.
 		_menuHeader.BackButton.ButtonUpEvent -= HandleButtonUpEvent;
 		_startButton.ButtonUpEvent -= HandleButtonUpEvent;
+		foreach (var b in _boosterButtons) {
+			b.BuyClicked -= HandleBuyBooster;
+		}
 		_isEnabled = false;
 		fade.FadeOut();
 		// Half a second lets the fade-out play before the scene switches.

@@ -23,7 +23,7 @@ public class BoosterShopScreen : MonoBehaviour
 	
 	private CameraFade	fade;
 	private Product _currentProduct;
-	private bool 		_isEnabled = true;
+	private bool 		_isEnabled = false;
 	private string 		_previousScene = "BoosterSelection";
 	
 	void Start()

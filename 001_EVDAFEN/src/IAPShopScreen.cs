@@ -101,10 +101,11 @@ public class IAPShopScreen : MonoBehaviour {
 
 
 	/// <summary>
-	/// The back key is ignored while the purchase popup is visible.
+	/// The back key is ignored until StartProcedure has added the fade and while the purchase popup
+	/// is visible.
 	/// </summary>
 	void Update() {
-		if (Input.GetKeyUp (KeyCode.Escape)) {
+		if (fade != null && Input.GetKeyUp (KeyCode.Escape)) {
 			if (_loadingPopup == null || !_loadingPopup.IsVisible) {
 				StartCoroutine(LoadPreviousScene());
 			}

@@ -154,6 +154,10 @@ public class LeaderboardEntry : MonoBehaviour
 	/// </summary>
 	public void Reset()
 	{
+		if (_haveProfileImage)
+		{
+			Destroy(_profileImage.renderer.material);
+		}
 		_haveProfileImage = false;
 		_profileImage.renderer.material = _defaultMaterial;
 		if (_background != null)

@@ -83,7 +83,7 @@ public class LeaderboardScreen : MonoBehaviour
 
 	private void Update()
 	{
-		if (_isEnabled && Input.GetKeyUp(KeyCode.Escape))
+		if (_isEnabled && fade != null && Input.GetKeyUp(KeyCode.Escape))
 		{
 			StartCoroutine(LoadLevel("MainMenu"));
 		}
@@ -91,8 +91,10 @@ public class LeaderboardScreen : MonoBehaviour
 
 	private IEnumerator LoadLevel(string levelName)
 	{
-		// Blocks further Escape presses so the load does not start twice during the fade.
+		// Blocks further Escape presses and back taps so the load does not start twice during the
+		// fade.
 		_isEnabled = false;
+		GfxGoBackButton.GetComponent<SimpleButton>().ButtonUpEvent -= HandleButtonUpEvent;
 		fade.FadeOut();
 		yield return new WaitForSeconds(0.5f);
 		Application.LoadLevel(levelName);

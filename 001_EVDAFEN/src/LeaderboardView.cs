@@ -301,7 +301,7 @@ public class LeaderboardView : MonoBehaviour
 		else if (_isMouseDown)
 		{
 			// On release, velocity comes from the last frame's pointer movement, giving a flick.
-			_scroll.velocity += (Input.mousePosition.y - lastMouseDownY) * 10f;
+			_scroll.velocity = (Input.mousePosition.y - lastMouseDownY) * 10f;
 			_isMouseDown = false;
 		}
 		// The allowed range runs from 54 to the list end minus the 180-unit view height; with 4

@@ -86,9 +86,9 @@ public class LevelSelectScreen : MonoBehaviour
 
 	private void Update() 
 	{
-		if (_isEnabled) {
-			// Back keys are ignored while SetEnabled(false) holds, but level taps below are still
-			// handled.
+		if (_isEnabled && fade != null) {
+			// Back keys are ignored until StartProcedure has added the fade and while SetEnabled(false)
+			// holds, but level taps below are still handled.
 			if (Input.GetKeyUp(KeyCode.Menu) || Input.GetKeyUp(KeyCode.Escape)) {
 				MainMenu();
 			}

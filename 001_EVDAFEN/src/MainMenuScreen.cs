@@ -148,7 +148,7 @@ public class MainMenuScreen : MonoBehaviour
 	}
 	private void Update() 
 	{
-		if (_isEnabled) {
+		if (_isEnabled && fade != null) {
 			if (Input.GetKeyUp(KeyCode.Escape)) {
 				PromptQuit();
 			}

@@ -23,14 +23,16 @@ public class MenuHeader : MonoBehaviour
 	
 	public void SetTitleID(string pTitleStringID, bool pShowSubtitle = false)
 	{
-		// The subtitle layout hides the single title; the non-subtitle path does not toggle any
-		// objects.
+		// The subtitle layout hides the single title; the other layout shows it alone.
 		if (pShowSubtitle) {
 			_subtitle.gameObject.SetActive(true);
 			_title.gameObject.SetActive(true);
 			_titleSingle.gameObject.SetActive(false);
 			_title.Text = pTitleStringID.Localize();
 		} else {
+			_subtitle.gameObject.SetActive(false);
+			_title.gameObject.SetActive(false);
+			_titleSingle.gameObject.SetActive(true);
 			_titleSingle.Text = pTitleStringID.Localize();
 		}
 	}

@@ -89,7 +89,7 @@ public class PostCompleteScreen : MonoBehaviour
 	
 	private void Update()
 	{
-		if(_isEnabled)
+		if(_isEnabled && fade != null)
 		{			
 			if(Input.GetKeyUp(KeyCode.Menu))
 				DoMainMenu();

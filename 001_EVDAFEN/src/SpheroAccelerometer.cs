@@ -40,6 +40,7 @@ public class SpheroAccelerometer : MonoBehaviour {
         SpheroConnectScreen.SpheroConnected += OnSpheroConnected;
     }
     private void OnSpheroConnected() {
+        SpheroDeviceMessenger.SharedInstance.NotificationReceived -= ReceiveNotificationMessage;
         SpheroDeviceMessenger.SharedInstance.NotificationReceived += ReceiveNotificationMessage;
         ObservingDataStreaming = true;
         TryConnect();
@@ -99,6 +100,7 @@ public class SpheroAccelerometer : MonoBehaviour {
                 connectedSphero.EnableControllerStreaming((ushort)20, (ushort)1, (SpheroDataStreamingMask.AccelerometerFilteredAll | SpheroDataStreamingMask.IMUAnglesFilteredAll | SpheroDataStreamingMask.QuaternionAll));
                 connectedSphero.SetBackLED(1f);
                 connectedSphero.SetRGBLED(0.5f, 0.5f, 0.5f);
+                SpheroDeviceMessenger.SharedInstance.AsyncDataReceived -= ReceiveAsyncMessage;
                 SpheroDeviceMessenger.SharedInstance.AsyncDataReceived += ReceiveAsyncMessage;
                 CheckForSpheroConnection = false;
             } else {

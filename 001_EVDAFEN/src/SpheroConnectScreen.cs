@@ -121,7 +121,7 @@ public class SpheroConnectScreen : MonoBehaviour {
     private void ListenToNotifications(bool pWantToListen) {
         // Subscribing is only skipped when already subscribed, and unsubscribing is skipped when
         // not subscribed, so the handler is never added twice by this method.
-        if ((pWantToListen != isListeningToNotifications || pWantToListen)) {
+        if (pWantToListen != isListeningToNotifications) {
             if (pWantToListen) {
                 SpheroDeviceMessenger.SharedInstance.NotificationReceived += ReceiveNotificationMessage;
                 isListeningToNotifications = true;
@@ -134,7 +134,7 @@ public class SpheroConnectScreen : MonoBehaviour {
         }
     }
     private void ShowInstructions(bool show) {
-        Instructions.gameObject.SetActive(false);
+        Instructions.gameObject.SetActive(show);
         if (SpheroImage != null) {
             SpheroImage.gameObject.SetActive(show);
         }

@@ -115,6 +115,7 @@ public class SwipeSelector : MonoBehaviour
 
     private void BeginTouchAt(Vector2 pPos)
     {
+        Go.killAllTweensWithTarget(_movingObject);
         _touchStartPos = pPos;
         _moverStartPos = _movingObject.localPosition;
         _touchStartTime = Time.time;

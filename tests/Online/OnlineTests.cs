@@ -80,6 +80,37 @@ namespace Tests.Online
 		}
 
 		/// <summary>
+		/// Job 18: the list flicked up glides; held while it glides and let go without moving, it
+		/// stays there. The host's swipe drags only sideways, so the mouse is moved here.
+		/// </summary>
+		[Fact]
+		public void AGlidingListHeldStillStaysWhereItIsLetGo()
+		{
+			HostRun.Prefs(_folder);
+			SceneAttribute.RegisterAll(typeof(SceneAttribute).Assembly);
+			Application.LoadLevel("Leaderboard");
+			EngineHost.Run(2f);
+			Transform content = GameObject.Find("GfxContent").transform;
+			Vector3 point = GameObject.Find("ListCamera").GetComponent<Camera>().WorldToScreenPoint(content.parent.position + new Vector3(110f, -36f, 0f));
+			point.z = 0f;
+
+			foreach (float[] press in new[] { new[] { 0f, 4f, 8f }, new[] { 0f, 0f, 0f } })
+			{
+				for (int frame = 0; frame < 3; frame++)
+				{
+					EngineHost.SetMouse(point + Vector3.up * press[frame], frame < 2);
+					EngineHost.Step();
+				}
+				EngineHost.Run(0.1f);
+			}
+			float letGo = content.localPosition.y;
+			EngineHost.Run(0.5f);
+
+			Assert.InRange(letGo, 58f, 72f);
+			Assert.Equal(letGo, content.localPosition.y);
+		}
+
+		/// <summary>
 		/// Job 20: the first gold star opens its popup once while signed out (the award waits in the
 		/// queue); a second gold star run shows none; signing in hands the award to the server.
 		/// </summary>
