@@ -30,6 +30,7 @@ public class AudioUnit : MonoBehaviour
     private bool _isRemoved = true;
     private bool _isMute = false;
     private bool _pause = false;
+    private bool _isPaused = false;
     private bool _stop = false;
     private float _fadeOutCompleteTime = 0f;
     private float _fadeOutDuration = 0f;
@@ -56,6 +57,10 @@ public class AudioUnit : MonoBehaviour
     public void Play()
     {
         _isRemoved = false;
+        // A pooled unit may have been removed with a stop or pause still pending.
+        _stop = false;
+        _pause = false;
+        _isPaused = false;
     }
     
     public void Pause (float pFadeTime = 0f)
@@ -70,6 +75,8 @@ public class AudioUnit : MonoBehaviour
     {
         // Cancels any pending fade-out or pause.
         _stop = false;
+        _pause = false;
+        _isPaused = false;
         if (pFadeTime <= 0f)
         {
             _fadeIn = false;
@@ -104,6 +111,7 @@ public class AudioUnit : MonoBehaviour
                 if (_pause)
                 {
                     _pause = false;
+                    _isPaused = true;
                     AudioSource.Pause();
                 }
                 else
@@ -129,9 +137,10 @@ public class AudioUnit : MonoBehaviour
         {
             Remove();
         }
-        else if (AudioSource.time >= AudioSource.clip.length || !AudioSource.isPlaying)
+        else if (!_isPaused && (AudioSource.time >= AudioSource.clip.length || !AudioSource.isPlaying))
 	    {
-	        // Looping clips are rewound, and other clips are removed once finished.
+	        // Looping clips are rewound, and other clips are removed once finished. A paused unit
+	        // is kept for Resume.
 	        if (AudioSource.loop)
 	        {
 	            AudioSource.time = 0f;

@@ -30,10 +30,10 @@ public class CameraFade : MonoBehaviour
 	private float		lastFrameTime;
 
 	/// <summary>
-	/// End time of the current fade; set to NaN after FadeComplete is raised so it fires only once
-	/// per fade.
+	/// End time of the current fade; NaN until the first fade, and set to NaN after FadeComplete is
+	/// raised so it fires only once per fade.
 	/// </summary>
-	private float		fadeCompleteTime;
+	private float		fadeCompleteTime = float.NaN;
 
 	// Style for background texture
 	private GUIStyle	m_BackgroundStyle = new GUIStyle();

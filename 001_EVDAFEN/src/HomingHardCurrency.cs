@@ -82,9 +82,9 @@ public class HomingHardCurrency : MonoBehaviour
                 _currentRotationSpeed = maxRotationSpeed;
         }
 
-        transform.Rotate(new Vector3(transform.rotation.x,
-                                      transform.rotation.y + _currentRotationSpeed,
-                                      transform.rotation.z));
+        transform.Rotate(new Vector3(0f,
+                                      _currentRotationSpeed,
+                                      0f));
 
         rigidbody.position = Vector3.MoveTowards(rigidbody.position,
                                                  World.vessel.transform.position,

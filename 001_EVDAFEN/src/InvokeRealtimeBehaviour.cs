@@ -16,11 +16,11 @@ public class InvokeRealtimeBehaviour : MonoBehaviour
 		TargetScript = pTargetScript;
 		
 		StopCoroutine("InvokeCoroutine");
-		StartCoroutine(InvokeCoroutine(pMessage, pSeconds));
+		StartCoroutine("InvokeCoroutine", pSeconds);
 	}
 
 	//Invoke message coroutine - if object is disabled then invoke will be blocked
-	private IEnumerator InvokeCoroutine(string pMessage, float pSeconds)
+	private IEnumerator InvokeCoroutine(float pSeconds)
 	{
 		// If realtime is 12.0 and pSeconds is 0.5, the message goes on the first frame at or after
 		// 12.5. With pSeconds of 0 or less, the loop is skipped and the message is sent straight
@@ -32,7 +32,7 @@ public class InvokeRealtimeBehaviour : MonoBehaviour
 		
 		// A target destroyed during the wait is skipped, but the component is still removed.
 		if (TargetScript != null)
-			TargetScript.SendMessage(pMessage);
+			TargetScript.SendMessage(Message);
 
 		// Clearing TargetScript stops lookups from matching this instance during the frame before
 		// Destroy takes effect.

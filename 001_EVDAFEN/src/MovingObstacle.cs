@@ -40,7 +40,7 @@ public class MovingObstacle : Entity, IFreezable {
     speed = delta * originalSpeed;
   }
   
-  void OnDisable(){
+  void OnDestroy(){
     World.SignalDifficultyChanged -= SetDifficultyTo;
   }
   

@@ -17,6 +17,8 @@ public class RightToLeftHelper : MonoBehaviour
 	
 	private DynamicFont dynFont;
 	
+	private Vector3 _position;
+	
 	void Start () 
 	{
 		if (!LocalizationManager.Instance.IsRightToLeftLanguage) return;
@@ -24,8 +26,7 @@ public class RightToLeftHelper : MonoBehaviour
 		dynFont = GetComponent<DynamicFont>();
 		if (dynFont != null)
 		{
-			// The offset is added again on every font refresh, so it accumulates with each
-			// refresh.
+			// The offset is set again on every font refresh, from the position Start left.
 			dynFont.FontRefreshed += UpdateOffset;
 		}
 		
@@ -53,6 +54,7 @@ public class RightToLeftHelper : MonoBehaviour
 			transform.localPosition = new Vector3(-transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
 		}
 		
+		_position = transform.localPosition;
 		UpdateOffset();
 	}
 	
@@ -66,6 +68,6 @@ public class RightToLeftHelper : MonoBehaviour
 	
 	void UpdateOffset () 
 	{
-		this.transform.localPosition += _offset;
+		this.transform.localPosition = _position + _offset;
 	}
 }

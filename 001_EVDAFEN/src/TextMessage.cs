@@ -17,7 +17,7 @@ public class TextMessage : Entity
     private Vector3 _originalCharScale;
     private bool _inited;
 
-    void Start()
+    void Awake()
     {
         _originalCharScale = _textMesh.transform.localScale;
     }

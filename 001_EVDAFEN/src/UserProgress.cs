@@ -108,6 +108,7 @@ public class UserProgress
         if (legacyStorage.Get(SpawnHardCurrencyStorageKey) != null)
         {
             storage.StoreCustomData(SpawnHardCurrencyStorageKey, legacyStorage.GetInt(SpawnHardCurrencyStorageKey));
+            legacyStorage.Remove(SpawnHardCurrencyStorageKey);
         }
     }
 

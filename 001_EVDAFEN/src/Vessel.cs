@@ -176,7 +176,7 @@ public class Vessel : Entity {
             {
                 _speedParticles.Play();
             }
-            else 
+            else if (_speedBoosterEnabled == false)
             {
                 _speedParticles.Stop();
             }
@@ -198,7 +198,7 @@ public class Vessel : Entity {
             {
                 _magnetParticles.Play();
             }
-            else 
+            else if (_magnetBoosterEnabled == false)
             {
                 _magnetParticles.Stop();
             }
@@ -809,6 +809,7 @@ public class Vessel : Entity {
         {
             _transform.position = new Vector3(_startPosition.x, _transform.position.y, _lastCheckpoint);
 
+            EnableParticles();
             Reset();
             _invincibleTimer = 10f / 3f;
         }

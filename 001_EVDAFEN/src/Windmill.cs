@@ -35,7 +35,7 @@ public class Windmill : Entity, IFreezable {
         _z = transform.position.z;
     }
 
-    void OnDisable()
+    void OnDestroy()
     {
         // Releases the subscription taken in Awake.
         World.SignalDifficultyChanged -= SetDifficultyTo;

@@ -188,9 +188,9 @@ public class World : MonoBehaviour {
         if (UserPurchases.Instance.HasUnlockAll)
             return;
 
-        // Range(1, 101) gives 1 to 100, so a chance of 30 spawns on rolls 1 to 29, i.e. 29
+        // Range(1, 101) gives 1 to 100, so a chance of 30 spawns on rolls 1 to 30, i.e. 30
         // percent.
-        if (Random.Range(1, 101) < chance) {
+        if (Random.Range(1, 101) <= chance) {
             Debug.Log("One HC orb present this level, current spawn chance " + chance);
             int index = Random.Range(0, _hcOrbs.Count);
             for (int i = 0; i < _hcOrbs.Count; ++i) {

@@ -80,6 +80,8 @@ namespace Tests.DevicesAndLanguages
 
 			Assert.Equal("ابدأ اللعب", "PLAY GAME".Localize());
 			Assert.Equal(new Vector3(-35f, 10f, 0f), label.transform.localPosition);
+			label.GetComponent<DynamicFont>().Text = "PLAY GAME".Localize();
+			Assert.Equal(new Vector3(-35f, 10f, 0f), label.transform.localPosition);
 			Language.SetLanguage(SystemLanguage.Spanish);
 			Assert.Equal("JUGAR", Language.Get("PLAY GAME"));
 			Language.SetLanguage(SystemLanguage.Arabic);

@@ -86,8 +86,12 @@ namespace Tests.Shops
 		public void TheStartupCurrencyIsGrantedOnceShownSpentEarnedInALevelAndKeptAfterARestart()
 		{
 			HostRun.Finished(_folder, 1, UserProgress.StarBronze);
+			// A chance an older version kept in its settings store is moved over once, not again at
+			// each start.
+			PersistentStore.GetInstance("DN1UserSettings").Set("HCSpawnChance", 6);
 			new UserProgress().HCSpawnChance = 100;
 			DarkNebulaQuaravel.Connect.UserData.Storage.Save();
+			PersistentStore.GetInstance("DN1UserSettings").Save();
 
 			HostRun first = HostRun.Start(_folder, "tap PLAY GAME", "tap Collider1", "tap BtnStart", "show", "tap AddHCButton", "show", "tap BackButton", "tap BoosterSpeed", "tap PurchaseButton", "show");
 			HostRun second = HostRun.Start(_folder, "tap PLAY GAME", "tap Collider1", "tap BtnStart", "show", "tilt 0 0.5", "tap StartButton", "wait 18", "tap CONTINUE", "wait 2", "tap NEXT LEVEL", "wait 1", "show");

@@ -118,11 +118,12 @@ namespace EVDAFEN
             }
 
             // The same clip already playing is never restarted. Only a volume difference triggers
-            // a fade back in.
+            // a fade back in, to the new volume.
             if (IsSameSoundPlaying("_music_", pClip))
             {
                 if (GetAudioUnit("_music_").audio.volume != pVolume)
                 {
+                    SetMusicVolume(pVolume);
                     ResumeMusic(pCrossFadeTime);
                 }
 

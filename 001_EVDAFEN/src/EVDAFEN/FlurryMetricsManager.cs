@@ -110,11 +110,14 @@ namespace EVDAFEN
 			FlurryAdapter.Instance.LogEvent(pLogEvent, true);
 		}
 
-		/// <summary>
-		/// Goes to the adapter directly, even before initialization.
-		/// </summary>
 		public override void EndTimedEvent(string pLogEvent)
 		{
+			if(!_isInitialized)
+			{
+				_deferredCalls.Add(() => EndTimedEvent(pLogEvent));
+				return;
+			}
+			
 			FlurryAdapter.Instance.EndTimedEvent(pLogEvent);
 		}
 	}
