@@ -21,7 +21,7 @@ namespace EVDAFEN
 		{
 			// The id and signature are passed twice, once for each platform slot the SDK takes.
 			Chartboost.init(AppId, AppSignature, AppId, AppSignature, true);
-			Chartboost.didFinishInterstitialEvent += HandledidFinishInterstitialEvent;
+			Chartboost.didFinishInterstitialEvent += HandleDidFinishInterstitialEvent;
 			Chartboost.didFailToCacheInterstitialEvent += HandleFailToCacheInterstitialEvent;
 			Chartboost.didCacheInterstitialEvent += HandleDidCacheInterstitialEvent;
 			return Async<bool>.MakePrecompleted (true);
@@ -94,7 +94,7 @@ namespace EVDAFEN
 			}
 		}
 
-		void HandledidFinishInterstitialEvent (string pLocation, string pReason)
+		void HandleDidFinishInterstitialEvent (string pLocation, string pReason)
 		{
 			if (_showingInterstitialAsr == null) {
 				Debug.LogWarning ("Interstitial async object is null when finished showing interstitial");

@@ -17,7 +17,7 @@ namespace EVDAFEN
 				if(_getLocalizationGameObject == null)
 				{
 					_getLocalizationGameObject = new GameObject("GetLocalization");
-					_getLocalization = _getLocalizationGameObject.AddComponent<GetLocalization>() as GetLocalization;
+					_getLocalization = _getLocalizationGameObject.AddComponent<GetLocalization>();
 				}
 				
 				return _getLocalization;
