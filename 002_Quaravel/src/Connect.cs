@@ -539,20 +539,20 @@ namespace Quaravel {
 				// and the secret key and URL suffix are left unset.
 				_clientId = "TestClient";
 			} else {
-				EVDAFEN.JSON.JValue response = EVDAFEN.JSON.JValue.Parse (targetFile.text);
-				if (response == null) {
+				EVDAFEN.JSON.JValue settings = EVDAFEN.JSON.JValue.Parse (targetFile.text);
+				if (settings == null) {
 					UnityEngine.Debug.LogError ("\"/Assets/Resources/SoldeNoSettings.json\" is not valid JSON. Please update and saveyour settings in \"Menu->Quaravel->Settings...\".");
 					_clientId = "TestClient";
 				} else {
-					_clientId = response["ApplicationIdentifier"].StringValue;
+					_clientId = settings["ApplicationIdentifier"].StringValue;
 					if (string.IsNullOrEmpty(_clientId)) {
 						UnityEngine.Debug.LogWarning("Suspicious or missing value for key ApplicationIdentifier in \"/Assets/Resources/SoldeNoSettings.json\".Please update and save your settings in \"Menu->Quaravel->Settings...\".");
 					}
-					_secretKey = response["ApplicationKey"].StringValue;
+					_secretKey = settings["ApplicationKey"].StringValue;
 					if (string.IsNullOrEmpty(_secretKey)) {
 						UnityEngine.Debug.LogWarning("Suspicious or missing value for key ApplicationKey in \"/Assets/Resources/SoldeNoSettings.json\".Please update and save your settings in \"Menu->Quaravel->Settings...\".");
 					}
-					_urlSuffix = response["UrlSchemeSuffix"].StringValue;
+					_urlSuffix = settings["UrlSchemeSuffix"].StringValue;
 				}
 			}
 		}

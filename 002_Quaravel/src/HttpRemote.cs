@@ -121,8 +121,8 @@ namespace Quaravel
 						// Since Texture2D's internal is stripped, we can't actually tell
 						// how many frames there are or where they are. We just have to
 						// load each frame into its own Texture2D object.
-						int frameCount;
-						var framesData = UniGif.GetTextureList ( www.bytes, out frameCount, out container_width, out container_height,
+						int loopCount;
+						var framesData = UniGif.GetTextureList ( www.bytes, out loopCount, out container_width, out container_height,
 							FilterMode.Bilinear, TextureWrapMode.Clamp, false );
 
 						var frames = new List<TextureContainer.AnimationFrame>();
@@ -404,7 +404,7 @@ namespace Quaravel
 
 					// Header value is "nonce:mac". If GenerateMAC returns null, the request goes
 					// unsigned, but the nonce is still used up below.
-					request.Headers[ "X-Quaravel-Mac" ] = string.Format( "{0}:{1}", _macNonce, mac );
+					request.Headers[ MessageAuthenticator.MacHeader ] = string.Format( "{0}:{1}", _macNonce, mac );
 				}
 
 				_macNonce = null; // Consume nonce; it can only be used once

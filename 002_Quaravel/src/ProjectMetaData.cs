@@ -66,7 +66,7 @@ namespace Quaravel
 
 		private static JValue GetJsonConfig()
 		{
-			JValue fallbackSettings = JValue.CreateObject();
+			JValue settings = JValue.CreateObject();
 			// Resources.Load takes the name without folder or extension, which is why this differs
 			// from the full path in the constant.
 			TextAsset configFile = (TextAsset)Resources.Load("SoldeNoSettings", typeof(TextAsset));
@@ -81,9 +81,9 @@ namespace Quaravel
 			}
 			
 			// The earlier empty object is replaced here and is used only as a starting value.
-			fallbackSettings = JValue.Parse(configFile.text);
+			settings = JValue.Parse(configFile.text);
 			
-			if (fallbackSettings == null)
+			if (settings == null)
 			{
 				// Invalid JSON is logged and, like a missing file, gives an empty JValue, so the
 				// lookups fall back to their defaults.
@@ -92,7 +92,7 @@ namespace Quaravel
 				return new JValue();
 			}
 			
-			return fallbackSettings;
+			return settings;
 		}
 	}
 }

@@ -74,12 +74,10 @@ namespace Quaravel
 
 			// Only the refresh token is sent; the server issues the replacement access token from
 			// it.
-			var refreshTokenEscapedString = _accessToken.RefreshTokenString;
-             
 			var formData = new Dictionary<string, string>
 			{
 				{"grant_type", "refresh_token"},
-				{"refresh_token", refreshTokenEscapedString}
+				{"refresh_token", _accessToken.RefreshTokenString}
 			};
 
 			return _remote.Fetch(_hostConfig.AuthPath + "/token", formData).Then(arg => 
@@ -307,13 +305,13 @@ namespace Quaravel
 			return _remote.SubmitAuthenticated(path, postData).Then(response => {
 				if(response.IsSuccessful && response.IsJson)
 				{
-					var levels = new List<LeaderboardEntry>();
+					var entries = new List<LeaderboardEntry>();
 					// Every returned rank is filed under the submitted leaderboardId.
 					foreach(var rankObj in (response.Payload["ranks"]))
 					{
-						levels.Add(LeaderboardEntry.FromRankInfo(leaderboardId, rankObj));
+						entries.Add(LeaderboardEntry.FromRankInfo(leaderboardId, rankObj));
 					}
-					return levels;
+					return entries;
 				}
 				else
 				{
@@ -353,17 +351,17 @@ namespace Quaravel
 			{
 				if (arg.IsSuccessful && arg.IsJson)
 				{
-					var levels = new List<LeaderboardEntry>();
+					var entries = new List<LeaderboardEntry>();
 
 					foreach (var level in arg.Payload["levels"])
 					{
 						string levelPath = level["levelPath"].StringValue;
 						foreach (var rank in level["ranks"])
 						{
-							levels.Add(LeaderboardEntry.FromRankInfo(levelPath, rank));
+							entries.Add(LeaderboardEntry.FromRankInfo(levelPath, rank));
 						}
 					}
-					return levels;
+					return entries;
 				}
 				else
 				{

@@ -151,7 +151,7 @@ namespace Quaravel
 				h ^= h >> 16;
 				h += h << 3;
 				h ^= h >> 4;
-				h *= unchecked((int)0x27d4eb2d);
+				h *= 0x27d4eb2d;
 				h ^= h >> 15;
 				return h;
 			}

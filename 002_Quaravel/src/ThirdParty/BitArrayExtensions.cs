@@ -26,8 +26,7 @@ namespace Quaravel.ThirdParty
 				}
 				else
 				{
-					bool value = array.Get(startIndex + i);
-					temp[i] = value;
+					temp[i] = array.Get(startIndex + i);
 				}
 			}
 
@@ -55,17 +54,12 @@ namespace Quaravel.ThirdParty
 				return 0;
 			}
 
-			// Clear numeral
-			int numeral = 0;
-
 			// Convert to int array without modifying the original array
 			int[] intArray = new int[1];
 			// BitArray.CopyTo packs bit 0 into the lowest bit of the int, so bits {1,0,1} become
 			// 5.
 			array.CopyTo(intArray, 0);
-			numeral = intArray[0];
-
-			return numeral;
+			return intArray[0];
 		}
 	}
 }
