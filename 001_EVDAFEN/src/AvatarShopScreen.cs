@@ -75,12 +75,11 @@ public class AvatarShopScreen : MonoBehaviour
 	
 	void InitAvatars()
 	{
-        // Despite the names, bottomLeft is the viewport's top-right and topRight its bottom-left,
-        // so the difference is the full width.
-        Vector3 bottomLeft = Camera.main.ViewportToWorldPoint(Vector3.one);
-        Vector3 topRight = Camera.main.ViewportToWorldPoint(Vector3.zero);
+        // The difference of the two corners is the full width.
+        Vector3 topRight = Camera.main.ViewportToWorldPoint(Vector3.one);
+        Vector3 bottomLeft = Camera.main.ViewportToWorldPoint(Vector3.zero);
         // Avatars sit half a screen width apart, e.g. a width of 10 gives x = 0, 5, 10.
-        float screenXSize = (bottomLeft.x - topRight.x) / 2;
+        float halfScreenWidth = (topRight.x - bottomLeft.x) / 2;
 
         List<string> titleStringsIDs = new List<string>();
 
@@ -96,7 +95,7 @@ public class AvatarShopScreen : MonoBehaviour
 
             titleStringsIDs.Add(avatar.LocalisedName);
 
-            _swiper.Add(avatarButton.transform, new Vector3(n * screenXSize, 0, 0));
+            _swiper.Add(avatarButton.transform, new Vector3(n * halfScreenWidth, 0, 0));
 			n++;
 		}
         // If the active avatar is missing, FindIndex returns -1 and UpdateInfoText would index out

@@ -46,8 +46,8 @@ public class Bullet : Entity
 
         // Position is computed from the fire time, not accumulated, so frame hitches never make it
         // drift; 30 converts per-frame velocity to per-second.
-        float dist = Time.time - _timeOfFire;
-        _transform.position = _startPosition + _velocity * dist * 30;
+        float elapsed = Time.time - _timeOfFire;
+        _transform.position = _startPosition + _velocity * elapsed * 30;
 
         // Outside x -20..340 the bullet is off the playfield and is recycled.
         if (_transform.position.x < -20)

@@ -32,10 +32,10 @@ public class EndOfGame : Entity
         World.vessel.AllowedToMove = false;
         World.vessel.TriggerEnergy(0);
 
-        Object[] turrets = FindObjectsOfType(typeof (MatrixChaser));
-        foreach (MatrixChaser turret in turrets)
+        Object[] chasers = FindObjectsOfType(typeof (MatrixChaser));
+        foreach (MatrixChaser chaser in chasers)
         {
-            turret.gameObject.collider.enabled = false;
+            chaser.gameObject.collider.enabled = false;
         }
 
         _fade = gameObject.AddComponent<CameraFade>();
@@ -68,10 +68,10 @@ public class EndOfGame : Entity
         // Drag is reset because FixedUpdate lowered it during the approach.
         vessel.ResetDrag();
 
-        Object[] turrets = FindObjectsOfType(typeof(MatrixChaser));
-        foreach (MatrixChaser turret in turrets)
+        Object[] chasers = FindObjectsOfType(typeof(MatrixChaser));
+        foreach (MatrixChaser chaser in chasers)
         {
-            Destroy(turret.gameObject);
+            Destroy(chaser.gameObject);
         }
 
         MeshDistortion[] mds = vessel.gameObject.GetComponentsInChildren<MeshDistortion>();

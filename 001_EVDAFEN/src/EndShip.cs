@@ -26,7 +26,7 @@ public class EndShip : Entity
 			if (isFirstCompletion)
 				DarkNebulaMetrics.LevelProgression(Mathf.Min(23, World.levelNum + 1), UserSettings.Instance.IsExpertMode);
 		
-            UserProgress.Instance.SetLevelStar(World.levelNum, 1, UserSettings.Instance.IsExpertMode);
+            UserProgress.Instance.SetLevelStar(World.levelNum, UserProgress.StarBronze, UserSettings.Instance.IsExpertMode);
             World.LoadLevel("EndOfGame", 100 / 30f);
         }
         // chapter one end level
@@ -35,7 +35,7 @@ public class EndShip : Entity
             if (isFirstCompletion)
                 DarkNebulaMetrics.LevelProgression(Mathf.Min(23, World.levelNum + 1), UserSettings.Instance.IsExpertMode);
 
-            UserProgress.Instance.SetLevelStar(World.levelNum, 1, UserSettings.Instance.IsExpertMode);
+            UserProgress.Instance.SetLevelStar(World.levelNum, UserProgress.StarBronze, UserSettings.Instance.IsExpertMode);
             UserSettings.Instance.SetLastSelectedLevel(World.levelNum, UserSettings.Instance.IsExpertMode);
             World.LoadLevel("EndOfChapterOne", 100 / 30f);
         }

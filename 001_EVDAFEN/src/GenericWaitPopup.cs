@@ -14,9 +14,9 @@ public class GenericWaitPopup : MonoBehaviour
 
 	private static GenericWaitPopup CreateInstance( )
 	{
-		GameObject shopPrefab = (GameObject) Instantiate( Resources.Load( "Prefabs/UI/GenericWaitPopup" ));
+		GameObject popupObject = (GameObject) Instantiate( Resources.Load( "Prefabs/UI/GenericWaitPopup" ));
 		
-		GenericWaitPopup popup = shopPrefab.GetComponent<GenericWaitPopup>();
+		GenericWaitPopup popup = popupObject.GetComponent<GenericWaitPopup>();
 		popup.transform.position = Vector3.zero;
 
 		_activePopup = popup;

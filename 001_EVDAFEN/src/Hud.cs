@@ -144,15 +144,15 @@ public class Hud : MonoBehaviour {
 		Camera cam = GetComponentInChildren<Camera>();
 		// Anchors the HUD to screen fractions at depth 515 so layout follows any aspect ratio:
 		// lives at 89% across, cells at 4%, time centred, all at 97% up.
-		Vector3 p1 = cam.ScreenToWorldPoint(new Vector3(Screen.width*right, Screen.height*top, 515));
-		Vector3 p2 = cam.ScreenToWorldPoint(new Vector3(Screen.width*left, Screen.height*top, 515));
+		Vector3 livesAnchor = cam.ScreenToWorldPoint(new Vector3(Screen.width*right, Screen.height*top, 515));
+		Vector3 orbsAnchor = cam.ScreenToWorldPoint(new Vector3(Screen.width*left, Screen.height*top, 515));
 		Vector3 time = cam.ScreenToWorldPoint(new Vector3(Screen.width*0.5f, Screen.height*top, 515));
 		
-        GfxIconLifeOrb.transform.position = p2;
-        GfxTextOrbs.transform.position = p2 - orbDiff;
+        GfxIconLifeOrb.transform.position = orbsAnchor;
+        GfxTextOrbs.transform.position = orbsAnchor - orbDiff;
         
-        GfxIconLives.transform.position = p1;
-        GfxTextLives.transform.position = p1 - lifeDiff;
+        GfxIconLives.transform.position = livesAnchor;
+        GfxTextLives.transform.position = livesAnchor - lifeDiff;
 
         // Drops the timer by the cells icon-to-text height so it lines up with the cells text.
         time.y -= orbDiff.y;

@@ -65,7 +65,7 @@ public class IngameOptionScreen : MonoBehaviour
         this.SpheroConnectScreen.EventGoBack += OnExitSpheroConnectScreen;
         UpdateSpheroButton();
 
-        ButtonSphero.GetComponent<SimpleButton>().ButtonUpEvent += new SimpleButton.ButtonHandlerDelegate(OnClickSphero);
+        ButtonSphero.GetComponent<SimpleButton>().ButtonUpEvent += OnClickSphero;
 
         // Wider screens, with aspect above 0.8 such as 4:3 at 1.33, move the back button to y =
         // -140.

@@ -44,13 +44,13 @@ public class IntroShuttle : Entity
 
     void SetAvatar()
     {
-        // Sprite 29 is used in the matrix before its end, 30 in expert mode, and 24 otherwise.
+        // Matrix sprite in the matrix before its end, expert sprite in expert mode, else the normal one.
         if (World.isInMatrixMode && !World.isEndOfMatrix)
-            _avatar.SetSprite(World.vessel.VesselAvatar.SpriteCollection, 29);
+            _avatar.SetSprite(World.vessel.VesselAvatar.SpriteCollection, Avatar.MatrixSpriteID);
         else if (UserSettings.Instance.IsExpertMode)
-            _avatar.SetSprite(World.vessel.VesselAvatar.SpriteCollection, 30);
+            _avatar.SetSprite(World.vessel.VesselAvatar.SpriteCollection, Avatar.ExpertSpriteID);
         else
-            _avatar.SetSprite(World.vessel.VesselAvatar.SpriteCollection, 24);
+            _avatar.SetSprite(World.vessel.VesselAvatar.SpriteCollection, Avatar.NormalSpriteID);
     }
 
     void Remove()

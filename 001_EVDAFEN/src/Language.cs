@@ -6,7 +6,6 @@ using System;
 public class Language {
 
     static Language _current;
-    static Dictionary<string, int> ff;
     
     public SystemLanguage language;
     public Hashtable table = new Hashtable();
@@ -14,7 +13,7 @@ public class Language {
     public Language(SystemLanguage pLanguage)
     {
         language = pLanguage;
-        string texName = GetLanguageFileName(pLanguage); ;
+        string texName = GetLanguageFileName(pLanguage);
         // Throws if the resource is absent, because strings is then null.
         TextAsset strings = (TextAsset) Resources.Load("Languages/" + texName, typeof(TextAsset));
         table = DarkNebulaStringParser.Parse(strings.text);

@@ -98,7 +98,7 @@ public class LeaderboardController : MonoBehaviour {
 			
 			// Drops replies that no longer match the current view or level, or that arrive after
 			// OnDisable cleared the view.
-			if(globalEntries.Count > 0 && (globalEntries[0].View != _viewType || LeaderboardEntry.GetLevelFromFromLeaderboardEntry(globalEntries[0]) != _level) || _leaderboardView == null) {
+			if(globalEntries.Count > 0 && (globalEntries[0].View != _viewType || LeaderboardEntry.GetLevelFromLeaderboardEntry(globalEntries[0]) != _level) || _leaderboardView == null) {
 				Debug.Log("User has moved away from requested view when reply was received, disregard result");
 				return;
 			}
@@ -117,7 +117,7 @@ public class LeaderboardController : MonoBehaviour {
 				leaderboard.GetLocalPlayer(_viewType).Wait(delegate(Quaravel.LeaderboardEntry pLocalPlayerEntry) {
 					// The same check runs again, because the view or level may change during the
 					// second request.
-					if(globalEntries.Count > 0 && (globalEntries[0].View != _viewType || LeaderboardEntry.GetLevelFromFromLeaderboardEntry(globalEntries[0]) != _level) || _leaderboardView == null) {
+					if(globalEntries.Count > 0 && (globalEntries[0].View != _viewType || LeaderboardEntry.GetLevelFromLeaderboardEntry(globalEntries[0]) != _level) || _leaderboardView == null) {
 						Debug.Log("User has moved away from requested view when reply was received, disregard result");
 						return;
 					}

@@ -43,7 +43,7 @@ public class LeaderboardEntry : MonoBehaviour
 	public void SetEntry(LeaderboardEntryVO pEntry, int pListposition)
 	{
 		Entry = pEntry;
-		base.transform.localPosition = new Vector3(0f, -18f + (float)pListposition * -36f, 0f);
+		base.transform.localPosition = new Vector3(0f, -18f + pListposition * -36f, 0f);
 		if (pListposition % 2 == 0)
 		{
 			_background.spriteId = _background.GetSpriteIdByName("LeaderboardEven");
@@ -52,21 +52,21 @@ public class LeaderboardEntry : MonoBehaviour
 		{
 			_background.spriteId = _background.GetSpriteIdByName("LeaderboardOdd");
 		}
-		// Despite the name, true means the row has data; a zero time with no name and no user ID
+		// True means the row has data; a zero time with no name and no user ID
 		// marks a filler row that shows only its striped background.
-		bool pNoEntry = true;
+		bool hasData = true;
 		if (pEntry.time <= 0f && string.IsNullOrEmpty(pEntry.name) && string.IsNullOrEmpty(pEntry.userID))
 		{
-			pNoEntry = false;
+			hasData = false;
 		}
-		_userIDText.gameObject.SetActive(pNoEntry);
-		_nameText.gameObject.SetActive(pNoEntry);
-		_profileImage.gameObject.SetActive(pNoEntry);
-		_positionText.gameObject.SetActive(pNoEntry);
-		_timeText.gameObject.SetActive(pNoEntry);
-		GfxStar.renderer.enabled = pNoEntry;
+		_userIDText.gameObject.SetActive(hasData);
+		_nameText.gameObject.SetActive(hasData);
+		_profileImage.gameObject.SetActive(hasData);
+		_positionText.gameObject.SetActive(hasData);
+		_timeText.gameObject.SetActive(hasData);
+		GfxStar.renderer.enabled = hasData;
 		// Filler rows stop here, so nothing below runs against their empty fields.
-		if (!pNoEntry)
+		if (!hasData)
 		{
 			return;
 		}
@@ -126,7 +126,7 @@ public class LeaderboardEntry : MonoBehaviour
 	{
 		// Avatars from the online service may arrive after the row is built, so this polls each
 		// frame until one is present.
-		if (!_haveProfileImage && Entry.quaravelEntry != null && !(Entry.quaravelEntry.User.Avatar == null))
+		if (!_haveProfileImage && Entry.quaravelEntry != null && Entry.quaravelEntry.User.Avatar != null)
 		{
 			SetProfileImage(Entry.quaravelEntry.User.Avatar);
 		}
@@ -173,37 +173,33 @@ public class LeaderboardEntry : MonoBehaviour
 	public static LeaderboardEntryVO Deserialize(Dictionary<string, object> data)
 	{
 		LeaderboardEntryVO leaderboardEntryVO = new LeaderboardEntryVO();
-		LeaderboardEntryVO leaderboardEntryVO2 = leaderboardEntryVO;
-		leaderboardEntryVO2.date = DateTime.Parse((string)data["date"]);
-		leaderboardEntryVO2.name = (string)data["name"];
-		leaderboardEntryVO2.time = float.Parse((string)data["time"]);
-		leaderboardEntryVO2.star = int.Parse((string)data["star"]);
-		leaderboardEntryVO2.expert = bool.Parse((string)data["expert"]);
-		leaderboardEntryVO = leaderboardEntryVO2;
+		leaderboardEntryVO.date = DateTime.Parse((string)data["date"]);
+		leaderboardEntryVO.name = (string)data["name"];
+		leaderboardEntryVO.time = float.Parse((string)data["time"]);
+		leaderboardEntryVO.star = int.Parse((string)data["star"]);
+		leaderboardEntryVO.expert = bool.Parse((string)data["expert"]);
 		return leaderboardEntryVO;
 	}
 
 	public static LeaderboardEntryVO GetEntryFromJValue(JValue pJValueEntry)
 	{
 		LeaderboardEntryVO leaderboardEntryVO = new LeaderboardEntryVO();
-		LeaderboardEntryVO leaderboardEntryVO2 = leaderboardEntryVO;
-		leaderboardEntryVO2.date = DateTime.Parse(pJValueEntry["date"].StringValue);
-		leaderboardEntryVO2.name = pJValueEntry["name"].StringValue;
-		leaderboardEntryVO2.time = float.Parse(pJValueEntry["time"].StringValue);
-		leaderboardEntryVO2.star = int.Parse(pJValueEntry["star"].StringValue);
-		leaderboardEntryVO2.expert = bool.Parse(pJValueEntry["expert"].StringValue);
-		leaderboardEntryVO = leaderboardEntryVO2;
+		leaderboardEntryVO.date = DateTime.Parse(pJValueEntry["date"].StringValue);
+		leaderboardEntryVO.name = pJValueEntry["name"].StringValue;
+		leaderboardEntryVO.time = float.Parse(pJValueEntry["time"].StringValue);
+		leaderboardEntryVO.star = int.Parse(pJValueEntry["star"].StringValue);
+		leaderboardEntryVO.expert = bool.Parse(pJValueEntry["expert"].StringValue);
 		return leaderboardEntryVO;
 	}
 
 	public static JValue GetJValueFromEntry(LeaderboardEntryVO pEntry)
 	{
 		JValue jValue = new JValue();
-		jValue.Add("date", (JValue)pEntry.date.ToString());
-		jValue.Add("name", (JValue)pEntry.name);
-		jValue.Add("time", (JValue)pEntry.time.ToString());
-		jValue.Add("star", (JValue)pEntry.star.ToString());
-		jValue.Add("expert", (JValue)pEntry.expert.ToString());
+		jValue.Add("date", pEntry.date.ToString());
+		jValue.Add("name", pEntry.name);
+		jValue.Add("time", pEntry.time.ToString());
+		jValue.Add("star", pEntry.star.ToString());
+		jValue.Add("expert", pEntry.expert.ToString());
 		return jValue;
 	}
 
@@ -223,16 +219,15 @@ public class LeaderboardEntry : MonoBehaviour
 	/// part before the first '/' is the level, so "level12/..." gives 12. An ID without digits
 	/// makes int.Parse throw.
 	/// </summary>
-	public static int GetLevelFromFromLeaderboardEntry(Quaravel.LeaderboardEntry pEntry)
+	public static int GetLevelFromLeaderboardEntry(Quaravel.LeaderboardEntry pEntry)
 	{
 		if (pEntry.LeaderboardId.Contains("total"))
 		{
 			return 0;
 		}
-		string[] array = pEntry.LeaderboardId.Split('/');
-		string value = global::System.Text.RegularExpressions.Regex.Match(array[0], "\\d+").Value;
-		int result = int.Parse(value);
-		return result;
+		string[] parts = pEntry.LeaderboardId.Split('/');
+		string digits = System.Text.RegularExpressions.Regex.Match(parts[0], "\\d+").Value;
+		return int.Parse(digits);
 	}
 
 	private static bool IsExpertLeaderboardEntry(Quaravel.LeaderboardEntry pEntry)
@@ -246,12 +241,10 @@ public class LeaderboardEntry : MonoBehaviour
 	public static LeaderboardEntryVO GetTotalTimeEntryForLocalUser(bool pExpert)
 	{
 		LeaderboardEntryVO leaderboardEntryVO = new LeaderboardEntryVO();
-		LeaderboardEntryVO leaderboardEntryVO2 = leaderboardEntryVO;
-		leaderboardEntryVO2.name = UserSettings.Instance.GetUserName();
-		leaderboardEntryVO2.time = UserProgress.Instance.GetTotalTime(pExpert);
-		leaderboardEntryVO2.star = -1;
-		leaderboardEntryVO2.expert = pExpert;
-		leaderboardEntryVO = leaderboardEntryVO2;
+		leaderboardEntryVO.name = UserSettings.Instance.GetUserName();
+		leaderboardEntryVO.time = UserProgress.Instance.GetTotalTime(pExpert);
+		leaderboardEntryVO.star = -1;
+		leaderboardEntryVO.expert = pExpert;
 		return leaderboardEntryVO;
 	}
 
@@ -259,10 +252,10 @@ public class LeaderboardEntry : MonoBehaviour
 	{
 		bool isExpert = IsExpertLeaderboardEntry(pEntry);
 		LeaderboardEntryVO leaderboardEntryVO = new LeaderboardEntryVO();
-		leaderboardEntryVO.level = GetLevelFromFromLeaderboardEntry(pEntry);
+		leaderboardEntryVO.level = GetLevelFromLeaderboardEntry(pEntry);
 		leaderboardEntryVO.name = pEntry.User.Nickname;
 		// Scores are stored as time times 100000, so a score of 4550000 shows as 45.5 seconds.
-		leaderboardEntryVO.time = (float)pEntry.Score / 100000f;
+		leaderboardEntryVO.time = pEntry.Score / 100000f;
 		leaderboardEntryVO.expert = isExpert;
 		leaderboardEntryVO.profileImage = pEntry.User.Avatar;
 		leaderboardEntryVO.position = pEntry.Rank;

@@ -37,29 +37,28 @@ public class LeaderboardScreen : MonoBehaviour
 
 	private void SetupLevelFlipper()
 	{
-		bool flag = UserProgress.Instance.HasCompletedAllLevelsInAnyDifficulty();
+		bool allLevelsCompleted = UserProgress.Instance.HasCompletedAllLevelsInAnyDifficulty();
 		// Index 0 is the total-time entry and 1 to 23 are levels, so the flipper index equals the
 		// level number passed to the controller.
-		string[] array = new string[24];
-		for (int i = 0; i < array.Length; i++)
+		string[] levelNames = new string[24];
+		for (int i = 0; i < levelNames.Length; i++)
 		{
 			if (i == 0)
 			{
-				array[i] = "TOTAL TIME".Localize();
+				levelNames[i] = "TOTAL TIME".Localize();
 				continue;
 			}
-			string text = "LEVEL_NR".Localize(i);
-			array[i] = text;
+			levelNames[i] = "LEVEL_NR".Localize(i);
 		}
 		// Total time stays unavailable until all levels are completed in some difficulty; level 1
 		// is shown first instead.
-		int pCurrentIndex = 1;
-		if (flag)
+		int startIndex = 1;
+		if (allLevelsCompleted)
 		{
-			pCurrentIndex = 0;
+			startIndex = 0;
 		}
-		GfxLevelFlipper.Init(pCurrentIndex, array, "LEADERBOARD");
-		if (!flag)
+		GfxLevelFlipper.Init(startIndex, levelNames, "LEADERBOARD");
+		if (!allLevelsCompleted)
 		{
 			GfxLevelFlipper.ForbiddenIndex = 0;
 		}

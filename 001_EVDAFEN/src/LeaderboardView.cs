@@ -118,7 +118,7 @@ public class LeaderboardView : MonoBehaviour
 			_initialied = true;
 			_expert = pExpert;
 			_scroll = new ScrollPhysics();
-			_scroll.position = 54f;
+			_scroll.position = FirstEntryPosition;
 			_contentOrigin = GfxContent.transform.localPosition;
 			// Keeps x and z of the content origin and zeroes y, since y is driven by the scroll.
 			_contentOrigin.Scale(new Vector3(1f, 0f, 1f));
@@ -127,8 +127,7 @@ public class LeaderboardView : MonoBehaviour
 			GfxHeaderExpert.GetComponent<ToggleButton>().ButtonUpEvent += HandleButtonExpertUpEvent;
 			UpdateToggles();
 			_entries = new List<LeaderboardEntry>();
-			List<LeaderboardEntryVO> pEntries = new List<LeaderboardEntryVO>();
-			SetList(pEntries, _expert);
+			SetList(new List<LeaderboardEntryVO>(), _expert);
 		}
 	}
 
@@ -165,43 +164,43 @@ public class LeaderboardView : MonoBehaviour
 	public void SetList(List<LeaderboardEntryVO> pEntries, bool pExpert)
 	{
 		Init(pExpert);
-		int num = 0;
-		int count = _entries.Count;
+		int index = 0;
+		int existingRowCount = _entries.Count;
 		_entryCount = pEntries.Count;
 		LeaderboardEntry leaderboardEntry;
 		// Pads with empty entries so at least four rows always fill the visible area; this changes
 		// the caller's list.
-		if (_entryCount < 4)
+		if (_entryCount < VisibleEntries)
 		{
-			for (int i = _entryCount; i < 4; i++)
+			for (int i = _entryCount; i < VisibleEntries; i++)
 			{
 				pEntries.Add(default(LeaderboardEntryVO));
 			}
 			_entryCount = pEntries.Count;
 		}
-		foreach (LeaderboardEntryVO pEntry in pEntries)
+		foreach (LeaderboardEntryVO entry in pEntries)
 		{
-			if (num < count)
+			if (index < existingRowCount)
 			{
-				leaderboardEntry = _entries[num];
+				leaderboardEntry = _entries[index];
 				leaderboardEntry.Reset();
 			}
 			else
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(EntryPrefab) as GameObject;
-				leaderboardEntry = gameObject.GetComponent<LeaderboardEntry>();
+				GameObject rowObject = UnityEngine.Object.Instantiate(EntryPrefab) as GameObject;
+				leaderboardEntry = rowObject.GetComponent<LeaderboardEntry>();
 				leaderboardEntry.transform.parent = GfxContent.transform;
 				_entries.Add(leaderboardEntry);
 			}
-			leaderboardEntry.SetEntry(pEntry, num);
-			num++;
+			leaderboardEntry.SetEntry(entry, index);
+			index++;
 		}
 		// Destroys rows left over from a longer previous list, from the end so earlier indices
 		// stay valid.
-		for (int num2 = count - 1; num2 >= num; num2--)
+		for (int i = existingRowCount - 1; i >= index; i--)
 		{
-			UnityEngine.Object.Destroy(_entries[num2].gameObject);
-			_entries.RemoveAt(num2);
+			UnityEngine.Object.Destroy(_entries[i].gameObject);
+			_entries.RemoveAt(i);
 		}
 		_quaravelAdContainer.SetActive(!DarkNebulaQuaravel.Connect.IsAuthorized);
 	}
@@ -209,20 +208,19 @@ public class LeaderboardView : MonoBehaviour
 	public void GotoEntry(LeaderboardEntryVO pEntry)
 	{
 		// Empty user IDs fall back to the top, so a blank ID never highlights a filler row.
-		int num = _entries.FindIndex((LeaderboardEntry e) => e.Entry.userID == pEntry.userID);
-		if (num < 0 || string.IsNullOrEmpty(pEntry.userID))
+		int index = _entries.FindIndex((LeaderboardEntry e) => e.Entry.userID == pEntry.userID);
+		if (index < 0 || string.IsNullOrEmpty(pEntry.userID))
 		{
-			num = 0;
+			index = 0;
 		}
 		else
 		{
-			_entries[num].SetCurrentUserIndicator();
+			_entries[index].SetCurrentUserIndicator();
 		}
 		// Clamps so the last four rows stay in view; e.g. 10 rows and a match at 8 scroll to index
 		// 6, y = 54 + 6 * 36 = 270.
-		num = Mathf.Min(num, _entries.Count - 4);
-		float num2 = 54f + (float)num * 36f;
-		_scroll.position = num2;
+		index = Mathf.Min(index, _entries.Count - VisibleEntries);
+		_scroll.position = FirstEntryPosition + index * 36f;
 		_scroll.velocity = 0f;
 	}
 
@@ -239,36 +237,36 @@ public class LeaderboardView : MonoBehaviour
 			origY = _viewCamera.rect.y;
 		}
 		float aspect = UnityEngine.GameObject.Find("Hud Camera").GetComponent<Camera>().aspect;
-		float num = 0.5970874f;
-		float num2 = 0.666666f;
-		float num3 = num2 - num;
-		float num4 = (num2 - aspect) / num3;
-		if (num4 < 0f)
+		float narrowAspect = 0.5970874f;
+		float wideAspect = 0.666666f;
+		float aspectRange = wideAspect - narrowAspect;
+		float narrowness = (wideAspect - aspect) / aspectRange;
+		if (narrowness < 0f)
 		{
-			num4 = 0f;
+			narrowness = 0f;
 		}
-		float num5 = 0.05f - 0.17f * num4;
-		float num6 = 0.9f + 0.29000008f * num4;
+		float x = 0.05f - 0.17f * narrowness;
+		float width = 0.9f + 0.29000008f * narrowness;
 		if (_viewCamera.rect.y > 0.25f)
 		{
 			// A view placed in the upper part of the screen shifts the other way.
-			num4 *= -1f;
+			narrowness *= -1f;
 		}
-		float num7 = origY + num4 * 0.02f;
+		float y = origY + narrowness * 0.02f;
 		if (_isUsingLargeView)
 		{
-			num7 += 0.2f;
+			y += 0.2f;
 		}
-		num = 0.5625f;
-		num3 = num2 - num;
-		num4 = (num2 - aspect) / num3;
-		if (num4 < 0f)
+		narrowAspect = 0.5625f;
+		aspectRange = wideAspect - narrowAspect;
+		narrowness = (wideAspect - aspect) / aspectRange;
+		if (narrowness < 0f)
 		{
-			num4 = 0f;
+			narrowness = 0f;
 		}
-		float height = 0.37f - 0.05f * num4;
-		num7 += 0.03f * num4;
-		_viewCamera.rect = new Rect(num5, num7, num6, height);
+		float height = 0.37f - 0.05f * narrowness;
+		y += 0.03f * narrowness;
+		_viewCamera.rect = new Rect(x, y, width, height);
 	}
 
 	public void SetUseLargeView()
@@ -283,13 +281,13 @@ public class LeaderboardView : MonoBehaviour
 			return;
 		}
 		Ray ray = _viewCamera.ScreenPointToRay(Input.mousePosition);
-		float num = GfxContent.transform.localPosition.y;
+		float contentY = GfxContent.transform.localPosition.y;
 		if (Input.GetMouseButton(0))
 		{
 			if (_isMouseDown)
 			{
-				float num2 = _inputStartY - Input.mousePosition.y;
-				num = _contentYAtMouseDown - num2;
+				float dragDelta = _inputStartY - Input.mousePosition.y;
+				contentY = _contentYAtMouseDown - dragDelta;
 			}
 			else if (collider.Raycast(ray, out RaycastHit hitInfo, 1E+08f))
 			{
@@ -306,64 +304,64 @@ public class LeaderboardView : MonoBehaviour
 		}
 		// The allowed range runs from 54 to the list end minus the 180-unit view height; with 4
 		// rows the end is 54 + 144 = 198, so the max is 72.
-		float num3 = 54f + (float)_entryCount * 36f;
-		float num4 = num;
-		if (num4 < 54f)
+		float listEnd = FirstEntryPosition + _entryCount * 36f;
+		float clampedY = contentY;
+		if (clampedY < FirstEntryPosition)
 		{
-			num4 = 54f;
+			clampedY = FirstEntryPosition;
 		}
-		else if (num4 > num3 - 180f + 54f)
+		else if (clampedY > listEnd - ViewHeight + FirstEntryPosition)
 		{
-			num4 = num3 - 180f + 54f;
+			clampedY = listEnd - ViewHeight + FirstEntryPosition;
 		}
 		if (_isMouseDown)
 		{
-			if (num4 != num)
+			if (clampedY != contentY)
 			{
 				// While dragging past an edge, half the overshoot is removed, giving a rubber-band
 				// feel.
-				num += (num4 - num) * 0.5f;
+				contentY += (clampedY - contentY) * 0.5f;
 			}
 			lastMouseDownY = Input.mousePosition.y;
-			_scroll.position = num;
+			_scroll.position = contentY;
 		}
 		else
 		{
-			if (num4 != num)
+			if (clampedY != contentY)
 			{
 				// Outside the range, higher drag and a spring pull the content back; inside, drag
 				// is low so flicks glide.
 				_scroll.drag = 5f;
-				_scroll.SpringToTarget(num4, Time.deltaTime);
+				_scroll.SpringToTarget(clampedY, Time.deltaTime);
 			}
 			else
 			{
 				_scroll.drag = 0.5f;
 			}
 			_scroll.Update(Time.deltaTime);
-			num = _scroll.position;
+			contentY = _scroll.position;
 		}
 		Vector3 localPosition = GfxHeaderNormal.transform.localPosition;
 		// Headers follow the content only when pulled below the top; they never rise above their
 		// origin.
-		localPosition.y = _headerOriginY + Mathf.Min(0f, num - 54f);
+		localPosition.y = _headerOriginY + Mathf.Min(0f, contentY - FirstEntryPosition);
 		GfxHeaderNormal.transform.localPosition = localPosition;
 		localPosition = GfxHeaderExpert.transform.localPosition;
-		localPosition.y = _headerOriginY + Mathf.Min(0f, num - 54f);
+		localPosition.y = _headerOriginY + Mathf.Min(0f, contentY - FirstEntryPosition);
 		GfxHeaderExpert.transform.localPosition = localPosition;
 		localPosition = GfxContent.transform.localPosition;
 		// Snaps to the top when slow and within one unit, so the spring does not leave it
 		// jittering there.
 		if (!_isMouseDown && _scroll.velocity < 15f && _scroll.velocity > -15f)
 		{
-			float num5 = 54f - num;
-			if (num5 < 1f && num5 > -1f)
+			float distanceFromTop = FirstEntryPosition - contentY;
+			if (distanceFromTop < 1f && distanceFromTop > -1f)
 			{
-				num = 54f;
-				_scroll.position = num;
+				contentY = FirstEntryPosition;
+				_scroll.position = contentY;
 			}
 		}
-		localPosition.y = num;
+		localPosition.y = contentY;
 		GfxContent.transform.localPosition = localPosition;
 	}
 }

@@ -35,7 +35,7 @@ public class LevelCompleteFinalSection : LevelCompleteSection
 	{
 		base.Update();
 		// Runs once, on the first frame after the section has started.
-		if (!(startTime == 0f) && !done)
+		if (startTime != 0f && !done)
 		{
 			done = true;
 			Debug.Log("LevelCompleteScreen.Result.Star " + LevelCompleteScreen.Result.Star);
@@ -43,7 +43,7 @@ public class LevelCompleteFinalSection : LevelCompleteSection
 			// A gold star has no next star, so the next-star time is shown only below gold.
 			if (LevelCompleteScreen.Result.Star != StarValue.Gold)
 			{
-				global::Quaravel.Timer.Delay(0.4f, delegate
+				Quaravel.Timer.Delay(0.4f, delegate
 				{
 					ShowNextStarTime();
 				});
@@ -56,8 +56,8 @@ public class LevelCompleteFinalSection : LevelCompleteSection
 	{
 		// Uses the sprite for the star one above the current rating, in the expert set when the
 		// result was in expert mode.
-		string pClipNameToPlay = $"Skillstars{((!LevelCompleteScreen.Result.Expert) ? string.Empty : "Expert")}{string.Empty}/{(int)(LevelCompleteScreen.Result.Star + 1)}";
-		_nextStarIcon.SetSprite(pClipNameToPlay);
+		string spriteName = $"Skillstars{((!LevelCompleteScreen.Result.Expert) ? string.Empty : "Expert")}/{(int)(LevelCompleteScreen.Result.Star + 1)}";
+		_nextStarIcon.SetSprite(spriteName);
 		_nextStarIcon.gameObject.SetActive(true);
 		_nextStarText.gameObject.SetActive(true);
 		float timeToNextStar = LevelCompleteScreen.GetTimeToNextStar(LevelCompleteScreen.Result.CompletionTime, LevelCompleteScreen.Result.LevelNum, LevelCompleteScreen.Result.Expert);
@@ -66,8 +66,8 @@ public class LevelCompleteFinalSection : LevelCompleteSection
 
 	private void ShowStar()
 	{
-		string pClipNameToPlay = $"Skillstars{((!LevelCompleteScreen.Result.Expert) ? string.Empty : "Expert")}{"Large"}/{(int)LevelCompleteScreen.Result.Star}";
-		_star.SetSprite(pClipNameToPlay);
+		string spriteName = $"Skillstars{((!LevelCompleteScreen.Result.Expert) ? string.Empty : "Expert")}Large/{(int)LevelCompleteScreen.Result.Star}";
+		_star.SetSprite(spriteName);
 		_star.gameObject.SetActive(true);
 		// Pops the star from scale 3 down to 0.7; the sound and texts appear only when the tween
 		// ends.
@@ -81,15 +81,15 @@ public class LevelCompleteFinalSection : LevelCompleteSection
 
 	private string GetResultText()
 	{
-		string text = ((!UserSettings.Instance.IsExpertMode) ? string.Empty : "EXPERT ");
+		string expertPrefix = ((!UserSettings.Instance.IsExpertMode) ? string.Empty : "EXPERT ");
 		switch (LevelCompleteScreen.Result.Star)
 		{
 		case StarValue.Silver:
-			return ("" + text + "SILVER STAR!").Localize();
+			return (expertPrefix + "SILVER STAR!").Localize();
 		case StarValue.Gold:
-			return ("" + text + "GOLD STAR!").Localize();
+			return (expertPrefix + "GOLD STAR!").Localize();
 		default:
-			return ("" + text + "BRONZE STAR!").Localize();
+			return (expertPrefix + "BRONZE STAR!").Localize();
 		}
 	}
 }

@@ -26,7 +26,7 @@ public class LevelCompleteOrbsSection : LevelCompleteSection
 	{
 		StarSound(false);
 		done = true;
-		global::Quaravel.Timer.Delay(1f, delegate
+		Quaravel.Timer.Delay(1f, delegate
 		{
 			SetComplete();
 		});
@@ -39,11 +39,11 @@ public class LevelCompleteOrbsSection : LevelCompleteSection
 		{
 			return;
 		}
-		float num = Time.time - startTime;
-		float num2 = Mathf.Min(1f, num / TickDuration);
+		float elapsed = Time.time - startTime;
+		float progress = Mathf.Min(1f, elapsed / TickDuration);
 		// Missed cells are the penalty; none missed shows the excellent text and ends at once.
-		int num3 = LevelCompleteScreen.Result.OrbsOnLevel - LevelCompleteScreen.Result.OrbsCollected;
-		if (num3 == 0)
+		int missedOrbs = LevelCompleteScreen.Result.OrbsOnLevel - LevelCompleteScreen.Result.OrbsCollected;
+		if (missedOrbs == 0)
 		{
 			_excellentText.gameObject.SetActive(true);
 			SetDone();
@@ -51,19 +51,19 @@ public class LevelCompleteOrbsSection : LevelCompleteSection
 		}
 		// Counts the penalty up over TickDuration, ticking once per number change; e.g. 3 missed
 		// at 40% shows ceil(1.2) = 2.
-		num3 = Mathf.CeilToInt((float)num3 * num2);
-		if (num3 != _previousOrbCount)
+		missedOrbs = Mathf.CeilToInt(missedOrbs * progress);
+		if (missedOrbs != _previousOrbCount)
 		{
-			_previousOrbCount = num3;
+			_previousOrbCount = missedOrbs;
 			if (this.Tick != null)
 			{
 				this.Tick();
 			}
 		}
 		_penaltyText.gameObject.SetActive(true);
-		_penaltyText.Text = "PENALTY TEXT".Localize(num3);
+		_penaltyText.Text = "PENALTY TEXT".Localize(missedOrbs);
 		// Ends once the count has run its full time; SetDone sets done, so this runs only once.
-		if (num2 == 1f)
+		if (progress == 1f)
 		{
 			SetDone();
 		}

@@ -333,12 +333,12 @@ public class LevelCompleteScreen : MonoBehaviour {
 			
 			// Server scores are stored in units of 1/100000 second, so 12500000 becomes 125.0
 			// seconds; a negative score is treated as no score.
-			float bestServerTime = ((float)pLeaderboardEntry.Score) / 100000.0f;
+			float bestServerTime = pLeaderboardEntry.Score / 100000.0f;
 
 			 if (pBestLocalTime < bestServerTime || bestServerTime < 0)
 			{
 
-				SecureInt timeToUpload = (SecureInt)Mathf.RoundToInt(pBestLocalTime * 100000);
+				SecureInt timeToUpload = Mathf.RoundToInt(pBestLocalTime * 100000);
 
 				Debug.Log("Synced server time with a local time that was better. Previous best local time that will be uploaded to server " + pBestLocalTime + ". Best server time " + bestServerTime);
 
@@ -387,7 +387,7 @@ public class LevelCompleteScreen : MonoBehaviour {
 
 		// Every run is submitted, not only personal bests; the leaderboard is left to keep the
 		// best score.
-		SecureInt timeToUpload = (SecureInt)Mathf.RoundToInt(Result.CompletionTime * 100000);
+		SecureInt timeToUpload = Mathf.RoundToInt(Result.CompletionTime * 100000);
     
 		SaveToGlobalLeaderboard(timeToUpload);
 
@@ -401,7 +401,7 @@ public class LevelCompleteScreen : MonoBehaviour {
 	{
 		string leaderBoardId = LeaderboardController.GetLeaderboardID(0, UserSettings.Instance.IsExpertMode);
 		// Same 1/100000-second scale as per-level scores.
-		SecureInt timeToUpload = (SecureInt)Mathf.RoundToInt(UserProgress.Instance.GetTotalTime(UserSettings.Instance.IsExpertMode) * 100000);
+		SecureInt timeToUpload = Mathf.RoundToInt(UserProgress.Instance.GetTotalTime(UserSettings.Instance.IsExpertMode) * 100000);
 		Leaderboard leaderboard = DarkNebulaQuaravel.Connect.GetLeaderboard(leaderBoardId);
 		
 		leaderboard.SubmitScore(timeToUpload).Wait((obj) =>

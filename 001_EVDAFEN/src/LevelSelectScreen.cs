@@ -109,15 +109,15 @@ public class LevelCircle : MonoBehaviour
 					// Stored stars 1 to 3 map to sprite frames 0 to 2.
 					switch (starValue)
 					{
-                        case 1:
+                        case UserProgress.StarBronze:
                             prefix += "/0";
 						break;
 
-						case 2:
+						case UserProgress.StarSilver:
 							prefix += "/1";
 						break;
 
-						case 3:
+						case UserProgress.StarGold:
 							prefix += "/2";
 						break;
 					}

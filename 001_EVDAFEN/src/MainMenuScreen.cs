@@ -29,10 +29,6 @@ public class MainMenuScreen : MonoBehaviour
 	private CalibrateScreen _calibrateScreen;
 	private Alert _alertScreen;
 	private CameraFade fade;
-	/// <summary>
-	/// Static and shared across instances.
-	/// </summary>
-	private static CameraFade.CompleteHandler dv;
 	private bool _isEnabled = true;
 
 	/// <summary>

@@ -36,8 +36,8 @@ public class MovingObstacle : Entity, IFreezable {
     _rigidbody = rigidbody;
   }
   
-  void SetDifficultyTo(float delta){
-    speed = delta * originalSpeed;
+  void SetDifficultyTo(float difficulty){
+    speed = difficulty * originalSpeed;
   }
   
   void OnDestroy(){

@@ -101,7 +101,7 @@ public class ObjectPool : MonoBehaviour
 		var didFind = _pools.TryGetValue(typeof(T), out pool);
 		if(didFind)
 		{
-			pool.Recycle(pEntity as Entity);
+			pool.Recycle(pEntity);
 		}
 		else
 		{

@@ -114,8 +114,7 @@ public class PauseScreen : SimpleScreen
 		// Restart reloads the current level through the loading scene, with a half-second delay
 		// passed to World.LoadLevel.
 		LoadLevelScreen.LevelToLoad = World.levelNum;
-		string nextScene = "LoadLevel";
-		World.LoadLevel(nextScene, 0.5f);
+		World.LoadLevel("LoadLevel", 0.5f);
 	}
 	
 	private void onMainMenu()

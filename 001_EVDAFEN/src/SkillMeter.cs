@@ -28,10 +28,10 @@ public class SkillMeter
 	{
         if (UserSettings.Instance.IsExpertMode)
         {
-			// Expert mode pins skill at the top (5), so the minimum equals the maximum and
+			// Expert mode pins skill at the top, so the minimum equals the maximum and
 			// difficulty stays at 1.5.
-			minSkill = 5;
-            skill = 5;
+			minSkill = MAX_SKILL;
+            skill = MAX_SKILL;
         }
         else
         {

@@ -9,7 +9,7 @@ public class SpheroAccelerometer : MonoBehaviour {
     private bool ObservingDataStreaming = false;
     private bool CheckForSpheroConnection = false;
     private Sphero connectedSphero;
-    private static SpheroProvider SpheroProvider;
+    private static SpheroProvider spheroProvider;
     private int failedTries = 0;
     private SpheroDeviceSensorsAsyncData message;
     public Vector3 rawSphero = Vector3.zero;
@@ -19,7 +19,7 @@ public class SpheroAccelerometer : MonoBehaviour {
             if (_instance == null) {
                 // The provider is fetched only when the instance is first built, before its
                 // methods use it.
-                SpheroProvider = global::SpheroProvider.GetSharedProvider();
+                spheroProvider = SpheroProvider.GetSharedProvider();
                 GameObject gameobject = new GameObject("!SpheroAccelerometer");
                 _instance = gameobject.AddComponent<SpheroAccelerometer>();
                 DontDestroyOnLoad(gameobject);
@@ -31,8 +31,8 @@ public class SpheroAccelerometer : MonoBehaviour {
         return Instance.connectedSphero != null && Instance.connectedSphero.ConnectionState == Sphero.Connection_State.Connected;
     }
     public void Disconnect() {
-        if (SpheroProvider != null) {
-            SpheroProvider.DisconnectSpheros();
+        if (spheroProvider != null) {
+            spheroProvider.DisconnectSpheros();
             CheckForSpheroConnection = false;
         }
     }
@@ -82,12 +82,12 @@ public class SpheroAccelerometer : MonoBehaviour {
         HandleEvents();
     }
     protected void TryConnect() {
-        if (!SpheroProvider.IsAdapterEnabled()) {
+        if (!spheroProvider.IsAdapterEnabled()) {
             return;
         }
         Sphero[] connectedSpheros = null;
         try {
-            connectedSpheros = SpheroProvider.GetConnectedSpheros();
+            connectedSpheros = spheroProvider.GetConnectedSpheros();
         } catch (Exception ex) {
             Log("Failed trying to SpheroProvider.GetConnectedSpheros() " + ex.Message);
         }
@@ -97,7 +97,7 @@ public class SpheroAccelerometer : MonoBehaviour {
             if (connectedSphero != null) {
                 // Streams accelerometer, angle and quaternion data; messages arrive through
                 // ReceiveAsyncMessage.
-                connectedSphero.EnableControllerStreaming((ushort)20, (ushort)1, (SpheroDataStreamingMask.AccelerometerFilteredAll | SpheroDataStreamingMask.IMUAnglesFilteredAll | SpheroDataStreamingMask.QuaternionAll));
+                connectedSphero.EnableControllerStreaming(20, 1, (SpheroDataStreamingMask.AccelerometerFilteredAll | SpheroDataStreamingMask.IMUAnglesFilteredAll | SpheroDataStreamingMask.QuaternionAll));
                 connectedSphero.SetBackLED(1f);
                 connectedSphero.SetRGBLED(0.5f, 0.5f, 0.5f);
                 SpheroDeviceMessenger.SharedInstance.AsyncDataReceived -= ReceiveAsyncMessage;
@@ -125,10 +125,10 @@ public class SpheroAccelerometer : MonoBehaviour {
                 connectedSphero.SetRGBLED(0f, 0f, 0f);
                 SpheroDeviceMessenger.SharedInstance.AsyncDataReceived -= ReceiveAsyncMessage;
             }
-            global::SpheroAccelerometer.Instance.Disconnect();
+            Instance.Disconnect();
         } else {
             if (EVDAFEN.CustomBuildVariables<CustomBuildVars>.Instance.SpheroEnabled) {
-                SpheroProvider.FindRobots();
+                spheroProvider.FindRobots();
             }
             ObservingDataStreaming = false;
             CheckForSpheroConnection = true;
@@ -157,8 +157,8 @@ public class SpheroAccelerometer : MonoBehaviour {
         case SpheroDeviceNotification.SpheroNotificationType.Disconnect:
             Log(" Sphero DISCONNECTED");
             failedTries = 0;
-            Sphero sphero = SpheroProvider.GetSphero(((SpheroDeviceMessage)spheroDeviceNotification).RobotID);
-            if (!(sphero == null)) {
+            Sphero sphero = spheroProvider.GetSphero(spheroDeviceNotification.RobotID);
+            if (sphero != null) {
                 sphero.ConnectionState = Sphero.Connection_State.Disconnected;
             }
             // Only clears the handle when the disconnected robot is the one being used.

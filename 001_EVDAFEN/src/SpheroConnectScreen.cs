@@ -158,7 +158,7 @@ public class SpheroConnectScreen : MonoBehaviour {
                 }
                 break;
             case SpheroDeviceNotification.SpheroNotificationType.ConnectionFail:
-                Sphero sphero = spheroProvider.GetSphero(((SpheroDeviceMessage)message).RobotID);
+                Sphero sphero = spheroProvider.GetSphero(message.RobotID);
                 if (sphero != null) {
                     sphero.ConnectionState = Sphero.Connection_State.Disconnected;
                     // A failure is ignored if it is about a robot other than the one being

@@ -16,7 +16,7 @@ public class SuperStarScreen : MonoBehaviour {
         if (UserSettings.Instance.IsExpertMode) {
             star.GetComponent<tk2dSprite>().spriteId = star.GetComponent<tk2dSprite>().GetSpriteIdByName("SuperstarExpert");
         }
-        btn1.GetComponent<SimpleButton>().ButtonUpEvent += new SimpleButton.ButtonHandlerDelegate(onContinue);
+        btn1.GetComponent<SimpleButton>().ButtonUpEvent += onContinue;
     }
     private void onContinue(SimpleButton source) {
         if (ScreenClosed != null) {

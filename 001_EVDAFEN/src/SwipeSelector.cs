@@ -125,12 +125,12 @@ public class SwipeSelector : MonoBehaviour
     {
         // World width of the orthographic view, used to turn a screen-pixel drag into local units
         // at a 1:1 finger-to-content ratio.
-        float h = 2 * Camera.main.orthographicSize * (int)Screen.width / (int)(Screen.height);
+        float viewWidth = 2 * Camera.main.orthographicSize * Screen.width / Screen.height;
         const float leftBorder = 0.0f;
         // Items are laid out at increasing local x, so the mover's leftmost allowed x is minus the
         // last item's x.
         float rightBorder = -_selectableObjects[_selectableObjects.Length - 1].localPosition.x;
-        Vector3 localPos = _moverStartPos + new Vector3((pPos.x - _touchStartPos.x) / Screen.width * h, 0, 0);
+        Vector3 localPos = _moverStartPos + new Vector3((pPos.x - _touchStartPos.x) / Screen.width * viewWidth, 0, 0);
         // Past either border the overshoot is cut to a third, giving rubber-band resistance; e.g.
         // 0.9 units past the left border shows as 0.3.
         if (localPos.x > leftBorder)

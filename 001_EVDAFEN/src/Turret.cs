@@ -88,12 +88,12 @@ public class Turret : Entity {
 
   
   /// <summary>
-  /// Higher delta means faster bullets and shorter reload; delta 2 halves a 30 reload to 15.
+  /// Higher difficulty means faster bullets and shorter reload; difficulty 2 halves a 30 reload to 15.
   /// </summary>
-  void SetDifficultyTo(float delta){
-    bulletSpeed = originalBulletSpeed * delta; //distance per frame
-    reloadtime = originalReloadtime / delta;
-    startdelay = originalStartdelay / delta;
+  void SetDifficultyTo(float difficulty){
+    bulletSpeed = originalBulletSpeed * difficulty; //distance per frame
+    reloadtime = originalReloadtime / difficulty;
+    startdelay = originalStartdelay / difficulty;
   }
   
   void Update () {

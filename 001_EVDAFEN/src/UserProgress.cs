@@ -216,8 +216,7 @@ public class UserProgress
     /// </summary>
     public bool IsLevelStarGold(int levelNum, bool expert)
     {
-        // 3 equals StarGold.
-        return GetLevelStar(levelNum, expert) == 3;
+        return GetLevelStar(levelNum, expert) == StarGold;
     }
     
     /// <summary>

@@ -68,11 +68,11 @@ public class Vessel : Entity {
     private float y;
     private float x;
     private Vector3 acc;
-    private float _currentMaxSpeed = 0.35f;
+    private float _currentMaxSpeed = ORIGINAL_MAX_SPEED;
     private float sideWaysLimit;
     private float backupLimit;
     private float factor;
-    private float deltaTime;
+    private float scaledDeltaTime;
     public bool AllowedToMove {
         get { return _allowedToMove ; } 
         set {
@@ -146,7 +146,7 @@ public class Vessel : Entity {
     {
         VesselAvatar = AvatarManager.Instance.ActiveAvatar;
 
-        _vesselAnimator.SetSprite(VesselAvatar.SpriteCollection, 24);
+        _vesselAnimator.SetSprite(VesselAvatar.SpriteCollection, Avatar.NormalSpriteID);
 
         tk2dSpriteAnimationClip jumpAnimationClip = _vesselAnimator.GetClipByName(jumpClipAnimation);
 
@@ -279,8 +279,8 @@ public class Vessel : Entity {
 
         World.hud.Reset();
     }
-    private Vector3 tmp = Vector3.zero;
-    private Vector2 tmp2 = Vector2.zero;
+    private Vector3 targetVelocity = Vector3.zero;
+    private Vector2 scaledInput = Vector2.zero;
 
     private bool _isSolid = true;
 
@@ -350,7 +350,7 @@ public class Vessel : Entity {
     {
         // Motion constants below are tuned to this scaled step; with a 0.02 s fixed step it is
         // 0.56.
-        deltaTime =Time.deltaTime * 28;
+        scaledDeltaTime =Time.deltaTime * 28;
 
         // Falling shrinks the craft until it dies, faster above a height of 10. At 0.08 × 0.56 a
         // step, scale 1 drops below 0.05 in about 22 steps.
@@ -358,11 +358,11 @@ public class Vessel : Entity {
         {
             if (_z > 10)
             {
-                _scale -= 0.22f * deltaTime;                
+                _scale -= 0.22f * scaledDeltaTime;                
             }
             else 
             {
-                _scale -= 0.08f * deltaTime;                            
+                _scale -= 0.08f * scaledDeltaTime;                            
             }
             
             if (_scale < 0.05f)
@@ -374,7 +374,7 @@ public class Vessel : Entity {
         {
             // On reaching the ground the craft bounces with 40% of its speed reversed and becomes
             // solid. A landing at -25 rebounds at 10.
-            _z += _dz * deltaTime;
+            _z += _dz * scaledDeltaTime;
             if (_z < 0)
             {
                 _dz = _dz * -0.4f;
@@ -382,7 +382,7 @@ public class Vessel : Entity {
                 SetSolid(true);
             }
             // Gravity applies only above the ground.
-            if (_z > 0) { _dz -= 1.5f * deltaTime; }
+            if (_z > 0) { _dz -= 1.5f * scaledDeltaTime; }
 
             if (_z < 45 && _z < 0)
             {
@@ -456,22 +456,22 @@ public class Vessel : Entity {
         else if (y < backupLimit) y = backupLimit;
         
         // Scaled by 10, so the dead zone below is a magnitude of 0.5, which is 0.05 of raw input.
-        tmp2.x = x * 10;
-        tmp2.y = y * 10;
+        scaledInput.x = x * 10;
+        scaledInput.y = y * 10;
         
-        if (tmp2.sqrMagnitude > 0.25f) {
-          lastFilteredAccelerometerPosition = tmp2; 
+        if (scaledInput.sqrMagnitude > 0.25f) {
+          lastFilteredAccelerometerPosition = scaledInput; 
         } else {
           lastFilteredAccelerometerPosition = Vector2.zero;
         }
         
         // Target velocity. With x 3.5, Acceleration 75 and a 0.02 s step it is 525.
-        tmp.x = tmp2.x * Acceleration * 100 * Time.deltaTime;
-        tmp.y = 0;
-        tmp.z = tmp2.y * Acceleration * 100 * Time.deltaTime;
+        targetVelocity.x = scaledInput.x * Acceleration * 100 * Time.deltaTime;
+        targetVelocity.y = 0;
+        targetVelocity.z = scaledInput.y * Acceleration * 100 * Time.deltaTime;
 		
-		// Subtracting the current velocity makes the rigidbody's velocity exactly tmp.
-		_rigidbody.AddForce(tmp - _rigidbody.velocity, ForceMode.VelocityChange);
+		// Subtracting the current velocity makes the rigidbody's velocity exactly targetVelocity.
+		_rigidbody.AddForce(targetVelocity - _rigidbody.velocity, ForceMode.VelocityChange);
     }
 
     /// <summary>
@@ -568,15 +568,15 @@ public class Vessel : Entity {
     {
         if (World.isInMatrixMode && ! World.isEndOfMatrix)
         {
-            _vesselAnimator.SetSprite(VesselAvatar.SpriteCollection, 29);
+            _vesselAnimator.SetSprite(VesselAvatar.SpriteCollection, Avatar.MatrixSpriteID);
         }
         else if (UserSettings.Instance.IsExpertMode)
         {
-            _vesselAnimator.SetSprite(VesselAvatar.SpriteCollection, 30);
+            _vesselAnimator.SetSprite(VesselAvatar.SpriteCollection, Avatar.ExpertSpriteID);
         }
         else 
         {
-            _vesselAnimator.SetSprite(VesselAvatar.SpriteCollection, 24);
+            _vesselAnimator.SetSprite(VesselAvatar.SpriteCollection, Avatar.NormalSpriteID);
         }
     }
 
@@ -638,13 +638,13 @@ public class Vessel : Entity {
         switch (currentEnergy)
         {
             case 1:
-                _vesselEnergy.SetSprite(VesselAvatar.SpriteCollection, 26);
+                _vesselEnergy.SetSprite(VesselAvatar.SpriteCollection, Avatar.EnergyRedSpriteID);
                 break;
             case 2:
-                _vesselEnergy.SetSprite(VesselAvatar.SpriteCollection, 27);
+                _vesselEnergy.SetSprite(VesselAvatar.SpriteCollection, Avatar.EnergyBlueSpriteID);
                 break;
             case 3:
-                _vesselEnergy.SetSprite(VesselAvatar.SpriteCollection, 28);
+                _vesselEnergy.SetSprite(VesselAvatar.SpriteCollection, Avatar.EnergyGreenSpriteID);
                 break;
             default:
                 _vesselEnergy.gameObject.SetActive(false);

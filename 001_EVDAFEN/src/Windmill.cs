@@ -58,9 +58,9 @@ public class Windmill : Entity, IFreezable {
         }
     }
 
-    private void SetDifficultyTo(float delta)
+    private void SetDifficultyTo(float difficulty)
     {
-       rotationSpeed = originalRotationSpeed * delta;
+       rotationSpeed = originalRotationSpeed * difficulty;
     }
 
     void OnTriggerStay(Collider other)

@@ -141,7 +141,7 @@ public class World : MonoBehaviour {
         hud = GameObject.Find("Hud").GetComponent<Hud>();
 
         // Set again in StartFadeIn, so the level timer really counts from the fade-in.
-        multipliedStartTime = (SecureInt) Mathf.RoundToInt(Time.time * 100000);
+        multipliedStartTime = Mathf.RoundToInt(Time.time * 100000);
 
     }
 
@@ -250,7 +250,7 @@ public class World : MonoBehaviour {
         PlayMusic();
         hud.onResumeGame();
 
-        multipliedStartTime = (SecureInt)Mathf.RoundToInt(Time.time * 100000);
+        multipliedStartTime = Mathf.RoundToInt(Time.time * 100000);
 
         skillMeter.Init();
 

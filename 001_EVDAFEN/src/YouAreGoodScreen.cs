@@ -10,8 +10,7 @@ public class YouAreGoodScreen : MonoBehaviour {
     private void Start() {
         fade = gameObject.AddComponent<CameraFade>();
         fade.FadeIn();
-        string text = "TEXT NEEDED HERE";
-        GetComponentInChildren<SimpleText>().SetText(text);
+        GetComponentInChildren<SimpleText>().SetText("TEXT NEEDED HERE");
     }
     private void Update() {
         if (Input.GetMouseButtonUp(0)) {
