@@ -1,321 +1,256 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Quaravel;
-using BoosterType = Booster.BoosterType;
+using EVDAFEN;
 
-
-
-/// <summary>
-/// One page of the level map. It holds a highlight sprite for each level from _firstSelectableLevel
-/// to _lastSelectableLevel, plus one extra entry at _lastSelectableLevel + 1 used as the page's
-/// special overlay.
-/// </summary>
-public class LevelCircle : MonoBehaviour
+public class LevelSelectScreen : MonoBehaviour 
 {
-	[SerializeField]private int _firstSelectableLevel = 0;
-    [SerializeField]private int _lastSelectableLevel;
+	[SerializeField]
+	private LevelCircle[] _levelCircles;
 
-	public int selectedLevel = -1;
+	[SerializeField]
+	private SwipeSelector _swipeSelector;
+	
+	[SerializeField]
+	private MenuHeader _menuheader;
 
-	private Dictionary<int, LevelSelectGfx> selected = new Dictionary<int, LevelSelectGfx>();
+	public GameObject btnStart;
+	public GameObject btnCheat;
+	public UnlockAllEffect UnlockEffect;
+	public Camera viewCamera;
 
-	public GameObject levelMap;
+	public System.Action<int> LevelSelectedEvent;
 
-	private bool _inited = false;
-	private int maxLevel;
+	private CameraFade fade;
+	private bool _isEnabled = true;
 
 
-	void Awake()
+
+	void OnDisable() 
 	{
-		Init();
-
-
+		fade = null;
 	}
 
-
-
-
-	private Vector3 originalPosition;
-	
-	private void Init()
+	void Start() 
 	{
-		if (_inited)
-		{
-			return;
-		}
+		DarkNebulaAdsManager.Instance.ShowAd(
+			"LevelSelect").Wait(delegate(string obj) {
+				StartProcedure();
+			}
+		);
+	}
 
-		_inited = true;
+	void StartProcedure() 
+	{
+		Time.timeScale = 1.0f;
 
-		originalPosition = transform.position;
+		// The fade component is added only after the ad wait ends, so LoadLevel before that point
+		// would find fade null.
+		fade = gameObject.AddComponent<CameraFade>();
+		fade.FadeIn();
+		_menuheader.SetTitleID("SELECT LEVEL", true);
 
-		selected.Clear();
-		selectedLevel = UserSettings.Instance.GetLastSelectedLevel(UserSettings.Instance.IsExpertMode);
-
-		Transform parContainer = transform.FindChild("Stars");
+		btnStart.GetComponentInChildren<SimpleButton>().ButtonUpEvent += onStartLevel;
+		_menuheader.BackButton.ButtonUpEvent += onMainMenu;
 		
-		// The upper bound includes _lastSelectableLevel + 1 so that overlay is added too; each
-		// index needs a child named "Selected" + i or FindChild fails.
-		for (int i = _firstSelectableLevel; i <= _lastSelectableLevel + 1; i++)
-		{
-            
-            bool isLockedGate = ContentGatingManager.Instance.IsLevelGated(i) && !ContentGatingManager.Instance.IsGateUnlocked(i);
-
-			LevelSelectGfx selectGfx = transform.FindChild("Selected" + i).GetComponent<LevelSelectGfx>();
-			selected.Add(i, selectGfx);
-
-			if (selectGfx != null)
-			{
-				selectGfx.IsLockedGate = isLockedGate;
-				selectGfx.SetState(false);
-
-				// Levels past the player's progress have their highlight hidden.
-				if (i > UserProgress.Instance.GetMaxSelectableLevel(UserSettings.Instance.IsExpertMode))
-				{
-					selectGfx.gameObject.SetActive(false);
-				}
+		if (Debug.isDebugBuild) {
+			SimpleButton[] buttons = btnCheat.GetComponentsInChildren<SimpleButton>();
+			foreach (SimpleButton button in buttons) {
+				button.ButtonUpEvent += onCheat;
 			}
+		} else {
+			Destroy(btnCheat);
+		}
+		
+		int maxLevel = UserProgress.Instance.GetMaxSelectableLevel(UserSettings.Instance.IsExpertMode);
+		// Levels 11 and 23 are stepped back one before selecting, so a max of 11 opens on level 10
+		// and 23 opens on 22.
+		if (maxLevel == 11 || maxLevel == 23) {
+			maxLevel--;
+		}
+		
+		SelectLevel(maxLevel);
 
-			Transform star = parContainer.FindChild("Star" + i);
+		// Levels above 11 live on the second swipe page; exactly 12 slides there slowly after half
+		// a second, higher levels snap at once.
+		if (maxLevel > 11) {
+			_swipeSelector.SelectedIndex = 1;
+			if (maxLevel > 12) {
+				_swipeSelector.SnapTo(_swipeSelector.SelectedIndex);
+			} else {
+				_swipeSelector.SlowMoveWithDelayTo(_swipeSelector.SelectedIndex, 0.5f);
+			}
+		}
+	}
 
-			if (star != null)
-			{
-				int starValue = UserProgress.Instance.GetLevelStar(i, UserSettings.Instance.IsExpertMode);
+	private void Update() 
+	{
+		if (_isEnabled && fade != null) {
+			// Back keys are ignored until StartProcedure has added the fade and while SetEnabled(false)
+			// holds, but level taps below are still handled.
+			if (Input.GetKeyUp(KeyCode.Menu) || Input.GetKeyUp(KeyCode.Escape)) {
+				MainMenu();
+			}
+		}
 
-				tk2dBaseSprite starSprite = star.gameObject.GetComponent<tk2dBaseSprite>();
-
-				if (isLockedGate)
-				{
-					if (starSprite != null)
-					{
-						starSprite.spriteId = starSprite.GetSpriteIdByName("level_lock");
-					}
-				}
-				else if (starValue == 0)
-				{
-					// A level with no star has its sprite removed entirely, so it cannot be
-					// re-shown later without rebuilding the page.
-					Destroy(star.gameObject);
-				}
-				else
-				{
-					string prefix = "Skillstars";
-
-					if (UserSettings.Instance.IsExpertMode)
-					{
-						prefix += "Expert";
-					}
-
-					// Stored stars 1 to 3 map to sprite frames 0 to 2.
-					switch (starValue)
-					{
-                        case UserProgress.StarBronze:
-                            prefix += "/0";
-						break;
-
-						case UserProgress.StarSilver:
-							prefix += "/1";
-						break;
-
-						case UserProgress.StarGold:
-							prefix += "/2";
-						break;
-					}
-
-					if (starSprite != null)
-					{
-						starSprite.spriteId = starSprite.GetSpriteIdByName(prefix);
+		if (Input.GetMouseButtonUp(0)) {
+			Ray ray = viewCamera.ScreenPointToRay(Input.mousePosition);
+			RaycastHit hit;
+			if (Physics.Raycast(ray, out hit, 100000000f)) {
+				// Tap targets are matched by object name, so a collider named "Collider7" selects
+				// level 7; names without digits parse to nothing and are ignored.
+				string levelStr = hit.collider.gameObject.name.Replace("Collider", string.Empty);
+				int tapedLevel = -1;
+				if (int.TryParse(levelStr, out tapedLevel)) {
+					// The unlock limit is read again for each tap, so progress changed elsewhere
+					// takes effect without reloading.
+					if (tapedLevel <= UserProgress.Instance.GetMaxSelectableLevel(UserSettings.Instance.IsExpertMode)) {
+						SelectLevel(tapedLevel);
 					}
 				}
 			}
 		}
 	}
 
-	public void SnapOut()
+	private void SelectLevel(int pLevel)
 	{
-		transform.position = originalPosition + new Vector3(animationDistance, 0);
-	}
+		_menuheader.SetLevel(pLevel);
 
-	public void SnapIn()
-	{
-		transform.position = originalPosition;
-	}
-
-	float animationStart;
-	float animationDistance = 400;
-    public AnimationCurve InCurve;
-    Vector3 animationStartPosition;
-    float animationDirection;
-
-	public void AnimateIn(bool pFromLeft)
-	{
-
-	    // Real time is used so the slide still runs when timeScale is 0.
-	    animationStart = Time.realtimeSinceStartup;
-		animationDirection = pFromLeft ? 1f : -1f;
-		animationStartPosition = originalPosition + new Vector3(animationDistance * (pFromLeft ? -1 : 1), 0);
-
-    }
-
-	public void AnimateOut(bool pFromLeft)
-	{
-		animationStart = Time.realtimeSinceStartup;
-		animationDirection = pFromLeft ? 1f : -1f;
-		animationStartPosition = originalPosition;
-	}
-
-
-	void Update()
-	{
-
-		if (animationDirection == 0)
-		{
-			return;
-		}
-
-		// The 4x factor makes the slide last 0.25 s; the curve is expected to run from 0 to 1 over
-		// that span.
-		float animationDuration = (Time.realtimeSinceStartup - animationStart) * 4f;
-		float inValue = InCurve.Evaluate(animationDuration);
-
-		transform.position = animationStartPosition + new Vector3(inValue * animationDistance * animationDirection, 0, 0);
-
-		if (animationDuration >= 1)
-		{
-			animationDirection = 0;
-		}
-	}
-
-
-	int Clamp(int v, int min, int max)
-	{
-		if (v < min)
-		{
-			return min;
-		}
-
-		if (v > max)
-		{
-			return max;
-		}
-
-		return v;
-	}
-
-	public bool HasLevel(int pLevel)
-	{
-		// Init is called lazily because other objects may query this page before its Awake has
-		// run.
-		Init();
-
-		return selected.ContainsKey(pLevel);
-	}
-
-	public bool HasSelectedLevel
-	{
-		get
-		{
-			return selectedLevel != -1;
-		}
-	}
-	
-	public void UnselectLevel()
-	{
-		SelectLevel(-1);
-	}
-
-	public void SelectLevel(int pLevel)
-	{
-		Init();
-
-		// Level 11 counts only when the page has it, but 23 matches on any page. Either one hides
-		// the stars and all level highlights and shows only the overlay.
-		if (HasLevel(pLevel) && pLevel == 11 || pLevel == 23)
-		{
-			Transform pars = transform.FindChild("Stars");
-			pars.gameObject.SetActive(false);
-
-			for(int i = _firstSelectableLevel; i <= _lastSelectableLevel; i++)
-			{
-				selected[i].gameObject.SetActive(false);
-			}
-			
-			selected[_lastSelectableLevel + 1].gameObject.SetActive(true);
-			selectedLevel = pLevel;
-		}
-		else
-		{
-
-			if (HasLevel(selectedLevel))
-			{
-				selected[selectedLevel].SetState(false);
-			}
-
-			selectedLevel = pLevel;
-
-			if (HasLevel(selectedLevel))
-			{
-				selected[selectedLevel].SetState(true);
-				// Choosing a normal level hides the special overlay again.
-				selected[_lastSelectableLevel + 1].gameObject.SetActive(false);
+		foreach (LevelCircle circle in _levelCircles) {
+			if (circle.HasLevel(pLevel)) {
+				circle.SelectLevel(pLevel);
+			} else {
+				circle.UnselectLevel();
 			}
 		}
-	}
 
-
-
-}
-
-
-/// <summary>
-/// Highlight sprite for one level. The level number is read from the digits in the object's name.
-/// </summary>
-public class LevelSelectGfx : MonoBehaviour
-{
-    public bool IsLockedGate { get; set; }
-
-	tk2dSprite _sprite;
-	
-	public void SetState(bool on)
-	{
-		if(_sprite == null)
-		{
-			_sprite = GetComponent<tk2dSprite>();
+		// Gated levels that are still locked relabel the start button and lead to the GateLock
+		// scene instead of booster selection.
+		if (ContentGatingManager.Instance.IsLevelGated(pLevel) && 
+		    !ContentGatingManager.Instance.IsGateUnlocked(pLevel)) {
+			btnStart.GetComponent<SimpleButton>().Text = "UNLOCK LEVEL".Localize();
+		} else {
+			btnStart.GetComponent<SimpleButton>().Text = "START LEVEL".Localize();
 		}
-
-		Regex regex = new Regex("(\\d+)");
-		var match = regex.Match(name);
-		var level = match.Value;
-
-		if (on)
-		{
-			SetSpriteOn(level);
-			_sprite.color = IsLockedGate ? Color.green : Color.white;
-		}
-		else
-		{
-			_sprite.spriteId = _sprite.GetSpriteIdByName("unlocked_" + level);
-			_sprite.color = Color.white;
+		
+		if (LevelSelectedEvent != null) {
+			LevelSelectedEvent(pLevel);
 		}
 	}
 
-	private void SetSpriteOn(string level)
+	void SetEnabled(bool on) 
 	{
-		// Single-digit levels use zero-padded sprite names, for example "Select05".
-		if (level.Length == 1)
-		{
-			_sprite.spriteId = _sprite.GetSpriteIdByName("Select0" + level);
-		}
-		else
-		{
-			_sprite.spriteId = _sprite.GetSpriteIdByName("Select" + level);
+		_isEnabled = on;
+		
+		btnStart.GetComponentInChildren<SimpleButton>().enabled = on;
+		_menuheader.BackButton.GetComponentInChildren<SimpleButton>().enabled = on;
+	}
+
+	IEnumerator LoadLevel(string levelName) 
+	{
+		fade.FadeOut();
+		yield return new WaitForSeconds(.5f);
+
+		Application.LoadLevel(levelName);
+	}
+
+	void onStartLevel(SimpleButton source) 
+	{
+		// The first circle holding a selection wins; if none does, LevelToLoad keeps its prior
+		// static value.
+		foreach (LevelCircle circle in _levelCircles) {
+			if (circle.HasSelectedLevel) {
+				LoadLevelScreen.LevelToLoad = circle.selectedLevel;
+				break;
+			}
 		}
 
-		// Uses the "select_" sprite name when its id is higher than the padded name's, including
-		// when the padded name is not found.
-		if (_sprite.spriteId < _sprite.GetSpriteIdByName("select_" + level))
-		{
-			_sprite.spriteId = _sprite.GetSpriteIdByName("select_" + level);
+		UserSettings.Instance.SetLastSelectedLevel(LoadLevelScreen.LevelToLoad, UserSettings.Instance.IsExpertMode);
+
+		if (ContentGatingManager.Instance.IsLevelGated(LoadLevelScreen.LevelToLoad) && 
+		    	!ContentGatingManager.Instance.IsGateUnlocked(LoadLevelScreen.LevelToLoad)) {
+			StartCoroutine(LoadLevel("GateLock"));
+		} else {
+			StartCoroutine(LoadLevel("BoosterSelection"));
 		}
+	}
+
+	void onMainMenu(SimpleButton source) 
+	{
+		MainMenu();
+	}
+
+	void MainMenu()
+	{
+		StartCoroutine(LoadLevel("MainMenu"));
+	}
+
+	void onCheat(SimpleButton source) 
+	{
+		tk2dTextMesh label = source.GetComponentInChildren<tk2dTextMesh>();
+		
+		int levelNum = FindIntInString(label.text);
+		Debug.Log("Cheat goto level " + levelNum);
+		// A label with no digits, or only zeros, yields 0 and falls back to level 11.
+		if (levelNum != 0) {
+			LoadLevelScreen.LevelToLoad = levelNum;
+		} else {
+			LoadLevelScreen.LevelToLoad = 11;
+		}
+
+
+		StartCoroutine(LoadLevel("LoadLevel"));
+	}
+
+	/// <summary>
+	/// Returns the first run of digits as an int, or 0 when there is none or it overflows int.
+	/// </summary>
+	private int FindIntInString(string str)
+	{
+		//find number only in str using Regular Exp..
+		string str2 = Regex.Match(str, @"\d+").Value;
+		int num1 = 0;
+		if (int.TryParse(str2, out num1)) {
+			return num1;
+		}
+		return 0;
+	}
+
+	private void HandleDarkNebulaStoreInstanceonPurchaseFinished(string pId)
+	{
+		CleanupTryPurchase();
+		Debug.Log("HandleDarkNebulaStoreInstanceonPurchaseFinished " + pId);
+	}
+
+	private void HandleDarkNebulaStoreInstanceonPurchaseFailed(bool pCanceled, string pId, string pMessage)
+	{
+		CleanupTryPurchase();
+		Debug.Log("HandleDarkNebulaStoreInstanceonPurchaseFailed " + pCanceled + ", " + pId + ", " + pMessage);
+	}
+
+	private void CleanupTryPurchase()
+	{
+		SetEnabled(true);
+	}
+
+	private void ShowBoughtEffect() 
+	{
+		UnlockAllEffect effect = Instantiate(UnlockEffect) as UnlockAllEffect;
+		effect.transform.position = transform.position;
+		// Circles are refreshed only after the effect's unlock delay, and input is enabled again
+		// there.
+		Invoke("UpdateLevelCircle", effect.UnlockDelay);
+	}
+
+	void UpdateLevelCircle()
+	{
+		foreach (LevelCircle circle in _levelCircles) {
+			if (circle.HasSelectedLevel) {
+				circle.SelectLevel(circle.selectedLevel);
+			}
+		}
+
+		SetEnabled(true);
 	}
 }
